@@ -1,0 +1,10 @@
+namespace Ixberex
+{
+    public interface IBinarySearchTreeElement
+    {
+        /// <summary>
+        /// Float ordering key; equal or NaN scores depend on how the tree compares.
+        /// </summary>
+        float SortScore { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Ixberex
+{
+    public interface ISingleton
+    {
+        /// <summary>
+        /// The single hook each singleton type provides for its setup.
+        /// </summary>
+        void OnSingletonInit();
+    }
+}

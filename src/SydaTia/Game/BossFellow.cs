@@ -1,0 +1,82 @@
+using DG.Tweening;
+using Ixberex;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace SydaTia.Game
+{
+    /// <summary>
+    /// Boss figure that plays its knock animation a set number of times when told to.
+    /// </summary>
+    public class BossFellow : FellowBase
+    {
+        private int m_AtkedCount;
+        private int m_CanTakCount;
+
+        public void Init()
+        {
+            Init(null);
+        }
+
+        protected override void SetInterestEvent()
+        {
+            m_InteresetEvents = new int[] { (int)EGameEvent.BOSS_CAN_TAK,
+                (int)EGameEvent.BOSS_OFF_SCREEN,
+                (int)EGameEvent.BOSS_ON_SCREEN
+            };
+        }
+
+        public override void HandleEvent(int eventId, params object[] param)
+        {
+            switch (eventId)
+            {
+                case (int)EGameEvent.BOSS_CAN_TAK:
+                    {
+                        if(param == null || param.Length == 0)
+                        {
+                            return;
+                        }
+                        // A new request resets the count, so it replaces any knock run still
+                        // going.
+                        m_CanTakCount = (int)param[0];
+                        m_AtkedCount = 0;
+                        DoAtkProcess();                        
+                    }
+                    break;
+                case (int)EGameEvent.BOSS_OFF_SCREEN:
+                    {
+                        PlayAnim("common_idle1", true);
+                    }
+                    break;
+                case (int)EGameEvent.BOSS_ON_SCREEN:
+                    {
+                        PlayAnim("common_walk", true);
+                    }
+                    break;
+                default:
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Each knock finishes before the next starts, 0.2 s later, until m_CanTakCount is reached.
+        /// </summary>
+        private void DoAtkProcess()
+        {
+            m_AtkedCount++;
+            PlayAnimWithCallback("street_knock", () =>
+            {
+                if (m_AtkedCount < m_CanTakCount)
+                {
+                    this.CallWithDelay(DoAtkProcess, 0.2f);
+                }
+            });         
+        }
+
+        public void DoDieAnim()
+        {
+            GameObject.Destroy(gameObject);
+        }      
+
+    }
+}
