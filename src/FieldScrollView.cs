@@ -23,6 +23,8 @@ public class FieldScrollView : TMonoSingleton<FieldScrollView>
 
     private int m_BossId = 1;
 
+    private GameObject m_BossItem;
+
     private RectTransform m_ContentRT;
 
     private ResLoader m_ContentLoader;
@@ -50,6 +52,7 @@ public class FieldScrollView : TMonoSingleton<FieldScrollView>
             itemView.SetItem(id);
 
             go.SetActive(true);
+            TryAddBossItem(id);
         }
         m_CurrentCount += count;
         m_ContentLoader.Recycle2Cache();
@@ -76,8 +79,42 @@ public class FieldScrollView : TMonoSingleton<FieldScrollView>
         TSingleton<EventSystem>.S.Register(EventID.OnBossDead, HandleEvent);
     }
 
+    /// <summary>
+    /// OnBossDead: the killed boss's tile goes, and the next living boss among the created blocks
+    /// gets one.
+    /// </summary>
     private void HandleEvent(int id, params object[] param)
     {
+        Destroy(m_BossItem);
+        m_BossItem = null;
+        for (int i = 0; i < m_CurrentCount; ++i)
+        {
+            TryAddBossItem(1001 + i);
+        }
+    }
+
+    /// <summary>
+    /// A boss on block id guards block id + 1. The first living one gets a tile right after block
+    /// id, whose button opens its fight.
+    /// </summary>
+    private void TryAddBossItem(int id)
+    {
+        BlockData.BlockItemData guardedData = TSingleton<GameDataMgr>.S.GetBlockData().GetBlockItemData(id + 1);
+        if (m_BossItem != null || guardedData == null || !TDBossConfigTable.CheckShouldCreateBoss(id)
+            || TSingleton<GameDataMgr>.S.GetBossData().IsBossKilled(guardedData.bossId))
+        {
+            return;
+        }
+
+        m_BossId = guardedData.bossId;
+        m_BossItem = GameObject.Instantiate(m_BossItemPrefab, m_ContentRoot);
+        m_BossItem.transform.SetSiblingIndex(m_ContentRoot.Find("block" + id).GetSiblingIndex() + 1);
+        m_BossItem.SetActive(true);
+        m_BossItem.GetComponent<Button>().onClick.AddListener(() =>
+        {
+            TMonoSingleton<AudioMgr>.S.PlaySound("Sound_ButtonClick");
+            TMonoSingleton<UIMgr>.S.OpenTopPanel(UIID.BossFightPanel, null, m_BossId);
+        });
     }
 
     private void RebuildContent()

@@ -140,6 +140,12 @@ public class MainGamePanel : AbstractPanel
         m_CreatedCount = m_BlockData.creatBlockCount;
         m_ListView.InitItems(m_CreatedCount);
         m_VerticalLayout.InitChild();
+        m_MapBtn.onClick.AddListener(() =>
+        {
+            TMonoSingleton<DataAnalysisMgr>.S.CustomEvent("Main_ui_button_click");
+            TMonoSingleton<AudioMgr>.S.PlaySound("Sound_ButtonClick");
+            TMonoSingleton<UIMgr>.S.OpenTopPanel(UIID.MapPanel);
+        });
         m_TalentBtn.onClick.AddListener(() =>
         {
             TMonoSingleton<DataAnalysisMgr>.S.CustomEvent("Main_ui_button_click");
@@ -172,7 +178,7 @@ public class MainGamePanel : AbstractPanel
         {
             TMonoSingleton<DataAnalysisMgr>.S.CustomEvent("Main_ui_button_click");
             TMonoSingleton<AudioMgr>.S.PlaySound("Sound_ButtonClick");
-            TMonoSingleton<UIMgr>.S.OpenPanel(UIID.SettingPanel);
+            TMonoSingleton<UIMgr>.S.OpenPanel(UIID.SettingPanle);
         });
         m_GetTreasureBtn.onClick.AddListener(() =>
         {
@@ -182,7 +188,7 @@ public class MainGamePanel : AbstractPanel
             TSingleton<GameDataMgr>.S.GetPlayerInfoData().AddLevel(1);
             // The level has changed, so the exp span used by the progress bars must be recomputed.
             UpdateStateUI();
-            TMonoSingleton<UIMgr>.S.OpenPanel(UIID.GetTreasurePanel);
+            TMonoSingleton<UIMgr>.S.OpenPanel(UIID.TreasureBoxPanel);
             SetGetTreasureBoxBtnEnable(false);
             TMonoSingleton<DataAnalysisMgr>.S.CustomEvent("TreasureBoxClick");
         });
@@ -190,7 +196,7 @@ public class MainGamePanel : AbstractPanel
         {
             TMonoSingleton<DataAnalysisMgr>.S.CustomEvent("Main_ui_button_click");
             TMonoSingleton<AudioMgr>.S.PlaySound("Sound_ButtonClick");
-            TMonoSingleton<UIMgr>.S.OpenPanel(UIID.SpeedTipPanel);
+            TMonoSingleton<UIMgr>.S.OpenPanel(UIID.SpeedUpPanel);
         });
         m_ExpEnhanceCountDown.SetActive(false);
         m_CashEnhanceCountDown.SetActive(false);

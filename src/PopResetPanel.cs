@@ -5,7 +5,6 @@ using Ixberex;
 using Spine.Unity;
 using DG.Tweening;
 using SydaTia.Game;
-using SydaTia.Game.BlockData;
 
 /// <summary>
 /// Evolve screen: compares a block's income at its current and next star level and evolves it after

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Ixberex;
 using SydaTia.Game;
-using SydaTia.Game.BlockData;
+using BlockItemData = SydaTia.Game.BlockData.BlockItemData;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using DG.Tweening;

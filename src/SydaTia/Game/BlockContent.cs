@@ -34,11 +34,11 @@ namespace SydaTia.Game
         {
             m_InteresetEvents = new int[]
             {
-                (int)EGameEvent.BLOCK_UPGRADED,
-                (int)EGameEvent.BLOCK_RESETED,
+                (int)EventID.OnBlockUpgraded,
+                (int)EventID.OnBlockReseted,
 
-                (int)EGameEvent.PLAYER_START_SPEEDUP,
-                (int)EGameEvent.PLAYER_END_SPEEDUP,
+                (int)EventID.OnMoneySpeedUp,
+                (int)EventID.OnMoneySpeedDown,
             };
         }
 
@@ -54,7 +54,7 @@ namespace SydaTia.Game
             }
 
             // param[0] is the changed block's data, matched by id rather than by reference.
-            if(eventId == (int)EGameEvent.BLOCK_UPGRADED)
+            if(eventId == (int)EventID.OnBlockUpgraded)
             {
                 BlockData.BlockItemData blockItemData = (BlockData.BlockItemData)param[0];
                 if(blockItemData.blockId == m_BlockItemData.blockId)
@@ -62,14 +62,14 @@ namespace SydaTia.Game
                     OnBlockUpgraded();
                 }
             }
-            else if(eventId == (int)EGameEvent.BLOCK_RESETED)
+            else if(eventId == (int)EventID.OnBlockReseted)
             {
                 BlockData.BlockItemData blockItemData = (BlockData.BlockItemData)param[0];
                 if (blockItemData.blockId == m_BlockItemData.blockId)
                 {
                     OnBlockReseted();
                 }
-            }else if(eventId == (int)EGameEvent.PLAYER_START_SPEEDUP)
+            }else if(eventId == (int)EventID.OnMoneySpeedUp)
             {
                 // A global speed-up cancels any tap boost: the flag is cleared, the timer stopped,
                 // and the shader offset set to 1.
@@ -77,7 +77,7 @@ namespace SydaTia.Game
                 OnIncreaseSpeed(isIncreasingSpeed);
                 m_Timer.ForceStop();
                 m_FillMat.SetFloat("OffsetUV_Y_1", 1);
-            }else if(eventId == (int)EGameEvent.PLAYER_END_SPEEDUP)
+            }else if(eventId == (int)EventID.OnMoneySpeedDown)
             {
                 // Restores the shader offset to 0 when the global speed-up ends.
                 m_FillMat.SetFloat("OffsetUV_Y_1",0);

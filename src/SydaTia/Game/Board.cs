@@ -35,7 +35,7 @@ namespace SydaTia.Game
         protected override void SetInterestEvent()
         {
             m_InteresetEvents = new int[] {
-                (int)EGameEvent.BLOCK_UNLOCKED
+                (int)EventID.OnBlockUnlocked
             };
         }
 
@@ -45,9 +45,9 @@ namespace SydaTia.Game
         public override void HandleEvent(int eventId, params object[] param)
         {
             base.HandleEvent(eventId, param);
-            if(eventId == (int)EGameEvent.BLOCK_UNLOCKED)
+            if(eventId == (int)EventID.OnBlockUnlocked)
             {
-                BlockData.BlockItemData blockItemData = (BlockData.BlockItemData)param[0];
+                BlockData.BlockItemData blockItemData = TSingleton<GameDataMgr>.S.GetBlockData().GetBlockItemData((int)param[0]);
                 if(blockItemData.blockId == m_BlockItemData.blockId)
                 {
                     LoadBgImage();

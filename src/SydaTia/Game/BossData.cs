@@ -48,7 +48,7 @@ namespace SydaTia.Game
 
         public bool IsBossKilled(int bossId)
         {
-            return true;
+            return killedBossIdList.Contains(bossId);
         }
 
         public int GetLastBossId()

@@ -20,9 +20,9 @@ namespace SydaTia.Game
 
         protected override void SetInterestEvent()
         {
-            m_InteresetEvents = new int[] { (int)EGameEvent.BOSS_CAN_TAK,
-                (int)EGameEvent.BOSS_OFF_SCREEN,
-                (int)EGameEvent.BOSS_ON_SCREEN
+            m_InteresetEvents = new int[] { (int)EventID.OnBossFellowAtk,
+                (int)EventID.OnBossFellowIdle,
+                (int)EventID.OnBossFellowMove
             };
         }
 
@@ -30,7 +30,7 @@ namespace SydaTia.Game
         {
             switch (eventId)
             {
-                case (int)EGameEvent.BOSS_CAN_TAK:
+                case (int)EventID.OnBossFellowAtk:
                     {
                         if(param == null || param.Length == 0)
                         {
@@ -43,12 +43,12 @@ namespace SydaTia.Game
                         DoAtkProcess();                        
                     }
                     break;
-                case (int)EGameEvent.BOSS_OFF_SCREEN:
+                case (int)EventID.OnBossFellowIdle:
                     {
                         PlayAnim("common_idle1", true);
                     }
                     break;
-                case (int)EGameEvent.BOSS_ON_SCREEN:
+                case (int)EventID.OnBossFellowMove:
                     {
                         PlayAnim("common_walk", true);
                     }

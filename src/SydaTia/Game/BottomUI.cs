@@ -74,14 +74,14 @@ namespace SydaTia.Game
             {
                 TMonoSingleton<DataAnalysisMgr>.S.CustomEvent("Main_ui_button_click", null);
                 TMonoSingleton<AudioMgr>.S.PlaySound("Sound_ButtonClick");
-                TMonoSingleton<UIMgr>.S.OpenPanel(UIID.SettingPanel);
+                TMonoSingleton<UIMgr>.S.OpenPanel(UIID.SettingPanle);
             });
 
             m_DoubleSpeedBtn.onClick.AddListener(() =>
             {
                 TMonoSingleton<DataAnalysisMgr>.S.CustomEvent("Main_ui_button_click", null);
                 TMonoSingleton<AudioMgr>.S.PlaySound("Sound_ButtonClick");
-                TMonoSingleton<UIMgr>.S.OpenPanel(UIID.DoubleTimePanel);
+                TMonoSingleton<UIMgr>.S.OpenPanel(UIID.SpeedUpPanel);
             });
 
             // Hidden until the first speed-up refresh arrives.

@@ -81,13 +81,13 @@ namespace SydaTia.Game
         protected override void SetInterestEvent()
         {
             m_InteresetEvents = new int[] { 
-                (int)EGameEvent.TALENT_LEVEL_UPDATED
+                (int)EventID.OnTalentUpgraded
             };
         }
 
         public override void HandleEvent(int eventId, params object[] param)
         {
-            if(eventId == (int)EGameEvent.TALENT_LEVEL_UPDATED)
+            if(eventId == (int)EventID.OnTalentUpgraded)
             {
                 RefreshTalentRatio();
             }

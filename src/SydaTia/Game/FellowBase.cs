@@ -29,17 +29,17 @@ namespace SydaTia.Game
         protected override void SetInterestEvent()
         {
             m_InteresetEvents = new int[] {
-                (int)EGameEvent.GLOBAL_SPEED_INCREASE,
-                (int)EGameEvent.GLOBAL_SPEED_DECREASE,
-                (int)EGameEvent.TALENT_LEVEL_UPDATED,
-                (int)EGameEvent.BLOCK_INCOME_UPDATED,
-                (int)EGameEvent.BLOCK_UNLOCKED
+                (int)EventID.OnMoneySpeedUp,
+                (int)EventID.OnMoneySpeedDown,
+                (int)EventID.OnTalentUpgraded,
+                (int)EventID.OnBlockUpgraded, (int)EventID.OnBlockReseted,
+                (int)EventID.OnBlockUnlocked
             };
         }
 
         public override void HandleEvent(int eventId, params object[] param)
         {
-            if (eventId == (int)EGameEvent.GLOBAL_SPEED_INCREASE || eventId == (int)EGameEvent.GLOBAL_SPEED_DECREASE)
+            if (eventId == (int)EventID.OnMoneySpeedUp || eventId == (int)EventID.OnMoneySpeedDown)
             {
                 if (m_SkeletonGraphic != null)
                 {
@@ -47,16 +47,16 @@ namespace SydaTia.Game
                     m_SkeletonGraphic.timeScale = GameConfig.s_TimeScale * m_SpeedScale;
                 }
             }
-            else if(eventId == (int)EGameEvent.TALENT_LEVEL_UPDATED)
+            else if(eventId == (int)EventID.OnTalentUpgraded)
             {
                 UpdateIncome();
             }
-            else if(eventId == (int)EGameEvent.BLOCK_INCOME_UPDATED || eventId == (int)EGameEvent.BLOCK_UNLOCKED)
+            else if(eventId == (int)EventID.OnBlockUpgraded || eventId == (int)EventID.OnBlockReseted || eventId == (int)EventID.OnBlockUnlocked)
             {
                 if (m_BlockItemData != null)
                 {
-                    // Both events are expected to pass the block data as their first parameter.
-                    BlockData.BlockItemData blockItemData = (BlockData.BlockItemData)param[0];
+                    // OnBlockUnlocked passes the block id, the others the block data.
+                    BlockData.BlockItemData blockItemData = param[0] as BlockData.BlockItemData ?? TSingleton<GameDataMgr>.S.GetBlockData().GetBlockItemData((int)param[0]);
                     if (blockItemData.blockId == m_BlockItemData.blockId)
                     {
                         UpdateIncome();

@@ -43,14 +43,14 @@ namespace SydaTia.Game
         {
             // Panel close restarts the leave countdown; a block unlock can bring her in at once
             // instead of waiting for the next timer tick.
-            m_InteresetEvents = new int[] { (int)EventID.OnBunnyGirlPanelClosed, (int)EventID.OnBlockUnlocked };
+            m_InteresetEvents = new int[] { (int)EventID.OnTelephonePanelClosed, (int)EventID.OnBlockUnlocked };
         }
 
         public override void HandleEvent(int eventId, params object[] param)
         {
             switch (eventId)
             {
-                case (int)EventID.OnBunnyGirlPanelClosed:
+                case (int)EventID.OnTelephonePanelClosed:
                     m_IsShowingTelephonePanel = false;
                     // Setting the wait to the full duration makes her leave on the next frame once
                     // the panel closes.

@@ -50,8 +50,8 @@ namespace SydaTia.Game
 			List<GameObject> list = new List<GameObject>();
 			int fellowCount = block.GetFellowCount();
             Object fellowObj = null;
-            // Any sex other than MAN uses the woman prefab.
-            if(sexType == SexType.MAN)
+            // Any sex other than Man uses the woman prefab.
+            if(sexType == SexType.Man)
             {
                 fellowObj = m_FellowManObj;
             }else{
@@ -80,7 +80,7 @@ namespace SydaTia.Game
         {
             Object fellowObj = null;
 
-            if (sexType == SexType.MAN)
+            if (sexType == SexType.Man)
             {
                 fellowObj = m_FellowManObj;
             }else{

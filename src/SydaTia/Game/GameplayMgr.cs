@@ -85,7 +85,7 @@ namespace SydaTia.Game
 
             // The main panel opens before the logo panel closes at the end, and the callback runs
             // only after every stage has finished.
-            TMonoSingleton<UIMgr>.S.OpenPanel(UIID.MainPanel);
+            TMonoSingleton<UIMgr>.S.OpenPanel(UIID.MainGamePanel);
             TSingleton<GameDataMgr>.S.GetPlayerInfoData().CheckAnalysisDaily();
             TSingleton<GameDataMgr>.S.GetPlayerInfoData().CheckLoginTimeAvaliavle();
             // This must run before StartTimeRecord. StartTimeRecord stamps lastPlayTime with the
@@ -165,7 +165,7 @@ namespace SydaTia.Game
             }
             if (Input.GetKeyDown(KeyCode.Alpha9))
             {
-                TMonoSingleton<UIMgr>.S.OpenPanel(UIID.WinPanel2, false, 2);
+                TMonoSingleton<UIMgr>.S.OpenPanel(UIID.BossFightOverPanel, false, 2);
             }
         }
 

@@ -81,7 +81,7 @@
 
                 // Coins count only while the current mission is a coin-pickup mission. Otherwise
                 // they are dropped, not banked for later.
-                if (m_CurItem.type == MissionType.CoinPickup)
+                if (m_CurItem.type == MissionType.CollectCash)
                 {
                     m_CoinNum = m_CoinNum + delta;
                     missionCashNum = m_CoinNum.ToString();

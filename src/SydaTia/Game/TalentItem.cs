@@ -62,7 +62,7 @@ namespace SydaTia.Game
                 {
                     return;
                 }
-                else if (cost.costType == TDPassiveSkillConfigTable.CostType.MONEY)
+                else if (cost.costType == TDPassiveSkillConfigTable.CostType.RMB)
                 {
                     Log.i(" Buy all income skill ");
                     PurchaseMgr s = TMonoSingleton<PurchaseMgr>.S;
@@ -99,9 +99,9 @@ namespace SydaTia.Game
 
         protected override void SetInterestEvent()
         {
-            // OnAddDiamondNum keeps the button state in step with the balance. OnUpgradeTalent
+            // OnAddDiamondNum keeps the button state in step with the balance. OnTalentUpgraded
             // covers level changes made outside this card.
-            m_InteresetEvents = new int[2]{(int)EventID.OnAddDiamondNum, (int)EventID.OnUpgradeTalent};
+            m_InteresetEvents = new int[2]{(int)EventID.OnAddDiamondNum, (int)EventID.OnTalentUpgraded};
         }
 
         public override void HandleEvent(int eventId, params object[] param)
@@ -111,7 +111,7 @@ namespace SydaTia.Game
                 case EventID.OnAddDiamondNum:
                     RefreshBuyBtn();
                     break;
-                case EventID.OnUpgradeTalent:
+                case EventID.OnTalentUpgraded:
                     int talentId = (int)param[0];
                     // Only talent 1 reacts to external upgrade events, and only its level text and
                     // bar refresh, not its description.
@@ -158,7 +158,7 @@ namespace SydaTia.Game
                 }
                 m_MoneyText.text = cost.num.ToString();
             }
-            else if (cost.costType == TDPassiveSkillConfigTable.CostType.MONEY)
+            else if (cost.costType == TDPassiveSkillConfigTable.CostType.RMB)
             {
                 // Money-cost upgrades stay clickable whatever the diamond balance is.
                 m_MoneyText.text = GetPrice();

@@ -20,7 +20,7 @@ namespace SydaTia.Game
         {
             m_InteresetEvents = new int[]
             {
-                (int)EventID.OnFellowAtkStart, (int)EventID.OnFellowAtkEnd, (int)EventID.OnDataLoaded
+                (int)EventID.OnUserFellowAtk, (int)EventID.OnUserFellowIdle, (int)EventID.OnUserFellowMove
             };
         }
 
@@ -28,7 +28,7 @@ namespace SydaTia.Game
         {
             switch (eventId)
             {
-                case (int)EventID.OnFellowAtkStart:
+                case (int)EventID.OnUserFellowAtk:
                     // The count comes from the event payload; with none the attack is ignored.
                     if (param == null || param.Length == 0)
                         return;
@@ -38,10 +38,10 @@ namespace SydaTia.Game
                     m_AtkedCount = 0;
                     DoAtkProcess();
                     break;
-                case (int)EventID.OnFellowAtkEnd:
+                case (int)EventID.OnUserFellowIdle:
                     PlayAnim("common_idle1", true);
                     break;
-                case (int)EventID.OnDataLoaded:
+                case (int)EventID.OnUserFellowMove:
                     PlayAnim("common_walk", true);
                     break;
                 default:

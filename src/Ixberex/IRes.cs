@@ -1,0 +1,11 @@
+namespace Ixberex
+{
+    /// <summary>
+    /// A loaded resource, as IResLoader listeners receive it.
+    /// </summary>
+    public interface IRes
+    {
+        string name { get; }
+        UnityEngine.Object asset { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Ixberex
+{
+    /// <summary>
+    /// Delegate form of IListVisitor, for ISCList.Accept.
+    /// </summary>
+    public delegate void ListVisitorDelegate<T>(T data);
+}

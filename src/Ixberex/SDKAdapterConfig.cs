@@ -1,0 +1,9 @@
+namespace Ixberex
+{
+    /// <summary>
+    /// Per-adapter settings handed to an SDK adapter's InitWithConfig.
+    /// </summary>
+    public class SDKAdapterConfig
+    {
+    }
+}

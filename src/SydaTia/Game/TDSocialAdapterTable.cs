@@ -1,0 +1,24 @@
+using Ixberex;
+
+namespace SydaTia.Game
+{
+    /// <summary>
+    /// The framework's social network settings. The game preloads the table but reads none of its
+    /// rows, so Parse only reads the file.
+    /// </summary>
+    public static class TDSocialAdapterTable
+    {
+        private static TDTableMetaData m_MetaData = new TDTableMetaData(Parse, "SocialAdapter");
+
+        public static TDTableMetaData metaData
+        {
+            get { return m_MetaData; }
+        }
+
+        public static void Parse(byte[] fileData)
+        {
+            DataStreamReader dataR = new DataStreamReader(fileData);
+            Log.i(string.Format("Parse Success TDSocialAdapter, {0} rows", dataR.GetRowCount()));
+        }
+    }
+}

@@ -1,0 +1,202 @@
+// Stands in for the Spine runtime (Spine: AnimationState, TrackEntry, Skeleton, Skin) and its Unity UI components
+// (Spine.Unity: SkeletonGraphic, BoneFollowerGraphic). Nothing is drawn: SetAnimation/AddAnimation record the
+// animation, and a non-looping one completes on the next frame and fires its Complete handlers.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Spine
+{
+    public class Animation
+    {
+        public string Name { get; }
+        public Animation(string name) { Name = name; }
+        public override string ToString() => Name;
+    }
+
+    public class TrackEntry
+    {
+        public int TrackIndex { get; internal set; }
+        public Animation Animation { get; internal set; }
+        public bool Loop { get; set; }
+        public float TimeScale { get; set; } = 1f;
+
+        /// <summary>Fires when a non-looping animation has played to its end.</summary>
+        public event AnimationState.TrackEntryDelegate Complete;
+
+        internal int m_SetFrame;
+        internal bool m_Completed;
+
+        internal void OnComplete() => Complete?.Invoke(this);
+
+        public override string ToString() => Animation?.Name ?? "<none>";
+    }
+
+    public class AnimationState
+    {
+        public delegate void TrackEntryDelegate(TrackEntry trackEntry);
+
+        /// <summary>The states that have a track still to finish.</summary>
+        internal static readonly HashSet<AnimationState> s_Playing = new HashSet<AnimationState>();
+
+        private readonly Dictionary<int, TrackEntry> m_Tracks = new Dictionary<int, TrackEntry>();
+        private readonly Dictionary<int, Queue<TrackEntry>> m_Queued = new Dictionary<int, Queue<TrackEntry>>();
+        internal Spine.Unity.SkeletonGraphic m_Owner;
+
+        public float TimeScale { get; set; } = 1f;
+
+        /// <summary>Also fires for every track entry of this state that completes.</summary>
+        public event TrackEntryDelegate Complete;
+
+        public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
+        {
+            m_Queued.Remove(trackIndex);
+            var entry = new TrackEntry { TrackIndex = trackIndex, Animation = new Animation(animationName), Loop = loop, m_SetFrame = Time.frameCount };
+            m_Tracks[trackIndex] = entry;
+            s_Playing.Add(this);
+            return entry;
+        }
+
+        /// <summary>Plays after the current animation of the track completes (or next frame when that one loops).</summary>
+        public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
+        {
+            if (!m_Tracks.ContainsKey(trackIndex))
+            {
+                return SetAnimation(trackIndex, animationName, loop);
+            }
+            var entry = new TrackEntry { TrackIndex = trackIndex, Animation = new Animation(animationName), Loop = loop };
+            if (!m_Queued.TryGetValue(trackIndex, out Queue<TrackEntry> queue))
+            {
+                m_Queued[trackIndex] = queue = new Queue<TrackEntry>();
+            }
+            queue.Enqueue(entry);
+            s_Playing.Add(this);
+            return entry;
+        }
+
+        public TrackEntry GetCurrent(int trackIndex) => m_Tracks.TryGetValue(trackIndex, out TrackEntry e) ? e : null;
+
+        public void ClearTracks()
+        {
+            m_Tracks.Clear();
+            m_Queued.Clear();
+        }
+
+        public void ClearTrack(int trackIndex)
+        {
+            m_Tracks.Remove(trackIndex);
+            m_Queued.Remove(trackIndex);
+        }
+
+        /// <summary>The player loop's Spine step: non-looping entries set before this frame complete.</summary>
+        internal static void Tick()
+        {
+            var states = new List<AnimationState>(s_Playing);
+            foreach (AnimationState state in states)
+            {
+                if (state.m_Owner != null && state.m_Owner.m_Destroyed)
+                {
+                    s_Playing.Remove(state);
+                    continue;
+                }
+                if (state.m_Owner != null && (!state.m_Owner.isActiveAndEnabled || state.m_Owner.timeScale == 0f) || state.TimeScale == 0f)
+                {
+                    continue;
+                }
+                bool pending = false;
+                foreach (int track in new List<int>(state.m_Tracks.Keys))
+                {
+                    pending |= state.Advance(track);
+                }
+                if (!pending)
+                {
+                    s_Playing.Remove(state);
+                }
+            }
+        }
+
+        /// <summary>Moves one track on; true while something on it is still to finish.</summary>
+        private bool Advance(int track)
+        {
+            TrackEntry entry = m_Tracks[track];
+            if (entry.m_SetFrame >= Time.frameCount)
+            {
+                return true;
+            }
+            bool hasQueued = m_Queued.TryGetValue(track, out Queue<TrackEntry> queue) && queue.Count > 0;
+            if (!entry.Loop && !entry.m_Completed)
+            {
+                entry.m_Completed = true;
+                try
+                {
+                    entry.OnComplete();
+                    Complete?.Invoke(entry);
+                }
+                catch (System.Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
+            if (hasQueued && (entry.Loop || entry.m_Completed) && ReferenceEquals(m_Tracks[track], entry))
+            {
+                TrackEntry next = queue.Dequeue();
+                next.m_SetFrame = Time.frameCount;
+                m_Tracks[track] = next;
+                return true;
+            }
+            return !ReferenceEquals(m_Tracks[track], entry) || (!entry.Loop && !entry.m_Completed);
+        }
+    }
+
+    public class Skin
+    {
+        public string Name { get; }
+        public string name => Name;
+        public Skin(string name) { Name = name; }
+        public override string ToString() => Name;
+    }
+
+    public class Skeleton
+    {
+        public Skin Skin { get; set; } = new Skin("default");
+        public float ScaleX { get; set; } = 1f;
+        public float ScaleY { get; set; } = 1f;
+
+        public void SetSkin(string skinName) => Skin = new Skin(skinName);
+        public void SetSkin(Skin newSkin) => Skin = newSkin;
+        public void SetSlotsToSetupPose() { }
+        public void SetToSetupPose() { }
+    }
+}
+
+namespace Spine.Unity
+{
+    /// <summary>Spine art data; a blank placeholder here.</summary>
+    public class SkeletonDataAsset : UnityEngine.Object
+    {
+    }
+
+    public class SkeletonGraphic : MaskableGraphic
+    {
+        private AnimationState m_AnimationState;
+        private readonly Skeleton m_Skeleton = new Skeleton();
+
+        public SkeletonDataAsset skeletonDataAsset { get; set; }
+        public float timeScale { get; set; } = 1f;
+        public bool IsValid => true;
+        public Skeleton Skeleton => m_Skeleton;
+        public AnimationState AnimationState => m_AnimationState ?? (m_AnimationState = new AnimationState { m_Owner = this });
+    }
+
+    public class BoneFollowerGraphic : MonoBehaviour
+    {
+        public SkeletonGraphic skeletonGraphic;
+        public string boneName;
+
+        public bool SetBone(string name)
+        {
+            boneName = name;
+            return true;
+        }
+    }
+}

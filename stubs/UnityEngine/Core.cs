@@ -1,0 +1,250 @@
+// Stands in for Unity's application services and small engine types: Application, PlayerPrefs (kept in a file under
+// persistentDataPath), Debug (the console), Screen, Camera, Handheld, the enums KeyCode/TextAnchor/RuntimePlatform, and
+// the attributes SerializeField, Header, Tooltip and RequireComponent.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0,
+        OSXPlayer = 1,
+        WindowsPlayer = 2,
+        WindowsEditor = 7,
+        IPhonePlayer = 8,
+        Android = 11,
+        LinuxPlayer = 13,
+        LinuxEditor = 16,
+    }
+
+    public enum NetworkReachability
+    {
+        NotReachable = 0,
+        ReachableViaCarrierDataNetwork = 1,
+        ReachableViaLocalAreaNetwork = 2,
+    }
+
+    public static class Application
+    {
+        internal static string s_PersistentDataPath;
+
+        /// <summary>The folder the host set (EngineHost.SetPersistentDataPath); by default "persistent" beside the program.</summary>
+        public static string persistentDataPath
+        {
+            get
+            {
+                if (s_PersistentDataPath == null)
+                {
+                    s_PersistentDataPath = Path.Combine(AppContext.BaseDirectory, "persistent");
+                    Directory.CreateDirectory(s_PersistentDataPath);
+                }
+                return s_PersistentDataPath;
+            }
+        }
+
+        public static string dataPath => AppContext.BaseDirectory;
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static bool isEditor => false;
+        public static bool isMobilePlatform => false;
+        public static bool isPlaying => true;
+        public static string identifier => "com.DefaultCompany.Game";
+        public static string version => "1.0";
+        public static int targetFrameRate { get; set; } = -1;
+        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+
+        public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
+        public static void Quit() => Debug.Log("Application.Quit");
+    }
+
+    /// <summary>Values live in memory and are written to PlayerPrefs.json under persistentDataPath on Save (and on quit or pause).</summary>
+    public static class PlayerPrefs
+    {
+        private sealed class Store
+        {
+            public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
+            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
+            public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
+        }
+
+        private static Store s_Store;
+
+        private static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+
+        private static Store Data
+        {
+            get
+            {
+                if (s_Store == null)
+                {
+                    s_Store = File.Exists(FilePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath)) : new Store();
+                }
+                return s_Store;
+            }
+        }
+
+        /// <summary>Drops the values held in memory; the next access reads the file again.</summary>
+        internal static void Unload() => s_Store = null;
+
+        private static void Remove(string key)
+        {
+            Data.ints.Remove(key);
+            Data.floats.Remove(key);
+            Data.strings.Remove(key);
+        }
+
+        public static void SetInt(string key, int value) { Remove(key); Data.ints[key] = value; }
+        public static void SetFloat(string key, float value) { Remove(key); Data.floats[key] = value; }
+        public static void SetString(string key, string value) { Remove(key); Data.strings[key] = value; }
+        public static int GetInt(string key, int defaultValue = 0) => Data.ints.TryGetValue(key, out int v) ? v : defaultValue;
+        public static float GetFloat(string key, float defaultValue = 0f) => Data.floats.TryGetValue(key, out float v) ? v : defaultValue;
+        public static string GetString(string key, string defaultValue = "") => Data.strings.TryGetValue(key, out string v) ? v : defaultValue;
+        public static bool HasKey(string key) => Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key);
+        public static void DeleteKey(string key) => Remove(key);
+
+        public static void DeleteAll()
+        {
+            s_Store = new Store();
+        }
+
+        public static void Save()
+        {
+            if (s_Store != null)
+            {
+                File.WriteAllText(FilePath, JsonSerializer.Serialize(s_Store));
+            }
+        }
+    }
+
+    /// <summary>Writes to the console: logs to standard output, warnings and errors to standard error.</summary>
+    public static class Debug
+    {
+        public static void Log(object message) => Console.WriteLine(message);
+        public static void Log(object message, Object context) => Console.WriteLine(message);
+        public static void LogFormat(string format, params object[] args) => Console.WriteLine(format, args);
+        public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
+        public static void LogWarning(object message, Object context) => LogWarning(message);
+        public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
+        public static void LogError(object message, Object context) => LogError(message);
+        public static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);
+    }
+
+    /// <summary>A portrait phone screen of the game's design size.</summary>
+    public static class Screen
+    {
+        public static int width => 750;
+        public static int height => 1334;
+        public static float dpi => 326f;
+    }
+
+    public static class Handheld
+    {
+        public static void Vibrate() { }
+    }
+
+    public enum DepthTextureMode
+    {
+        None = 0,
+        Depth = 1,
+        DepthNormals = 2,
+    }
+
+    public sealed class Camera : Behaviour
+    {
+        public DepthTextureMode depthTextureMode { get; set; }
+        public float orthographicSize { get; set; } = 5f;
+
+        /// <summary>The first live, enabled camera; null when there is none.</summary>
+        public static Camera main
+        {
+            get
+            {
+                foreach (GameObject go in PlayerLoop.s_Objects)
+                {
+                    Camera cam = go.m_Destroyed || !go.activeInHierarchy ? null : go.GetComponent<Camera>();
+                    if (cam != null && cam.enabled)
+                    {
+                        return cam;
+                    }
+                }
+                return null;
+            }
+        }
+    }
+
+    public enum KeyCode
+    {
+        None = 0,
+        Backspace = 8,
+        Tab = 9,
+        Return = 13,
+        Escape = 27,
+        Space = 32,
+        Alpha0 = 48,
+        Alpha1 = 49,
+        Alpha2 = 50,
+        Alpha3 = 51,
+        Alpha4 = 52,
+        Alpha5 = 53,
+        Alpha6 = 54,
+        Alpha7 = 55,
+        Alpha8 = 56,
+        Alpha9 = 57,
+        A = 97, B = 98, C = 99, D = 100, E = 101, F = 102, G = 103, H = 104, I = 105, J = 106, K = 107, L = 108, M = 109,
+        N = 110, O = 111, P = 112, Q = 113, R = 114, S = 115, T = 116, U = 117, V = 118, W = 119, X = 120, Y = 121, Z = 122,
+        Mouse0 = 323,
+    }
+
+    public enum TextAnchor
+    {
+        UpperLeft = 0,
+        UpperCenter = 1,
+        UpperRight = 2,
+        MiddleLeft = 3,
+        MiddleCenter = 4,
+        MiddleRight = 5,
+        LowerLeft = 6,
+        LowerCenter = 7,
+        LowerRight = 8,
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class SerializeField : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public class PropertyAttribute : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public class HeaderAttribute : PropertyAttribute
+    {
+        public readonly string header;
+        public HeaderAttribute(string header) { this.header = header; }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public class TooltipAttribute : PropertyAttribute
+    {
+        public readonly string tooltip;
+        public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
+    }
+
+    /// <summary>AddComponent adds the required components first.</summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public Type m_Type0;
+        public Type m_Type1;
+        public Type m_Type2;
+
+        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
+        {
+            m_Type0 = requiredComponent;
+            m_Type1 = requiredComponent2;
+            m_Type2 = requiredComponent3;
+        }
+    }
+}
