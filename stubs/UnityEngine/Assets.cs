@@ -1,6 +1,6 @@
 // Stands in for Unity's art and rendering types: blank placeholders that hold names and the values the code sets
 // (Sprite, Texture2D, Material, Mesh, Font, AudioClip, TextAsset), and the renderer components (Renderer, MeshFilter,
-// MeshRenderer, ParticleSystem, Canvas, AudioSource). Nothing is drawn or played.
+// MeshRenderer, ParticleSystem, AudioSource). Nothing is drawn or played.
 using System.Collections.Generic;
 using System.Text;
 
@@ -175,13 +175,6 @@ namespace UnityEngine
     }
 
     public sealed class ParticleSystemRenderer : Renderer { }
-
-    public sealed class Canvas : Behaviour
-    {
-        public bool overrideSorting { get; set; }
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-    }
 
     public sealed class AudioSource : Behaviour
     {

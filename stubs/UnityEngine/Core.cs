@@ -154,7 +154,6 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         public DepthTextureMode depthTextureMode { get; set; }
-        public float orthographicSize { get; set; } = 5f;
 
         /// <summary>The first live, enabled camera; null when there is none.</summary>
         public static Camera main

@@ -1,5 +1,5 @@
-// Stands in for Unity's value types and math helpers: Mathf, Vector2, Vector3, Quaternion (Euler angles only),
-// Matrix4x4 (translation and scale), Color, Rect and UnityEngine.Random.
+// Stands in for Unity's value types and math helpers: Mathf, Vector2, Vector3, Matrix4x4 (translation and scale),
+// Color, Rect and UnityEngine.Random.
 using System;
 
 namespace UnityEngine
@@ -119,17 +119,6 @@ namespace UnityEngine
         public override string ToString() => $"({x:F1}, {y:F1}, {z:F1})";
     }
 
-    /// <summary>A rotation kept as Euler angles in degrees (no quaternion maths is needed here).</summary>
-    public struct Quaternion
-    {
-        internal Vector3 m_Euler;
-
-        public static Quaternion identity => new Quaternion();
-        public static Quaternion Euler(float x, float y, float z) => new Quaternion { m_Euler = new Vector3(x, y, z) };
-        public static Quaternion Euler(Vector3 euler) => new Quaternion { m_Euler = euler };
-        public Vector3 eulerAngles { get => m_Euler; set => m_Euler = value; }
-    }
-
     /// <summary>A transform matrix; only translation and scale are kept.</summary>
     public struct Matrix4x4
     {
@@ -137,7 +126,6 @@ namespace UnityEngine
         public Vector3 scale;
 
         public static Matrix4x4 identity => new Matrix4x4 { scale = Vector3.one };
-        public Vector3 MultiplyPoint(Vector3 point) => Vector3.Scale(point, scale) + translation;
     }
 
     public struct Color : IEquatable<Color>

@@ -41,6 +41,18 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object x, Object y) => !(x == y);
+
+        /// <summary>Index by reference (Equals treats any two destroyed objects as equal, as Unity's does).</summary>
+        internal static int IndexOfRef<T>(List<T> list, T item) where T : Object => list.FindIndex(x => ReferenceEquals(x, item));
+
+        internal static void RemoveRef<T>(List<T> list, T item) where T : Object
+        {
+            int index = IndexOfRef(list, item);
+            if (index >= 0)
+            {
+                list.RemoveAt(index);
+            }
+        }
         public static implicit operator bool(Object exists) => !(exists is null) && !exists.m_Destroyed;
 
         public static void Destroy(Object obj) => PlayerLoop.ScheduleDestroy(obj, 0f);

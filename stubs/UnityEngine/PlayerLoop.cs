@@ -526,16 +526,11 @@ namespace UnityEngine
 
         internal static void RunDestroys()
         {
-            if (s_PendingDestroy.Count > 0)
+            var due = s_PendingDestroy.FindAll(p => p.Value <= Time.time);
+            s_PendingDestroy.RemoveAll(p => p.Value <= Time.time);
+            foreach (KeyValuePair<Object, float> pending in due)
             {
-                foreach (KeyValuePair<Object, float> pending in s_PendingDestroy.ToArray())
-                {
-                    if (pending.Value <= Time.time)
-                    {
-                        s_PendingDestroy.Remove(pending);
-                        DestroyNow(pending.Key);
-                    }
-                }
+                DestroyNow(pending.Key);
             }
             s_Objects.RemoveAll(g => g.m_Destroyed);
             s_Behaviours.RemoveAll(b => b.m_Destroyed);
@@ -560,7 +555,7 @@ namespace UnityEngine
                     DestroyBehaviour(mb);
                 }
                 c.m_Destroyed = true;
-                c.m_GameObject.m_Components.Remove(c);
+                Object.RemoveRef(c.m_GameObject.m_Components, c);
                 return;
             }
             if (obj is GameObject root)
@@ -579,7 +574,10 @@ namespace UnityEngine
                     }
                     go.m_Destroyed = true;
                 }
-                root.m_Transform.m_Parent?.m_Children.Remove(root.m_Transform);
+                if (!(root.m_Transform.m_Parent is null))
+                {
+                    Object.RemoveRef(root.m_Transform.m_Parent.m_Children, root.m_Transform);
+                }
                 root.m_Transform.m_Parent = null;
                 return;
             }

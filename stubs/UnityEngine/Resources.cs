@@ -173,7 +173,7 @@ namespace UnityEngine
             }
             if (original is Component comp)
             {
-                int index = source.m_Components.IndexOf(comp);
+                int index = Object.IndexOfRef(source.m_Components, comp);
                 if (index >= 0 && index < clone.m_Components.Count && clone.m_Components[index].GetType() == comp.GetType())
                 {
                     return clone.m_Components[index];

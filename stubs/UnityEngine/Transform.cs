@@ -43,7 +43,10 @@ namespace UnityEngine
             }
             GameObject go = m_GameObject;
             bool wasActive = go.activeInHierarchy;
-            m_Parent?.m_Children.Remove(this);
+            if (!(m_Parent is null))
+            {
+                RemoveRef(m_Parent.m_Children, this);
+            }
             m_Parent = p;
             p?.m_Children.Add(this);
             if (go.m_Live && !go.m_Destroyed && wasActive != go.activeInHierarchy)
@@ -90,7 +93,7 @@ namespace UnityEngine
             return false;
         }
 
-        public int GetSiblingIndex() => m_Parent is null ? 0 : m_Parent.m_Children.IndexOf(this);
+        public int GetSiblingIndex() => m_Parent is null ? 0 : IndexOfRef(m_Parent.m_Children, this);
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
@@ -101,7 +104,7 @@ namespace UnityEngine
                 return;
             }
             List<Transform> siblings = m_Parent.m_Children;
-            siblings.Remove(this);
+            RemoveRef(siblings, this);
             siblings.Insert(Mathf.Clamp(index, 0, siblings.Count), this);
         }
 
@@ -124,12 +127,6 @@ namespace UnityEngine
         {
             get => new Vector3(Wrap(m_LocalEuler.x), Wrap(m_LocalEuler.y), Wrap(m_LocalEuler.z));
             set => m_LocalEuler = value;
-        }
-
-        public Quaternion localRotation
-        {
-            get => Quaternion.Euler(localEulerAngles);
-            set => m_LocalEuler = value.eulerAngles;
         }
 
         public Vector3 lossyScale => m_Parent is null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
@@ -158,12 +155,6 @@ namespace UnityEngine
                 return new Vector3(Wrap(e.x), Wrap(e.y), Wrap(e.z));
             }
             set => m_LocalEuler = m_Parent is null ? value : value - m_Parent.eulerAngles;
-        }
-
-        public Quaternion rotation
-        {
-            get => Quaternion.Euler(eulerAngles);
-            set => eulerAngles = value.eulerAngles;
         }
 
         public Matrix4x4 localToWorldMatrix => new Matrix4x4 { translation = position, scale = lossyScale };

@@ -4,8 +4,16 @@ using UnityEngine;
 
 namespace Ixberex
 {
-    public static class MonoBehaviourExtension
+    public static class UnityExtension
     {
+        /// <summary>
+        /// The transform as the RectTransform of a UI object.
+        /// </summary>
+        public static RectTransform rectTransform(this Transform transform)
+        {
+            return transform as RectTransform;
+        }
+
         /// <summary>
         /// Runs callback after delay seconds of scaled time, on a coroutine of this behaviour (so it
         /// is dropped if its GameObject is destroyed or deactivated first). A delay of 0 runs it on a
