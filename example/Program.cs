@@ -8,8 +8,8 @@ using UnityEngine;
 
 /// <summary>
 /// Does what the Unity player does for the game and no more: sets the resource and save folders,
-/// creates the entry object the game's scene holds, runs the player loop in real time and sends
-/// application quit at the end.
+/// creates the entry object the game's scene holds, runs the player loop in real time and, at the
+/// end, sends the loss of focus and the application quit.
 /// Usage: example [seconds]. Without seconds it runs until Enter or the end of input.
 /// </summary>
 public static class Program
@@ -55,6 +55,8 @@ public static class Program
             }
         }
 
+        // The player leaves the game: it loses focus (GameplayMgr saves), then quits.
+        EngineHost.SendApplicationFocus(false);
         EngineHost.SendApplicationQuit();
         return 0;
     }

@@ -89,7 +89,15 @@ namespace DG.Tweening
             {
                 if (t.m_Active && t.m_Sequence == null)
                 {
-                    t.Update(deltaTime);
+                    try
+                    {
+                        t.Update(deltaTime);
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogException(e);
+                        t.m_Active = false;
+                    }
                 }
             }
             s_Tweens.RemoveAll(t => !t.m_Active);
@@ -236,7 +244,10 @@ namespace DG.Tweening
             {
                 foreach (Sequence.Item item in seq.m_Items)
                 {
-                    item.tween.m_Active = false;
+                    if (item.tween != null)
+                    {
+                        item.tween.m_Active = false;
+                    }
                 }
             }
             Call(m_OnKill);

@@ -23,6 +23,12 @@ namespace SydaTia.Game
             RegisterEvent<EventID>(EventID.OnUpdateLoadProgress, OnUpdateLoadProgress);
         }
 
+        protected override void OnClose()
+        {
+            base.OnClose();
+            Log.i("Loading finished, logo panel closed");
+        }
+
         private void OnUpdateLoadProgress(int key, params object[] param)
         {
             m_Progress = Mathf.Min(m_Progress + (float)param[0], 1f);
