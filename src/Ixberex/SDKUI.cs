@@ -1,11 +1,10 @@
 namespace Ixberex
 {
     /// <summary>
-    /// Ids of the SDK panels, from 200000, above the EngineUI ids.
+    /// Ids of the SDK panels, above the EngineUI ids (from 100000).
     /// </summary>
     public enum SDKUI
     {
-        SDK = 200000,
         AdDisplayer = 200001,
         OfficialVersionAdPanel = 200002,
     }

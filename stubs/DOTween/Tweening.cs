@@ -9,24 +9,14 @@ using UnityEngine.UI;
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
-    public delegate T DOGetter<out T>();
-    public delegate void DOSetter<in T>(T pNewValue);
 
     public enum Ease
     {
         Unset = 0,
         Linear = 1,
-        InSine = 2,
-        OutSine = 3,
-        InOutSine = 4,
         InQuad = 5,
         OutQuad = 6,
         InOutQuad = 7,
-        InCubic = 8,
-        OutCubic = 9,
-        InOutCubic = 10,
-        InBack = 26,
-        OutBack = 27,
     }
 
     public enum LoopType { Restart = 0, Yoyo = 1, Incremental = 2 }
@@ -45,9 +35,6 @@ namespace DG.Tweening
             s_Tweens.Add(s);
             return s;
         }
-
-        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) =>
-            Play(new FloatTweener(() => getter(), v => setter(v), endValue, duration), null);
 
         /// <summary>Kills the running tweens of this target; complete first sends them to their end.</summary>
         public static int Kill(object targetOrId, bool complete = false)
@@ -105,20 +92,11 @@ namespace DG.Tweening
 
         internal static float Evaluate(Ease ease, float t)
         {
-            const float s = 1.70158f;
             switch (ease)
             {
                 case Ease.Linear: return t;
-                case Ease.InSine: return 1f - (float)Math.Cos(t * Math.PI / 2);
-                case Ease.OutSine: return (float)Math.Sin(t * Math.PI / 2);
-                case Ease.InOutSine: return -0.5f * ((float)Math.Cos(Math.PI * t) - 1f);
                 case Ease.InQuad: return t * t;
                 case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
-                case Ease.InCubic: return t * t * t;
-                case Ease.OutCubic: return 1f - (1f - t) * (1f - t) * (1f - t);
-                case Ease.InOutCubic: return t < 0.5f ? 4f * t * t * t : 1f - 4f * (1f - t) * (1f - t) * (1f - t);
-                case Ease.InBack: return t * t * ((s + 1f) * t - s);
-                case Ease.OutBack: t -= 1f; return t * t * ((s + 1f) * t + s) + 1f;
                 default: return t * (2f - t);
             }
         }
@@ -139,8 +117,6 @@ namespace DG.Tweening
         internal Ease m_Ease = DOTween.defaultEaseType;
         internal Sequence m_Sequence;
         internal TweenCallback m_OnComplete;
-        internal TweenCallback m_OnUpdate;
-        internal TweenCallback m_OnKill;
 
         /// <summary>Start values are taken when the tween first runs.</summary>
         internal abstract void Startup();
@@ -196,7 +172,6 @@ namespace DG.Tweening
             }
             m_Elapsed += deltaTime;
             bool done = Goto(m_Elapsed);
-            m_OnUpdate?.Invoke();
             if (done)
             {
                 Finish();
@@ -250,7 +225,6 @@ namespace DG.Tweening
                     }
                 }
             }
-            Call(m_OnKill);
         }
     }
 
@@ -440,39 +414,15 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetTarget<T>(this T t, object target) where T : Tween
-        {
-            t.target = target;
-            return t;
-        }
-
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
         {
             t.m_OnComplete = action;
             return t;
         }
 
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.m_OnUpdate = action;
-            return t;
-        }
-
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.m_OnKill = action;
-            return t;
-        }
-
         public static Sequence Append(this Sequence s, Tween t)
         {
             s.Add(s.m_Duration, t, null);
-            return s;
-        }
-
-        public static Sequence AppendInterval(this Sequence s, float interval)
-        {
-            s.m_Duration += interval;
             return s;
         }
 
@@ -491,12 +441,6 @@ namespace DG.Tweening
         public static T Pause<T>(this T t) where T : Tween
         {
             t.m_Playing = false;
-            return t;
-        }
-
-        public static T Play<T>(this T t) where T : Tween
-        {
-            t.m_Playing = t.m_Active;
             return t;
         }
 
@@ -519,9 +463,6 @@ namespace DG.Tweening
             t.m_Loop = 0;
             t.m_Playing = true;
         }
-
-        public static bool IsActive(this Tween t) => t.m_Active;
-        public static bool IsPlaying(this Tween t) => t.m_Active && t.m_Playing;
     }
 
     /// <summary>The DO* shortcuts on engine objects (DOTween's ShortcutExtensions and UI module).</summary>
@@ -533,17 +474,8 @@ namespace DG.Tweening
         private static Tweener Axis(Component target, Func<float> get, Action<float> set, float end, float duration) =>
             DOTween.Play(new FloatTweener(get, set, end, duration), target);
 
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) =>
-            Move(target, () => target.position, v => target.position = v, endValue, duration);
-
         public static Tweener DOMoveX(this Transform target, float endValue, float duration, bool snapping = false) =>
             Axis(target, () => target.position.x, x => { Vector3 p = target.position; p.x = x; target.position = p; }, endValue, duration);
-
-        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false) =>
-            Axis(target, () => target.position.y, y => { Vector3 p = target.position; p.y = y; target.position = p; }, endValue, duration);
-
-        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) =>
-            Move(target, () => target.localPosition, v => target.localPosition = v, endValue, duration);
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false) =>
             Axis(target, () => target.localPosition.x, x => { Vector3 p = target.localPosition; p.x = x; target.localPosition = p; }, endValue, duration);
@@ -569,14 +501,8 @@ namespace DG.Tweening
             float randomness = 90f, bool snapping = false, bool fadeOut = true) =>
             DOTween.Play(new ShakeTweener(target, duration, strength, fadeOut), target);
 
-        public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false) =>
-            Move(target, () => target.anchoredPosition3D, v => target.anchoredPosition3D = v, new Vector3(endValue.x, endValue.y, target.anchoredPosition3D.z), duration);
-
         public static Tweener DOFillAmount(this Image target, float endValue, float duration) =>
             Axis(target, () => target.fillAmount, v => target.fillAmount = v, endValue, duration);
-
-        public static Tweener DOFade(this Graphic target, float endValue, float duration) =>
-            Axis(target, () => target.color.a, a => { Color c = target.color; c.a = a; target.color = c; }, endValue, duration);
 
         /// <summary>Kills the tweens started on this component; complete first sends them to their end.</summary>
         public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target, complete);

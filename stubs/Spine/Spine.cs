@@ -19,7 +19,6 @@ namespace Spine
         public int TrackIndex { get; internal set; }
         public Animation Animation { get; internal set; }
         public bool Loop { get; set; }
-        public float TimeScale { get; set; } = 1f;
 
         /// <summary>Fires when a non-looping animation has played to its end.</summary>
         public event AnimationState.TrackEntryDelegate Complete;
@@ -42,8 +41,6 @@ namespace Spine
         private readonly Dictionary<int, TrackEntry> m_Tracks = new Dictionary<int, TrackEntry>();
         private readonly Dictionary<int, Queue<TrackEntry>> m_Queued = new Dictionary<int, Queue<TrackEntry>>();
         internal Spine.Unity.SkeletonGraphic m_Owner;
-
-        public float TimeScale { get; set; } = 1f;
 
         /// <summary>Also fires for every track entry of this state that completes.</summary>
         public event TrackEntryDelegate Complete;
@@ -74,32 +71,18 @@ namespace Spine
             return entry;
         }
 
-        public TrackEntry GetCurrent(int trackIndex) => m_Tracks.TryGetValue(trackIndex, out TrackEntry e) ? e : null;
-
-        public void ClearTracks()
-        {
-            m_Tracks.Clear();
-            m_Queued.Clear();
-        }
-
-        public void ClearTrack(int trackIndex)
-        {
-            m_Tracks.Remove(trackIndex);
-            m_Queued.Remove(trackIndex);
-        }
-
         /// <summary>The player loop's Spine step: non-looping entries set before this frame complete.</summary>
         internal static void Tick()
         {
             var states = new List<AnimationState>(s_Playing);
             foreach (AnimationState state in states)
             {
-                if (state.m_Owner != null && state.m_Owner.m_Destroyed)
+                if (!(state.m_Owner is null) && state.m_Owner.m_Destroyed)
                 {
                     s_Playing.Remove(state);
                     continue;
                 }
-                if (state.m_Owner != null && (!state.m_Owner.isActiveAndEnabled || state.m_Owner.timeScale == 0f) || state.TimeScale == 0f)
+                if (state.m_Owner != null && (!state.m_Owner.isActiveAndEnabled || state.m_Owner.timeScale == 0f))
                 {
                     continue;
                 }
@@ -159,29 +142,19 @@ namespace Spine
     public class Skeleton
     {
         public Skin Skin { get; set; } = new Skin("default");
-        public float ScaleX { get; set; } = 1f;
-        public float ScaleY { get; set; } = 1f;
 
         public void SetSkin(string skinName) => Skin = new Skin(skinName);
-        public void SetSkin(Skin newSkin) => Skin = newSkin;
         public void SetSlotsToSetupPose() { }
-        public void SetToSetupPose() { }
     }
 }
 
 namespace Spine.Unity
 {
-    /// <summary>Spine art data; a blank placeholder here.</summary>
-    public class SkeletonDataAsset : UnityEngine.Object
-    {
-    }
-
     public class SkeletonGraphic : MaskableGraphic
     {
         private AnimationState m_AnimationState;
         private readonly Skeleton m_Skeleton = new Skeleton();
 
-        public SkeletonDataAsset skeletonDataAsset { get; set; }
         public float timeScale { get; set; } = 1f;
         public bool IsValid => true;
         public Skeleton Skeleton => m_Skeleton;

@@ -41,13 +41,6 @@ namespace UnityEngine
     {
         private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
 
-        public Color color { get; set; } = Color.white;
-
-        public Material(Material source)
-        {
-            name = source?.name;
-        }
-
         internal Material() { }
 
         public void SetFloat(string propertyName, float value) => m_Floats[propertyName] = value;
@@ -79,7 +72,6 @@ namespace UnityEngine
 
     public sealed class AudioClip : Object
     {
-        public float length => 0f;
     }
 
     /// <summary>A data file under Resources, read whole.</summary>
@@ -119,7 +111,6 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
 
         public Material sharedMaterial
         {
@@ -131,18 +122,6 @@ namespace UnityEngine
         {
             get => (Material[])m_Materials.Clone();
             set => m_Materials = value == null ? new Material[0] : (Material[])value.Clone();
-        }
-
-        public Material material
-        {
-            get => sharedMaterial;
-            set => sharedMaterial = value;
-        }
-
-        public Material[] materials
-        {
-            get => sharedMaterials;
-            set => sharedMaterials = value;
         }
     }
 
@@ -168,10 +147,6 @@ namespace UnityEngine
 
     public sealed class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
     }
 
     public sealed class ParticleSystemRenderer : Renderer { }
@@ -179,15 +154,11 @@ namespace UnityEngine
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
         public bool isPlaying { get; private set; }
 
         public void Play() => isPlaying = clip != null;
-        public void Stop() => isPlaying = false;
-        public void Pause() => isPlaying = false;
         public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 }

@@ -1,6 +1,6 @@
 // Stands in for Unity's application services and small engine types: Application, PlayerPrefs (kept in a file under
-// persistentDataPath), Debug (the console), Screen, Camera, Handheld, the enums KeyCode/TextAnchor/RuntimePlatform, and
-// the attributes SerializeField, Header, Tooltip and RequireComponent.
+// persistentDataPath), Debug (the console), Screen, Camera, Handheld, the enums KeyCode and TextAnchor, and the
+// attributes SerializeField, Header, Tooltip and RequireComponent.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,25 +8,6 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16,
-    }
-
-    public enum NetworkReachability
-    {
-        NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
-        ReachableViaLocalAreaNetwork = 2,
-    }
-
     public static class Application
     {
         internal static string s_PersistentDataPath;
@@ -45,18 +26,7 @@ namespace UnityEngine
             }
         }
 
-        public static string dataPath => AppContext.BaseDirectory;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
-        public static bool isPlaying => true;
         public static string identifier => "com.DefaultCompany.Game";
-        public static string version => "1.0";
-        public static int targetFrameRate { get; set; } = -1;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
-
-        public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
-        public static void Quit() => Debug.Log("Application.Quit");
     }
 
     /// <summary>Values live in memory and are written to PlayerPrefs.json under persistentDataPath on Save (and on quit or pause).</summary>
@@ -65,7 +35,6 @@ namespace UnityEngine
         private sealed class Store
         {
             public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -91,23 +60,13 @@ namespace UnityEngine
         private static void Remove(string key)
         {
             Data.ints.Remove(key);
-            Data.floats.Remove(key);
             Data.strings.Remove(key);
         }
 
         public static void SetInt(string key, int value) { Remove(key); Data.ints[key] = value; }
-        public static void SetFloat(string key, float value) { Remove(key); Data.floats[key] = value; }
         public static void SetString(string key, string value) { Remove(key); Data.strings[key] = value; }
         public static int GetInt(string key, int defaultValue = 0) => Data.ints.TryGetValue(key, out int v) ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Data.floats.TryGetValue(key, out float v) ? v : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Data.strings.TryGetValue(key, out string v) ? v : defaultValue;
-        public static bool HasKey(string key) => Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key);
-        public static void DeleteKey(string key) => Remove(key);
-
-        public static void DeleteAll()
-        {
-            s_Store = new Store();
-        }
 
         public static void Save()
         {
@@ -122,12 +81,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void Log(object message, Object context) => Console.WriteLine(message);
-        public static void LogFormat(string format, params object[] args) => Console.WriteLine(format, args);
         public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);
     }
 
@@ -136,7 +91,6 @@ namespace UnityEngine
     {
         public static int width => 750;
         public static int height => 1334;
-        public static float dpi => 326f;
     }
 
     public static class Handheld

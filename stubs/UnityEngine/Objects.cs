@@ -1,5 +1,5 @@
 // Stands in for Unity's object model: UnityEngine.Object (== null once destroyed, Instantiate, Destroy, FindObjectOfType),
-// Component, Behaviour and GameObject (components, active state, lookups in children and parents).
+// Component, Behaviour and GameObject (components, active state, lookups in children).
 using System;
 using System.Collections.Generic;
 
@@ -21,8 +21,6 @@ namespace UnityEngine
 
         internal virtual string GetName() => m_Name;
         internal virtual void SetName(string value) => m_Name = value;
-
-        public int GetInstanceID() => m_InstanceId;
 
         public override string ToString() => name + " (" + GetType().FullName + ")";
         public override bool Equals(object other) => other is Object o ? this == o : (other is null && m_Destroyed);
@@ -57,7 +55,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) => PlayerLoop.ScheduleDestroy(obj, 0f);
         public static void Destroy(Object obj, float t) => PlayerLoop.ScheduleDestroy(obj, t);
-        public static void DestroyImmediate(Object obj) => PlayerLoop.DestroyNow(obj);
 
         /// <summary>There are no scenes to unload here, so every object already lives on.</summary>
         public static void DontDestroyOnLoad(Object target) { }
@@ -92,19 +89,6 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            var found = new List<T>();
-            foreach (GameObject go in PlayerLoop.s_Objects)
-            {
-                if (!go.m_Destroyed && go.activeInHierarchy)
-                {
-                    found.AddRange(go.GetComponents<T>());
-                }
-            }
-            return found.ToArray();
-        }
     }
 
     public class Component : Object
@@ -118,13 +102,10 @@ namespace UnityEngine
         internal override void SetName(string value) { if (m_GameObject != null) m_GameObject.name = value; }
 
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
-        public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
         public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => m_GameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
     }
 
     public class Behaviour : Component
@@ -303,19 +284,6 @@ namespace UnityEngine
             {
                 CollectInChildren(child.m_GameObject, includeInactive, found);
             }
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                T c = t.m_GameObject.GetComponent<T>();
-                if (c != null)
-                {
-                    return c;
-                }
-            }
-            return default;
         }
     }
 }

@@ -32,25 +32,6 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.m_Owner == this)
-            {
-                routine.m_Done = true;
-            }
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in PlayerLoop.s_Coroutines)
-            {
-                if (co.m_Owner == this && co.m_Routine == routine)
-                {
-                    co.m_Done = true;
-                }
-            }
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in PlayerLoop.s_Coroutines)
@@ -68,7 +49,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour m_Owner;
-        internal readonly IEnumerator m_Routine;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal object m_Wait;
         internal int m_WaitFrame;
@@ -78,7 +58,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             m_Owner = owner;
-            m_Routine = routine;
             m_Stack.Push(routine);
         }
     }
@@ -114,11 +93,8 @@ namespace UnityEngine
     {
         internal static readonly HashSet<KeyCode> s_Pending = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
-        internal static readonly HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
 
         public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
-        public static bool GetKey(KeyCode key) => s_Down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => s_Up.Contains(key);
     }
 
     /// <summary>
@@ -161,9 +137,6 @@ namespace UnityEngine
             PlayerLoop.SendToStarted("LateUpdate");
             PlayerLoop.RunCoroutines(true);
             PlayerLoop.RunDestroys();
-
-            Input.s_Up.Clear();
-            Input.s_Up.UnionWith(Input.s_Down);
             Input.s_Down.Clear();
         }
 
@@ -210,7 +183,6 @@ namespace UnityEngine
             Time.timeScale = 1f;
             Input.s_Pending.Clear();
             Input.s_Down.Clear();
-            Input.s_Up.Clear();
         }
     }
 

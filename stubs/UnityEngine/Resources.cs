@@ -236,6 +236,10 @@ namespace UnityEngine
             {
                 go.name = name.GetString();
             }
+            if (Has(desc, "active", out JsonElement active) && active.ValueKind == JsonValueKind.False)
+            {
+                go.SetActive(false);
+            }
             if (Has(desc, "components", out JsonElement components))
             {
                 foreach (JsonElement c in components.EnumerateArray())

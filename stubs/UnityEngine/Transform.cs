@@ -21,7 +21,6 @@ namespace UnityEngine
             set => SetParent(value);
         }
 
-        public Transform root => m_Parent is null ? this : m_Parent.root;
         public int childCount => m_Children.Count;
 
         public void SetParent(Transform p) => SetParent(p, true);
@@ -81,21 +80,8 @@ namespace UnityEngine
             return current;
         }
 
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; !(t is null); t = t.m_Parent)
-            {
-                if (ReferenceEquals(t, p))
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         public int GetSiblingIndex() => m_Parent is null ? 0 : IndexOfRef(m_Parent.m_Children, this);
         public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public void SetSiblingIndex(int index)
         {
@@ -166,15 +152,12 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Every GameObject here carries one. Anchors sit at the parent's centre, so anchoredPosition is localPosition.</summary>
+    /// <summary>Every GameObject here carries one. Anchored at the parent's centre, so anchoredPosition is localPosition.</summary>
     public sealed class RectTransform : Transform
     {
         public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
-        public enum Axis { Horizontal = 0, Vertical = 1 }
 
         public Vector2 sizeDelta = new Vector2(100f, 100f);
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
 
         internal RectTransform() { }
@@ -192,18 +175,6 @@ namespace UnityEngine
         }
 
         public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            if (axis == Axis.Horizontal)
-            {
-                sizeDelta.x = size;
-            }
-            else
-            {
-                sizeDelta.y = size;
-            }
-        }
 
         /// <summary>Places the rect size wide at inset from the given edge of the parent.</summary>
         public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)

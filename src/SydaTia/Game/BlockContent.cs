@@ -26,6 +26,7 @@ namespace SydaTia.Game
         private CustomTimer m_Timer;
         private bool m_IsSpeedUpChange;
 
+        [SerializeField]
         private Material m_FillMat;
 
         public BlockData.BlockItemData BlockItemData{ get { return m_BlockItemData; } }

@@ -119,6 +119,8 @@ namespace SydaTia.Game
             }
             else
             {
+                // A locked block's content stays hidden, so its workers earn nothing.
+                m_UnlockedObj.gameObject.SetActive(false);
                 if (m_IsLockedUIChange)
                 {
                     m_LockedOldObj.SetActive(false);

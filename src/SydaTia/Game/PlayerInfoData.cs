@@ -114,7 +114,9 @@
                 }
 
                 m_CurExp = 0;
+                expStr = m_CurExp.ToString();
                 SetDataDirty();
+                TSingleton<EventSystem>.S.Send(EventID.OnPlayerLevelUp);
             }
 
             public void SetLevel(int value)
