@@ -1,7 +1,8 @@
 namespace Ixberex
 {
     /// <summary>
-    /// The guide's module in GameMgr: it creates GuideMgr, which keeps the guides' progress.
+    /// The guide's module in GameMgr: it starts GuideMgr, which runs the guides and keeps their
+    /// progress.
     /// </summary>
     public class GuideModule : AbstractModule
     {
@@ -10,6 +11,7 @@ namespace Ixberex
         protected override void OnComAwake()
         {
             m_GuideMgr = TMonoSingleton<GuideMgr>.S;
+            m_GuideMgr.InitGuideMgr();
         }
     }
 }

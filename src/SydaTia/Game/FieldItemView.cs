@@ -534,7 +534,15 @@ namespace SydaTia.Game
                 m_LockImg.gameObject.SetActive(false);
             }
 
-            SetMoneyUnlockUI();
+            // Below the block's required level the button counts watched ads instead of coins.
+            if (m_Data.CheckLevelUnlockEnable())
+            {
+                SetMoneyUnlockUI();
+            }
+            else
+            {
+                SetAdUnlockUI();
+            }
 
             if (m_IsLockedUIChange)
             {

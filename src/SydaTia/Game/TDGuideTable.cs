@@ -1,10 +1,10 @@
+using System.Collections.Generic;
 using Ixberex;
 
 namespace SydaTia.Game
 {
     /// <summary>
-    /// The framework's tutorial guides. The game preloads the table but reads none of its
-    /// rows, so Parse only reads the file.
+    /// The tutorial guides: what starts each one. GuideMgr runs them.
     /// </summary>
     public static class TDGuideTable
     {
@@ -15,10 +15,28 @@ namespace SydaTia.Game
             get { return m_MetaData; }
         }
 
+        private static List<TDGuide> m_DataList = new List<TDGuide>();
+
+        public static List<TDGuide> dataList
+        {
+            get { return m_DataList; }
+        }
+
         public static void Parse(byte[] fileData)
         {
+            m_DataList.Clear();
+
             DataStreamReader dataR = new DataStreamReader(fileData);
-            Log.i(string.Format("Parse Success TDGuide, {0} rows", dataR.GetRowCount()));
+            int rows = dataR.GetRowCount();
+            int[] fieldIndex = dataR.GetFieldIndex(TDGuide.GetFieldHeadIndex());
+            for (int i = 0; i < rows; i++)
+            {
+                TDGuide memberInstance = new TDGuide();
+                memberInstance.ReadRow(dataR, fieldIndex);
+                m_DataList.Add(memberInstance);
+            }
+
+            Log.i(string.Format("Parse Success TDGuide, {0} rows", rows));
         }
     }
 }

@@ -1,0 +1,225 @@
+using Ixberex;
+using SydaTia.Game;
+using Spine.Unity;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using BlockItemData = SydaTia.Game.BlockData.BlockItemData;
+
+namespace Tests
+{
+    /// <summary>
+    /// The block jobs (JOBS.md 2 to 6 and 19), played on the main panel's block tiles.
+    /// Expected values come from Config/BlockConfig.txt and the formulas of BlockItemData, with
+    /// the speed scale 0.5 of GameConfig and no talents: income = (IncomeBase + IncomeIncreaseNum *
+    /// (level - 1)) * star ratio * 10 / 5.
+    /// </summary>
+    public class BlockJobTests
+    {
+        [Fact]
+        public void UnlockedBlocksEarnCoinsAndTheMoneyTextsFollow()
+        {
+            using (GameHost game = new GameHost())
+            {
+                AbstractPanel main = GameHost.Panel(UIID.MainGamePanel);
+                BigInteger before = GameHost.player.GetCoinNum();
+                game.Run(10);
+
+                // Only block 1001 is open; each payout of its worker is its income, 4 * 10 / 5 = 8.
+                long earned = long.Parse((GameHost.player.GetCoinNum() - before).ToString());
+                Assert.True(earned > 0);
+                Assert.Equal(0, earned % 8);
+                Assert.True(game.RunUntil(() => Text(main, "m_MoneyText") == StringHelper.FormatBigMoney(GameHost.player.GetCoinNum()), 2));
+                // 8 * 1 worker / 2 s interval * 5 / 10.
+                Assert.Equal("2/s", Text(main, "m_MoneyPerSecText"));
+            }
+        }
+
+        [Fact]
+        public void UnlockButtonBuysTheNextBlockAndBelowItsLevelAdsUnlockIt()
+        {
+            using (GameHost game = new GameHost())
+            {
+                FieldItemView tile = Tile(1002);
+                Assert.True(GameHost.Get<Transform>(tile, "m_LockedObj").gameObject.activeSelf);
+                GiveCoins(game, tile, 60);
+                BigInteger coins = GameHost.player.GetCoinNum();
+                long exp = GameHost.player.GetExp();
+                GameHost.Click(tile, "m_UnlockBtn");
+
+                Assert.True(GameHost.blocks.GetBlockItemData(1002).isUnlocked);
+                Assert.Equal(coins - 60, GameHost.player.GetCoinNum());
+                Assert.False(GameHost.Get<Transform>(tile, "m_LockedObj").gameObject.activeSelf);
+                // The exp of the first star (IncreaseExp 10) and TipPanel come when the effects end.
+                Assert.Equal(exp, GameHost.player.GetExp());
+                Assert.True(game.RunUntil(() => GameHost.Panel(UIID.TipPanel) != null, 1));
+                Assert.True(game.RunUntil(() => GameHost.player.GetExp() == exp + 10, 2));
+
+                // Block 1004 asks for level 5; at level 1 each tap of its button is a watched ad,
+                // and the fourth (5 - 1) unlocks it without coins.
+                RestartWithBlocksOpen(game, 1003);
+                tile = Tile(1004);
+                Assert.True(GameHost.Get<Transform>(tile, "m_LockedObj").gameObject.activeSelf);
+                Assert.Equal("0/4", Text(tile, "m_UnlockBtnText"));
+                for (int i = 1; i <= 4; i++)
+                {
+                    GameHost.Click(tile, "m_UnlockBtn");
+                }
+                Assert.Equal(4, GameHost.blocks.GetBlockItemData(1004).watchedAdCount);
+                Assert.False(GameHost.blocks.GetBlockItemData(1004).isUnlocked);
+                coins = GameHost.player.GetCoinNum();
+                GameHost.Click(tile, "m_UnlockBtn");
+                Assert.True(GameHost.blocks.GetBlockItemData(1004).isUnlocked);
+                Assert.Equal(coins, GameHost.player.GetCoinNum());
+            }
+        }
+
+        [Fact]
+        public void UpgradeButtonChargesTheCostAndRaisesLevelIncomeAndExp()
+        {
+            using (GameHost game = new GameHost())
+            {
+                FieldItemView tile = Tile(1001);
+                BlockItemData data = GameHost.blocks.GetBlockItemData(1001);
+                GameHost.player.AddCoinNum(100);
+                BigInteger coins = GameHost.player.GetCoinNum();
+                long exp = GameHost.player.GetExp();
+                Assert.Equal("8", data.GetIncome().ToString());
+                GameHost.Click(tile, "m_UpgradeBtn");
+
+                // Cost at level 1: UpgradeBaseCost 10 * 1.07^0; income at level 2: (4 + 1) * 2 = 10.
+                Assert.Equal(2, data.upgradeLevel);
+                Assert.Equal(coins - 10, GameHost.player.GetCoinNum());
+                Assert.Equal("10", data.GetIncome().ToString());
+                // BaseExp of star 1 is 1, granted when the exp trail ends.
+                Assert.True(game.RunUntil(() => GameHost.player.GetExp() == exp + 1, 2));
+                Assert.Equal("LV 2", Text(tile, "m_LevelText"));
+            }
+        }
+
+        [Fact]
+        public void SuperUpgradePanelGivesAPaidLevelOrThreeFreeLevelsForAnAd()
+        {
+            using (GameHost game = new GameHost())
+            {
+                // The super upgrade comes with block 1005; its first time is already due.
+                RestartWithBlocksOpen(game, 1005);
+                FieldItemView tile = Tile(1001);
+                BlockItemData data = GameHost.blocks.GetBlockItemData(1001);
+                GameHost.player.AddCoinNum(1000);
+                GameHost.Click(tile, "m_UpgradeBtn");
+                AbstractPanel panel = GameHost.Panel(UIID.PopSuperUpgradePanel);
+                Assert.NotNull(panel);
+                Assert.Equal(1, data.upgradeLevel);
+                Assert.Equal("+3", Text(panel, "m_LvAddText"));
+
+                Button adButton = GameHost.Get<Button>(panel, "m_AdUpgradeBtn");
+                Assert.True(game.RunUntil(() => adButton.interactable, 1));
+                BigInteger coins = GameHost.player.GetCoinNum();
+                GameHost.Click(panel, "m_UpgradeBtn");
+                Assert.Equal(2, data.upgradeLevel);
+                Assert.Equal(coins - 10, GameHost.player.GetCoinNum());
+
+                coins = GameHost.player.GetCoinNum();
+                GameHost.Click(panel, "m_AdUpgradeBtn");
+                Assert.Equal(5, data.upgradeLevel);
+                Assert.Equal(coins, GameHost.player.GetCoinNum());
+                Assert.True(game.RunUntil(() => GameHost.Panel(UIID.PopSuperUpgradePanel) == null, 1));
+
+                // The next one waits FREE_UPGRADE_TIME_COUNTER seconds; meanwhile the tile upgrades at once.
+                Assert.False(GameHost.blocks.CheckNextSupReady());
+                GameHost.Click(tile, "m_UpgradeBtn");
+                Assert.Null(GameHost.Panel(UIID.PopSuperUpgradePanel));
+                Assert.Equal(6, data.upgradeLevel);
+            }
+        }
+
+        [Fact]
+        public void BlockAtTheLevelCapResetsToTheNextStarThroughPopResetPanel()
+        {
+            using (GameHost game = new GameHost())
+            {
+                // A saved game whose block 1001 is at the level cap.
+                GameHost.blocks.GetBlockItemData(1001).upgradeLevel = Define.BLOCK_UPGRADE_LEVEL_MAX;
+                RestartWithBlocksOpen(game, 1001);
+                BlockItemData data = GameHost.blocks.GetBlockItemData(1001);
+                FieldItemView tile = Tile(1001);
+                GameHost.Click(tile, "m_UpgradeBtn");
+                AbstractPanel panel = GameHost.Panel(UIID.PopResetPanel);
+                Assert.NotNull(panel);
+                Assert.Equal(Define.BLOCK_UPGRADE_LEVEL_MAX, data.upgradeLevel);
+                // Star 1 to 2 triples the income.
+                Assert.Equal("100%", Text(panel, "m_OldIncomeText"));
+                Assert.Equal("300%", Text(panel, "m_NewIncomeText"));
+
+                Assert.True(game.RunUntil(() => GameHost.Get<Button>(panel, "m_ResetBtn").interactable, 1));
+                GameHost.Click(panel, "m_ResetBtn");
+                Assert.True(game.RunUntil(() => GameHost.Panel(UIID.PopResetPanel) == null, 1));
+                Assert.Equal(2, data.starLevel);
+                Assert.Equal(1, data.upgradeLevel);
+                // (4 + 1 * 0) * 3 * 10 / 5 = 24.
+                Assert.Equal("24", data.GetIncome().ToString());
+            }
+        }
+
+        [Fact]
+        public void TappingABlockPictureSpeedsItsWorkersForAMoment()
+        {
+            using (GameHost game = new GameHost())
+            {
+                BlockContent content = GameHost.Get<BlockContent>(Tile(1001), "m_Block");
+                SkeletonGraphic worker = content.GetComponentInChildren<SkeletonGraphic>();
+                Assert.Equal(1f, worker.timeScale);
+                GameHost.Get<Image>(content, "m_BgImage").GetComponent<Button>().onClick.Invoke();
+                game.Run(0.2f);
+                Assert.True(content.isIncreasingSpeed);
+                Assert.Equal(2.5f, worker.timeScale);
+                Assert.True(game.RunUntil(() => !content.isIncreasingSpeed, 1));
+                Assert.Equal(1f, worker.timeScale);
+            }
+        }
+
+        #region helpers
+
+        /// <summary>
+        /// The tile of a block in the main panel's list.
+        /// </summary>
+        internal static FieldItemView Tile(int blockId)
+        {
+            FieldScrollView list = GameHost.Get<FieldScrollView>(GameHost.Panel(UIID.MainGamePanel), "m_ListView");
+            return GameHost.Get<Transform>(list, "m_ContentRoot").Find("block" + blockId).GetComponent<FieldItemView>();
+        }
+
+        internal static string Text(object owner, string field)
+        {
+            return GameHost.Get<Text>(owner, field).text;
+        }
+
+        /// <summary>
+        /// Gives the coins and waits until the tile's unlock button lights up (the tiles redraw on
+        /// the coin event, which is sent at most every half second).
+        /// </summary>
+        internal static void GiveCoins(GameHost game, FieldItemView tile, int coins)
+        {
+            GameHost.player.AddCoinNum(coins);
+            Image button = GameHost.Get<Button>(tile, "m_UnlockBtn").GetComponent<Image>();
+            Assert.True(game.RunUntil(() => button.color == Color.white, 10));
+        }
+
+        /// <summary>
+        /// Saves the game with blocks 1002 to lastId unlocked (none for 1001) and starts it again.
+        /// </summary>
+        internal static void RestartWithBlocksOpen(GameHost game, int lastId)
+        {
+            for (int id = 1002; id <= lastId; id++)
+            {
+                GameHost.blocks.OnBlockUnlocked(GameHost.blocks.GetBlockItemData(id));
+            }
+            GameHost.blocks.SetDataDirty();
+            TSingleton<GameDataMgr>.S.Save();
+            game.Restart();
+        }
+
+        #endregion
+    }
+}
