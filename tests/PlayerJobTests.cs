@@ -124,6 +124,9 @@ namespace Tests
             using (GameHost game = new GameHost())
             {
                 AbstractPanel main = GameHost.Panel(UIID.MainGamePanel);
+                BigInteger start = GameHost.player.GetCoinNum();
+                game.Run(60);
+                BigInteger normal = GameHost.player.GetCoinNum() - start;
                 GameHost.Click(main, "m_DoubleSpeedBtn");
                 AbstractPanel panel = GameHost.Panel(UIID.SpeedUpPanel);
                 GameHost.Click(panel, "m_AdGetBtn");
@@ -140,7 +143,10 @@ namespace Tests
                 // The workers move and play at the doubled speed until the time is over.
                 SkeletonGraphic worker = GameHost.Get<SkeletonGraphic>(main.GetComponentInChildren<StreetFellow>(), "m_SkeletonGraphic");
                 Assert.Equal(2f, worker.timeScale);
+                BigInteger boostStart = GameHost.player.GetCoinNum();
                 Assert.False(game.RunUntil(() => GameConfig.s_TimeScale == 1f, total - 12));
+                // The faster workers earn more a second than in the minute before the boost.
+                Assert.True((GameHost.player.GetCoinNum() - boostStart) * 60 > normal * (total - 12));
                 Assert.True(game.RunUntil(() => GameConfig.s_TimeScale == 1f, 3));
                 Assert.Equal(1f, worker.timeScale);
                 Assert.False(count.gameObject.activeSelf);

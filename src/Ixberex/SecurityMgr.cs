@@ -7,7 +7,7 @@ namespace Ixberex
     {
         public void DoSecurityChecker()
         {
-            // Called once at start; the app runs as installed, so there is nothing to check.
+            // Called once at start, by InitModuleNode.
         }
     }
 }

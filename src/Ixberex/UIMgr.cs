@@ -119,6 +119,7 @@ namespace Ixberex
                     return;
                 }
                 m_OpenPanels.Add(panel);
+                Log.i("Open panel: " + data.name);
             }
 
             if (isTop)

@@ -65,7 +65,6 @@ namespace UnityEngine
                 {
                     return new TextAsset(File.ReadAllBytes(dataFile)) { name = Path.GetFileName(path) };
                 }
-                Debug.LogWarning("Resources.Load: no prefab at " + path);
                 return null;
             }
             if (type == typeof(TextAsset))
