@@ -98,6 +98,36 @@ namespace Tests
         }
 
         [Fact]
+        public void InTheAlwaysShowVariantUpgradesGoThroughPopUpgradePanel()
+        {
+            using (GameHost game = new GameHost())
+            {
+                TDRemoteConfigTable.Parse(System.Text.Encoding.UTF8.GetBytes("Key\tValue\nupgrade_panel_always_show\t1\n"));
+                FieldItemView tile = Tile(1001);
+                BlockItemData data = GameHost.blocks.GetBlockItemData(1001);
+                GameHost.Click(tile, "m_UpgradeBtn");
+                AbstractPanel panel = GameHost.Panel(UIID.PopUpgradePanel);
+                Assert.NotNull(panel);
+                game.Run(1);
+
+                // Without the coins the panel's button stays off and a tap changes nothing.
+                Button upgrade = GameHost.Get<Button>(panel, "m_UpgradeBtn");
+                Assert.False(upgrade.interactable);
+                upgrade.onClick.Invoke();
+                Assert.Equal(1, data.upgradeLevel);
+
+                // The panel hears of the coins with the next coin event (at most one each half second).
+                GameHost.player.AddCoinNum(15);
+                Assert.True(game.RunUntil(() => upgrade.interactable, 6));
+                BigInteger coins = GameHost.player.GetCoinNum();
+                upgrade.onClick.Invoke();
+                Assert.Equal(2, data.upgradeLevel);
+                Assert.Equal(coins - 10, GameHost.player.GetCoinNum());
+                Assert.Equal("10", data.GetIncome().ToString());
+            }
+        }
+
+        [Fact]
         public void SuperUpgradePanelGivesAPaidLevelOrThreeFreeLevelsForAnAd()
         {
             using (GameHost game = new GameHost())

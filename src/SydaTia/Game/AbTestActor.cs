@@ -1,16 +1,16 @@
 namespace SydaTia.Game
 {
     /// <summary>
-    /// The A/B test switches. The remote config gives none of them a value (its table has no rows),
-    /// so each returns its default. The changed tutorial (RemoteConfigKey.tutorial_change) is on:
+    /// The A/B test switches, read from the remote config ("1" is on); a switch the config does not
+    /// hold is off. As shipped, only the changed tutorial (RemoteConfigKey.tutorial_change) is on:
     /// the task, bunny girl, super upgrade and talent features arrive with their trigger blocks
-    /// (Define.*_TUTORIAL_TRIGGER_BLOCK_ID). The other tests keep the original UI.
+    /// (Define.*_TUTORIAL_TRIGGER_BLOCK_ID).
     /// </summary>
     public static class AbTestActor
     {
         public static bool IsTutorialChanged()
         {
-            return true;
+            return IsOn(RemoteConfigKey.tutorial_change.ToString());
         }
 
         /// <summary>
@@ -18,7 +18,7 @@ namespace SydaTia.Game
         /// </summary>
         public static bool IsLockedItemChanged()
         {
-            return false;
+            return IsOn("locked_item_change");
         }
 
         /// <summary>
@@ -26,7 +26,7 @@ namespace SydaTia.Game
         /// </summary>
         public static bool IsUnlockedItemChanged()
         {
-            return false;
+            return IsOn("unlocked_item_change");
         }
 
         /// <summary>
@@ -34,7 +34,7 @@ namespace SydaTia.Game
         /// </summary>
         public static bool IsInUpgradePanelAlwaysShowTest()
         {
-            return false;
+            return IsOn("upgrade_panel_always_show");
         }
 
         /// <summary>
@@ -42,7 +42,12 @@ namespace SydaTia.Game
         /// </summary>
         public static bool IsSuperUpgradeBtnShow()
         {
-            return false;
+            return IsOn("super_upgrade_btn_show");
+        }
+
+        private static bool IsOn(string key)
+        {
+            return TDRemoteConfigTable.GetValue(key) == "1";
         }
     }
 }
