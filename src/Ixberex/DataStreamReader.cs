@@ -48,6 +48,43 @@ namespace Ixberex
             }
         }
 
+        /// <summary>
+        /// Reads a table of Key and Value columns into values. A repeated key is logged and its
+        /// first row kept, as in the other tables.
+        /// </summary>
+        public static void ReadKeyValueRows(byte[] data, Dictionary<string, string> values, string tableName)
+        {
+            DataStreamReader dataR = new DataStreamReader(data);
+            int[] fieldIndex = dataR.GetFieldIndex(new Dictionary<string, int>(2) { { "Key", 0 }, { "Value", 1 } });
+            for (int i = 0; i < dataR.GetRowCount(); i++)
+            {
+                string key = string.Empty;
+                string value = string.Empty;
+                int col;
+                while ((col = dataR.MoreFieldOnRow()) != -1)
+                {
+                    switch (fieldIndex[col])
+                    {
+                        case 0:
+                            key = dataR.ReadString();
+                            break;
+                        case 1:
+                            value = dataR.ReadString();
+                            break;
+                        default:
+                            break;
+                    }
+                }
+
+                if (values.ContainsKey(key))
+                {
+                    Log.e(string.Format("Invaild,  {0} Id already exists {1}", tableName, key));
+                    continue;
+                }
+                values.Add(key, value);
+            }
+        }
+
         public int GetRowCount()
         {
             return m_Rows.Count;

@@ -19,38 +19,7 @@ namespace Ixberex
         {
             m_DataCache.Clear();
 
-            DataStreamReader dataR = new DataStreamReader(fileData);
-            int rows = dataR.GetRowCount();
-            Dictionary<string, int> head = new Dictionary<string, int>(2) { { "Key", 0 }, { "Value", 1 } };
-            int[] fieldIndex = dataR.GetFieldIndex(head);
-            for (int i = 0; i < rows; i++)
-            {
-                string key = string.Empty;
-                string value = string.Empty;
-                int col;
-                while ((col = dataR.MoreFieldOnRow()) != -1)
-                {
-                    switch (fieldIndex[col])
-                    {
-                        case 0:
-                            key = dataR.ReadString();
-                            break;
-                        case 1:
-                            value = dataR.ReadString();
-                            break;
-                        default:
-                            break;
-                    }
-                }
-
-                if (m_DataCache.ContainsKey(key))
-                {
-                    Log.e(string.Format("Invaild,  TDLanguageTable Id already exists {0}", key));
-                    continue;
-                }
-                m_DataCache.Add(key, value);
-            }
-
+            DataStreamReader.ReadKeyValueRows(fileData, m_DataCache, "TDLanguageTable");
             Log.i(string.Format("Parse Success TDLanguageTable"));
         }
 

@@ -41,8 +41,7 @@ namespace SydaTia.Game
         /// </summary>
         public void ShowUIEffect(string effectName, Vector3 pos, float duration = 1f)
         {
-            GameObject effect = SpawnEffect(effectName, transform, pos);
-            StartCoroutine(PlayEffect(effect, pos, pos, duration, null));
+            ShowUIEffectTrail(effectName, pos, pos, duration, null);
         }
 
         /// <summary>
@@ -50,9 +49,7 @@ namespace SydaTia.Game
         /// </summary>
         public void ShowUIEffectInPanel(string effectName, Vector3 pos, float duration, Transform parent, int sortingOrder, Action callback = null)
         {
-            GameObject effect = SpawnEffect(effectName, parent, pos);
-            SetSortingOrder(effect, sortingOrder);
-            StartCoroutine(PlayEffect(effect, pos, pos, duration, callback));
+            ShowUIEffectInPanel(effectName, pos, pos, duration, parent, sortingOrder, callback);
         }
 
         /// <summary>

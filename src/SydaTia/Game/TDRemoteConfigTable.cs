@@ -22,29 +22,8 @@ namespace SydaTia.Game
         {
             m_DataCache.Clear();
 
-            DataStreamReader dataR = new DataStreamReader(fileData);
-            int rows = dataR.GetRowCount();
-            int[] fieldIndex = dataR.GetFieldIndex(new Dictionary<string, int>(2) { { "Key", 0 }, { "Value", 1 } });
-            for (int i = 0; i < rows; i++)
-            {
-                string key = string.Empty;
-                string value = string.Empty;
-                int col;
-                while ((col = dataR.MoreFieldOnRow()) != -1)
-                {
-                    if (fieldIndex[col] == 0)
-                    {
-                        key = dataR.ReadString();
-                    }
-                    else if (fieldIndex[col] == 1)
-                    {
-                        value = dataR.ReadString();
-                    }
-                }
-                m_DataCache[key] = value;
-            }
-
-            Log.i(string.Format("Parse Success TDRemoteConfig, {0} rows", rows));
+            DataStreamReader.ReadKeyValueRows(fileData, m_DataCache, "TDRemoteConfigTable");
+            Log.i(string.Format("Parse Success TDRemoteConfig, {0} rows", m_DataCache.Count));
         }
 
         /// <summary>
