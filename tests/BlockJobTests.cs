@@ -40,7 +40,7 @@ namespace Tests
         {
             using (GameHost game = new GameHost())
             {
-                FieldItemView tile = Tile(1002);
+                FieldItemView tile = GameHost.Tile(1002);
                 Assert.True(GameHost.Get<Transform>(tile, "m_LockedObj").gameObject.activeSelf);
                 GiveCoins(game, tile, 60);
                 BigInteger coins = GameHost.player.GetCoinNum();
@@ -58,7 +58,7 @@ namespace Tests
                 // Block 1004 asks for level 5; at level 1 each tap of its button is a watched ad,
                 // and the fourth (5 - 1) unlocks it without coins.
                 RestartWithBlocksOpen(game, 1003);
-                tile = Tile(1004);
+                tile = GameHost.Tile(1004);
                 Assert.True(GameHost.Get<Transform>(tile, "m_LockedObj").gameObject.activeSelf);
                 Assert.Equal("0/4", Text(tile, "m_UnlockBtnText"));
                 for (int i = 1; i <= 4; i++)
@@ -79,7 +79,7 @@ namespace Tests
         {
             using (GameHost game = new GameHost())
             {
-                FieldItemView tile = Tile(1001);
+                FieldItemView tile = GameHost.Tile(1001);
                 BlockItemData data = GameHost.blocks.GetBlockItemData(1001);
                 GameHost.player.AddCoinNum(100);
                 BigInteger coins = GameHost.player.GetCoinNum();
@@ -103,7 +103,7 @@ namespace Tests
             using (GameHost game = new GameHost())
             {
                 TDRemoteConfigTable.Parse(System.Text.Encoding.UTF8.GetBytes("Key\tValue\nupgrade_panel_always_show\t1\n"));
-                FieldItemView tile = Tile(1001);
+                FieldItemView tile = GameHost.Tile(1001);
                 BlockItemData data = GameHost.blocks.GetBlockItemData(1001);
                 GameHost.Click(tile, "m_UpgradeBtn");
                 AbstractPanel panel = GameHost.Panel(UIID.PopUpgradePanel);
@@ -134,7 +134,7 @@ namespace Tests
             {
                 // The super upgrade comes with block 1005; its first time is already due.
                 RestartWithBlocksOpen(game, 1005);
-                FieldItemView tile = Tile(1001);
+                FieldItemView tile = GameHost.Tile(1001);
                 BlockItemData data = GameHost.blocks.GetBlockItemData(1001);
                 GameHost.player.AddCoinNum(1000);
                 GameHost.Click(tile, "m_UpgradeBtn");
@@ -173,7 +173,7 @@ namespace Tests
                 GameHost.blocks.GetBlockItemData(1001).upgradeLevel = Define.BLOCK_UPGRADE_LEVEL_MAX;
                 RestartWithBlocksOpen(game, 1001);
                 BlockItemData data = GameHost.blocks.GetBlockItemData(1001);
-                FieldItemView tile = Tile(1001);
+                FieldItemView tile = GameHost.Tile(1001);
                 GameHost.Click(tile, "m_UpgradeBtn");
                 AbstractPanel panel = GameHost.Panel(UIID.PopResetPanel);
                 Assert.NotNull(panel);
@@ -197,7 +197,7 @@ namespace Tests
         {
             using (GameHost game = new GameHost())
             {
-                BlockContent content = GameHost.Get<BlockContent>(Tile(1001), "m_Block");
+                BlockContent content = GameHost.Get<BlockContent>(GameHost.Tile(1001), "m_Block");
                 SkeletonGraphic worker = content.GetComponentInChildren<SkeletonGraphic>();
                 Assert.Equal(1f, worker.timeScale);
                 GameHost.Get<Image>(content, "m_BgImage").GetComponent<Button>().onClick.Invoke();
@@ -210,15 +210,6 @@ namespace Tests
         }
 
         #region helpers
-
-        /// <summary>
-        /// The tile of a block in the main panel's list.
-        /// </summary>
-        internal static FieldItemView Tile(int blockId)
-        {
-            FieldScrollView list = GameHost.Get<FieldScrollView>(GameHost.Panel(UIID.MainGamePanel), "m_ListView");
-            return GameHost.Get<Transform>(list, "m_ContentRoot").Find("block" + blockId).GetComponent<FieldItemView>();
-        }
 
         internal static string Text(object owner, string field)
         {
@@ -241,10 +232,7 @@ namespace Tests
         /// </summary>
         internal static void RestartWithBlocksOpen(GameHost game, int lastId)
         {
-            for (int id = 1002; id <= lastId; id++)
-            {
-                GameHost.blocks.OnBlockUnlocked(GameHost.blocks.GetBlockItemData(id));
-            }
+            GameHost.UnlockBlocksTo(lastId);
             GameHost.blocks.SetDataDirty();
             TSingleton<GameDataMgr>.S.Save();
             game.Restart();

@@ -128,8 +128,8 @@ namespace Tests
                 GameHost.player.AddCoinNum(-GameHost.player.GetCoinNum());
                 BlockItemData second = GameHost.blocks.GetBlockItemData(1002);
                 BlockItemData first = GameHost.blocks.GetBlockItemData(1001);
-                GameHost.Click(BlockJobTests.Tile(1002), "m_UnlockBtn");
-                GameHost.Click(BlockJobTests.Tile(1001), "m_UpgradeBtn");
+                GameHost.Click(GameHost.Tile(1002), "m_UnlockBtn");
+                GameHost.Click(GameHost.Tile(1001), "m_UpgradeBtn");
                 Assert.False(second.isUnlocked);
                 Assert.Equal(1, first.upgradeLevel);
                 Assert.Equal("0", GameHost.player.GetCoinNum().ToString());
@@ -138,7 +138,7 @@ namespace Tests
                 GameHost.player.AddCoinNum(10000);
                 BlockJobTests.RestartWithBlocksOpen(game, 1003);
                 BigInteger coins = GameHost.player.GetCoinNum();
-                GameHost.Click(BlockJobTests.Tile(1004), "m_UnlockBtn");
+                GameHost.Click(GameHost.Tile(1004), "m_UnlockBtn");
                 Assert.False(GameHost.blocks.GetBlockItemData(1004).isUnlocked);
                 Assert.Equal(coins, GameHost.player.GetCoinNum());
             }

@@ -20,17 +20,6 @@ namespace Tests
             get { return GameHost.Panel(UIID.MainGamePanel); }
         }
 
-        /// <summary>
-        /// Blocks 1002..lastId unlocked in the save, as a player who got that far has them.
-        /// </summary>
-        internal static void UnlockBlocksTo(int lastId)
-        {
-            for (int id = 1002; id <= lastId; id++)
-            {
-                GameHost.blocks.GetBlockItemData(id).isUnlocked = true;
-            }
-        }
-
         private static T Child<T>(Component panel, Func<T, bool> match) where T : Component
         {
             foreach (T item in panel.GetComponentsInChildren<T>())
@@ -111,7 +100,7 @@ namespace Tests
                 GameHost.Click(panel, "m_CloseBtn");
                 Assert.True(game.RunUntil(() => GameHost.Panel(UIID.TaskPanel) == null, 2));
 
-                UnlockBlocksTo(1004);
+                GameHost.UnlockBlocksTo(1004);
                 int diamonds = GameHost.player.GetDiamondNum();
                 GameHost.Click(Main, "m_TaskBtn");
                 panel = GameHost.Panel(UIID.TaskPanel);
@@ -167,12 +156,12 @@ namespace Tests
         {
             using (GameHost game = new GameHost())
             {
-                UnlockBlocksTo(1005);
+                GameHost.UnlockBlocksTo(1005);
                 FieldScrollView list = GameHost.Get<FieldScrollView>(Main, "m_ListView");
                 GameObject bossTile = GameHost.Get<GameObject>(list, "m_BossItem");
                 Assert.Equal(GameHost.Get<Transform>(list, "m_ContentRoot").Find("block1005").GetSiblingIndex() + 1,
                     bossTile.transform.GetSiblingIndex());
-                FieldItemView guarded = Child<FieldItemView>(Main, v => v.name == "block1006");
+                FieldItemView guarded = GameHost.Tile(1006);
                 Assert.False(GameHost.Get<Transform>(guarded, "m_LockedObj").gameObject.activeSelf);
 
                 bossTile.GetComponent<Button>().onClick.Invoke();
@@ -217,13 +206,13 @@ namespace Tests
             using (GameHost game = new GameHost())
             {
                 TSingleton<GameDataMgr>.S.GetMissionData().OnMissionDone(3);
-                UnlockBlocksTo(1003);
+                GameHost.UnlockBlocksTo(1003);
                 FellowBunnyGirl girl = Main.GetComponentInChildren<FellowBunnyGirl>();
                 GameObject spine = girl.GetComponentInChildren<Spine.Unity.SkeletonGraphic>(true).gameObject;
                 game.Run(61);
                 Assert.False(spine.activeSelf);
 
-                UnlockBlocksTo(1004);
+                GameHost.UnlockBlocksTo(1004);
                 Assert.True(game.RunUntil(() => GameHost.Get<FellowBunnyGirl.State>(girl, "m_State") == FellowBunnyGirl.State.Wait, 61));
                 Assert.True(spine.activeSelf);
                 GameHost.Click(girl, "m_ClickBtn");

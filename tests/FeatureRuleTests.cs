@@ -93,7 +93,7 @@ namespace Tests
 
                 // 1: unlock up to 1004; ids count from 1000, so 1001 is a quarter of the way.
                 Assert.Equal(0.25f, Percent(), 4);
-                FeatureJobTests.UnlockBlocksTo(1003);
+                GameHost.UnlockBlocksTo(1003);
                 Assert.Equal(0.75f, Percent(), 4);
                 // Coins count only while a cash mission is on.
                 GameHost.player.AddCoinNum(4000);

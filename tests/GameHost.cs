@@ -90,6 +90,26 @@ namespace Tests
             get { return TSingleton<GameDataMgr>.S.GetBlockData(); }
         }
 
+        /// <summary>
+        /// The tile of a block in the main panel's list.
+        /// </summary>
+        public static FieldItemView Tile(int blockId)
+        {
+            FieldScrollView list = Get<FieldScrollView>(Panel(UIID.MainGamePanel), "m_ListView");
+            return Get<Transform>(list, "m_ContentRoot").Find("block" + blockId).GetComponent<FieldItemView>();
+        }
+
+        /// <summary>
+        /// Blocks 1002..lastId unlocked in the save, as a player who got that far has them.
+        /// </summary>
+        public static void UnlockBlocksTo(int lastId)
+        {
+            for (int id = 1002; id <= lastId; id++)
+            {
+                blocks.GetBlockItemData(id).isUnlocked = true;
+            }
+        }
+
         public static void Click(object owner, string buttonField)
         {
             Get<Button>(owner, buttonField).onClick.Invoke();

@@ -23,11 +23,6 @@ namespace Tests
             get { return GameHost.Get<Text>(Words, "m_DisText").text; }
         }
 
-        private static FieldItemView Tile(int blockId)
-        {
-            return TMonoSingleton<UIMgr>.S.GetComponentsInChildren<FieldItemView>().First(v => v.name == "block" + blockId);
-        }
-
         [Fact]
         public void UpgradeGuidePointsAtTheUpgradeAndEndsForGood()
         {
@@ -39,10 +34,10 @@ namespace Tests
                 Assert.True(game.RunUntil(() => Words != null, 8));
                 Assert.Equal(TDLanguageTable.Get("Guide_Upgrade"), WordsText);
                 AbstractPanel hand = TMonoSingleton<UIMgr>.S.FindPanel(EngineUI.GuideHandPanel);
-                Button upgrade = GameHost.Get<Button>(Tile(1001), "m_UpgradeBtn");
+                Button upgrade = GameHost.Get<Button>(GameHost.Tile(1001), "m_UpgradeBtn");
                 Assert.Equal(upgrade.transform.position, GameHost.Get<Transform>(hand, "m_Hand").position);
 
-                GameHost.Click(Tile(1001), "m_UpgradeBtn");
+                GameHost.Click(GameHost.Tile(1001), "m_UpgradeBtn");
                 game.Run(1);
                 Assert.Null(Words);
                 Assert.Null(TMonoSingleton<UIMgr>.S.FindPanel(EngineUI.GuideHandPanel));
@@ -68,11 +63,11 @@ namespace Tests
                 Assert.True(game.RunUntil(() => Words != null, 8));
                 Assert.Equal(TDLanguageTable.Get("Guide_Upgrade"), WordsText);
 
-                GameHost.Click(Tile(1001), "m_UpgradeBtn");
+                GameHost.Click(GameHost.Tile(1001), "m_UpgradeBtn");
                 Assert.True(game.RunUntil(() => Words != null, 30));
                 Assert.Equal(TDLanguageTable.Get("Guide_Unlock"), WordsText);
 
-                GameHost.Click(Tile(1002), "m_UnlockBtn");
+                GameHost.Click(GameHost.Tile(1002), "m_UnlockBtn");
                 game.Run(1);
                 Assert.Null(Words);
                 Assert.True(TMonoSingleton<GuideMgr>.S.IsGuideFinish(2));
@@ -80,13 +75,13 @@ namespace Tests
                 // The super upgrade guide waits for block 1005's unlock, not any unlock.
                 GameHost.player.AddCoinNum(TDBlockConfigTable.GetUnlockCoinCost(1003));
                 game.Run(1);
-                GameHost.Click(Tile(1003), "m_UnlockBtn");
+                GameHost.Click(GameHost.Tile(1003), "m_UnlockBtn");
                 game.Run(1);
                 Assert.True(GameHost.blocks.GetBlockItemData(1003).isUnlocked);
                 Assert.Null(Words);
 
                 // The bunny girl guide shows on her first call only.
-                FeatureJobTests.UnlockBlocksTo(1004);
+                GameHost.UnlockBlocksTo(1004);
                 FellowBunnyGirl girl = GameHost.Panel(UIID.MainGamePanel).GetComponentInChildren<FellowBunnyGirl>();
                 Func<bool> waiting = () => GameHost.Get<FellowBunnyGirl.State>(girl, "m_State") == FellowBunnyGirl.State.Wait;
                 Assert.True(game.RunUntil(waiting, 61));
