@@ -609,6 +609,8 @@ public class MainGamePanel : AbstractPanel
         // This fills the list up to 44 slots and then unlocks every field view found under the
         // panel.
         m_ListView.InitItems(Mathf.Max(44 - m_CreatedCount, 0));
+        m_CreatedCount = Mathf.Max(m_CreatedCount, 44);
+        m_BlockData.SetCreateCount(m_CreatedCount);
         m_VerticalLayout.RebuildChild();
         FieldItemView[] fieldItemViews = GetComponentsInChildren<FieldItemView>();
         foreach(var item in fieldItemViews)

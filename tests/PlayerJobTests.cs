@@ -140,6 +140,16 @@ namespace Tests
                 Text count = GameHost.Get<Text>(main, "m_DoubleSpeedCountText");
                 Assert.Equal(total - 10, Seconds(count.text));
 
+                // A second ad adds its time to what is left; both countdowns run from the sum.
+                GameHost.Click(main, "m_DoubleSpeedBtn");
+                GameHost.Click(GameHost.Panel(UIID.SpeedUpPanel), "m_AdGetBtn");
+                int left = total - 10;
+                total = Seconds(GameHost.Get<Text>(main, "m_CashEnhanceCountDownText").text);
+                Assert.InRange(total - left, 500, 1000);
+                game.Run(10.05f);
+                Assert.Equal(total - 10, Seconds(count.text));
+                Assert.Equal(total - 10, Seconds(GameHost.Get<Text>(main, "m_CashEnhanceCountDownText").text));
+
                 // The workers move and play at the doubled speed until the time is over.
                 SkeletonGraphic worker = GameHost.Get<SkeletonGraphic>(main.GetComponentInChildren<StreetFellow>(), "m_SkeletonGraphic");
                 Assert.Equal(2f, worker.timeScale);
@@ -227,6 +237,12 @@ namespace Tests
                 game.Press(KeyCode.Alpha1);
                 game.Run(1);
                 Assert.All(GameHost.blocks.blockItemDatas, item => Assert.True(item.isUnlocked, item.blockId.ToString()));
+                // The 44 tiles are kept: a second press adds none, and a restart builds them all.
+                game.Press(KeyCode.Alpha1);
+                Assert.Equal(44, GameHost.Panel(UIID.MainGamePanel).GetComponentsInChildren<FieldItemView>().Length);
+                TSingleton<GameDataMgr>.S.Save();
+                game.Restart();
+                Assert.NotNull(GameHost.Tile(1044));
             }
         }
     }

@@ -90,6 +90,11 @@ namespace Tests
                 Assert.Equal(0.1f, config.GetOfflineRatio(), 4);
                 Assert.Equal(0.05f, config.GetUpgradeDecreaseRatio(), 4);
                 Assert.Equal(0.15f, config.GetStreetIncomeRatio(), 4);
+                // Each block takes its own type's talent: street 1001 (base 4, +1 a level) 15 %,
+                // wine 1003 (base 41) 10 % and 10 % from talent 7; times 2 for the workers' speed.
+                talents.GetTalentData(7).OnUpgrade();
+                Assert.Equal("100", GameHost.blocks.GetBlockItemData(1001).GetIncome(41, 1).ToString());
+                Assert.Equal("98", GameHost.blocks.GetBlockItemData(1003).GetIncome(1, 1).ToString());
 
                 TSingleton<GameDataMgr>.S.Save();
                 game.Restart();

@@ -162,13 +162,10 @@ namespace SydaTia.Game
                 }
             }
 
-            /// <summary>
-            /// The switch key is fixed, so this always returns GetHarborIncomeRatio.
-            /// </summary>
             float GetTalentRatio()
             {
                 float incomeRatio = 1;
-                string name = "Harbor";
+                string name = ItemName();
                 switch (name)
                 {
                     case "Street":

@@ -92,7 +92,7 @@ namespace SydaTia.Game
             // left plus 60 gives 90 ticks.
             m_SpeedUpInitTime = m_SpeedUpLeftTime + time;
             s_TimeScale = 2f;
-            TSingleton<EventSystem>.S.Send(EventID.OnMoneySpeedUp, time);
+            TSingleton<EventSystem>.S.Send(EventID.OnMoneySpeedUp, m_SpeedUpInitTime);
             // Fires once per second, m_SpeedUpInitTime times, passing the tick count. The last
             // tick ends the boost.
             m_MoneySpeedUpTimer = TMonoSingleton<Timer>.S.Post2Really(StopMoneySpeedUp, 1f, m_SpeedUpInitTime);
