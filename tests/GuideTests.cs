@@ -86,9 +86,22 @@ namespace Tests
                 Func<bool> waiting = () => GameHost.Get<FellowBunnyGirl.State>(girl, "m_State") == FellowBunnyGirl.State.Wait;
                 Assert.True(game.RunUntil(waiting, 61));
                 Assert.Equal(TDLanguageTable.Get("Guide_BunnyGirl"), WordsText);
+                // Block 1005 unlocked while her step is open: the super upgrade guide follows it.
+                GameHost.player.SetLevel(7);
+                GameHost.player.AddCoinNum(TDBlockConfigTable.GetUnlockCoinCost(1005) + 1000);
+                game.Run(1);
+                GameHost.Click(GameHost.Tile(1005), "m_UnlockBtn");
+                Assert.Equal(TDLanguageTable.Get("Guide_BunnyGirl"), WordsText);
+                Assert.True(GameHost.blocks.GetBlockItemData(1005).isUnlocked);
                 GameHost.Click(girl, "m_ClickBtn");
-                Assert.Null(Words);
+                Assert.Equal(TDLanguageTable.Get("Guide_SuperUpgrade"), WordsText);
                 GameHost.Click(GameHost.Panel(UIID.TelephonePanel), "m_AnswerBtn");
+                GameHost.Click(GameHost.Tile(1005), "m_UpgradeBtn");
+                AbstractPanel superUpgrade = GameHost.Panel(UIID.PopSuperUpgradePanel);
+                Assert.True(game.RunUntil(() => GameHost.Get<Button>(superUpgrade, "m_AdUpgradeBtn").interactable, 1));
+                GameHost.Click(superUpgrade, "m_AdUpgradeBtn");
+                Assert.True(game.RunUntil(() => Words == null, 2));
+                Assert.True(TMonoSingleton<GuideMgr>.S.IsGuideFinish(6));
                 Assert.True(game.RunUntil(() => !waiting(), 10));
                 Assert.True(game.RunUntil(waiting, 61));
                 Assert.Null(Words);

@@ -9,8 +9,9 @@ namespace Ixberex
     /// Runs the tutorial guides of TDGuideTable and keeps their progress in PlayerPrefs, so it
     /// survives restarts: whether a guide is finished and the last step it reached (steps of
     /// guide N are numbered from N * 1000). A guide starts on its trigger event while it is not
-    /// finished and no other guide runs; each step shows its words and the hand at its target
-    /// until its end event, and the guide is finished after its last step.
+    /// finished; a trigger that comes while another guide runs waits until that one ends. Each
+    /// step shows its words and the hand at its target until its end event, and the guide is
+    /// finished after its last step.
     /// </summary>
     public class GuideMgr : TMonoSingleton<GuideMgr>
     {
@@ -18,6 +19,7 @@ namespace Ixberex
         private const string GUIDE_STEP_KEY = "guide_step_";
 
         private TDGuideStep m_CurStep;
+        private readonly List<int> m_WaitingGuides = new List<int>();
 
         public bool IsGuideFinish<T>(T guideID) where T : IConvertible
         {
@@ -54,27 +56,29 @@ namespace Ixberex
 
         private void OnGuideEvent(int key, params object[] param)
         {
-            if (m_CurStep != null)
-            {
-                if (key == ToEventID(m_CurStep.end))
-                {
-                    FinishStep();
-                }
-                return;
-            }
-
-            if (!GameMgr.S.showGuide)
-            {
-                return;
-            }
-
             foreach (TDGuide guide in TDGuideTable.dataList)
             {
-                if (key == ToEventID(guide.trigger) && !IsGuideFinish(guide.id)
+                if (GameMgr.S.showGuide && key == ToEventID(guide.trigger) && !IsGuideFinish(guide.id)
+                    && (m_CurStep == null || m_CurStep.guideId != guide.id) && !m_WaitingGuides.Contains(guide.id)
                     && (guide.triggerParam == 0 || (param.Length > 0 && param[0].Equals(guide.triggerParam))))
                 {
-                    StartNextStep(guide.id);
-                    return;
+                    m_WaitingGuides.Add(guide.id);
+                    break;
+                }
+            }
+
+            if (m_CurStep != null && key == ToEventID(m_CurStep.end))
+            {
+                FinishStep();
+            }
+
+            while (m_CurStep == null && m_WaitingGuides.Count > 0)
+            {
+                int guideID = m_WaitingGuides[0];
+                m_WaitingGuides.RemoveAt(0);
+                if (GameMgr.S.showGuide && !IsGuideFinish(guideID))
+                {
+                    StartNextStep(guideID);
                 }
             }
         }
