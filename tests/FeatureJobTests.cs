@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using HedgehogTeam.EasyTouch;
 using Ixberex;
+using OutsideServices;
 using SydaTia.Game;
 using UnityEngine;
 using UnityEngine.UI;
@@ -51,8 +52,24 @@ namespace Tests
             return writer.ToString();
         }
 
+        /// <summary>
+        /// Runs action with the store answering paid, as only a test may have it.
+        /// </summary>
+        private static void Approved(Action action)
+        {
+            StoreBilling.approvePurchases = true;
+            try
+            {
+                action();
+            }
+            finally
+            {
+                StoreBilling.approvePurchases = false;
+            }
+        }
+
         [Fact]
-        public void TalentLevelIsBoughtWithDiamondsAndRealMoneyGoesToTheStore()
+        public void TalentLevelIsBoughtWithDiamondsAndWithRealMoneyOnceTheStoreHasItPaid()
         {
             using (GameHost game = new GameHost())
             {
@@ -82,6 +99,13 @@ namespace Tests
                 Assert.Equal(0, TSingleton<GameDataMgr>.S.GetTalentData().GetTalentData(1).level);
                 Assert.Equal(diamonds - 10, GameHost.player.GetDiamondNum());
                 Assert.Equal(0.1f, TSingleton<GameConfig>.S.GetExpRatio(), 4);
+
+                // Paid, the store's delivery raises talent 1: its card and every income ratio follow.
+                Approved(() => GameHost.Click(allIncome, "m_BuyBtn"));
+                Assert.Equal(1, TSingleton<GameDataMgr>.S.GetTalentData().GetTalentData(1).level);
+                Assert.Equal("2", GameHost.Get<Text>(allIncome, "m_LevelNumText").text);
+                Assert.Equal(0.1f, TSingleton<GameConfig>.S.GetCasinoIncomeRatio(), 4);
+                Assert.Equal(diamonds - 10, GameHost.player.GetDiamondNum());
             }
         }
 
@@ -117,7 +141,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ShopListsTheStoreItemsAndAnUnpaidPurchaseGrantsNothing()
+        public void ShopListsTheStoreItemsAndGrantsAPackOnlyWhenPaid()
         {
             using (GameHost game = new GameHost())
             {
@@ -139,6 +163,12 @@ namespace Tests
                 Assert.Contains("Purchase p2 not paid", log);
                 Assert.Equal(diamonds, GameHost.player.GetDiamondNum());
                 Assert.Equal(diamonds.ToString(), GameHost.Get<Text>(panel, "m_DiamondNumText").text);
+
+                // Paid, the pack's ItemNum diamonds come in.
+                Approved(() => GameHost.Click(pack, "m_BuyBtn"));
+                game.Run(1);
+                Assert.Equal(diamonds + 200, GameHost.player.GetDiamondNum());
+                Assert.Equal((diamonds + 200).ToString(), GameHost.Get<Text>(panel, "m_DiamondNumText").text);
             }
         }
 

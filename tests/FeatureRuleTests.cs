@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Ixberex;
-using OutsideServices;
 using SydaTia.Game;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,8 +10,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The rules the feature jobs rest on: talents, missions, bosses, the boss, talent and
-    /// telephone tables, and store purchases.
+    /// The rules the feature jobs rest on: talents, missions, bosses, and the boss, talent and
+    /// telephone tables.
     /// </summary>
     public class FeatureRuleTests
     {
@@ -265,31 +264,6 @@ namespace Tests
                 Assert.InRange(TDTelephoneConfigTable.GetValue(3), 500, 1000);
             }
             Assert.Equal(new HashSet<int> { 1, 2, 3 }, seen);
-        }
-
-        [Fact]
-        public void StorePurchaseAnsweredUnpaidGrantsNothing()
-        {
-            using (GameHost game = new GameHost())
-            {
-                int diamonds = GameHost.player.GetDiamondNum();
-                string coins = GameHost.player.GetCoinNum().ToString();
-                List<bool> answers = new List<bool>();
-                TDPurchase pack = TDPurchaseTable.GetData("p6");
-                TMonoSingleton<PurchaseMgr>.S.DoPurchase(pack, paid => answers.Add(paid));
-                try
-                {
-                    StoreBilling.approvePurchases = true;
-                    TMonoSingleton<PurchaseMgr>.S.DoPurchase(pack, paid => answers.Add(paid));
-                }
-                finally
-                {
-                    StoreBilling.approvePurchases = false;
-                }
-                Assert.Equal(new List<bool> { false, true }, answers);
-                Assert.Equal(diamonds, GameHost.player.GetDiamondNum());
-                Assert.Equal(coins, GameHost.player.GetCoinNum().ToString());
-            }
         }
     }
 }
