@@ -32,6 +32,15 @@ namespace Tests
                 Assert.True(game.RunUntil(() => Text(main, "m_MoneyText") == StringHelper.FormatBigMoney(GameHost.player.GetCoinNum()), 2));
                 // 8 * 1 worker / 2 s interval * 5 / 10.
                 Assert.Equal("2/s", Text(main, "m_MoneyPerSecText"));
+
+                // With the harbour (1002) open too: 2/s + 32 * 1 porter / 3 s * 5 / 10 = 7/s, and a
+                // minute earns about 420; the workers' speeds vary by a sixth, payouts come by 8 and 32.
+                RestartWithBlocksOpen(game, 1002);
+                main = GameHost.Panel(UIID.MainGamePanel);
+                Assert.True(game.RunUntil(() => Text(main, "m_MoneyPerSecText") == "7/s", 2));
+                before = GameHost.player.GetCoinNum();
+                game.Run(60);
+                Assert.InRange(long.Parse((GameHost.player.GetCoinNum() - before).ToString()), 420 - 110, 420 + 110);
             }
         }
 
@@ -42,6 +51,9 @@ namespace Tests
             {
                 FieldItemView tile = GameHost.Tile(1002);
                 Assert.True(GameHost.Get<Transform>(tile, "m_LockedObj").gameObject.activeSelf);
+                // Only the next block in line shows its unlock button.
+                Assert.True(UnlockButtonShown(tile));
+                Assert.False(UnlockButtonShown(GameHost.Tile(1003)));
                 GiveCoins(game, tile, 60);
                 BigInteger coins = GameHost.player.GetCoinNum();
                 long exp = GameHost.player.GetExp();
@@ -50,6 +62,8 @@ namespace Tests
                 Assert.True(GameHost.blocks.GetBlockItemData(1002).isUnlocked);
                 Assert.Equal(coins - 60, GameHost.player.GetCoinNum());
                 Assert.False(GameHost.Get<Transform>(tile, "m_LockedObj").gameObject.activeSelf);
+                Assert.False(UnlockButtonShown(tile));
+                Assert.True(UnlockButtonShown(GameHost.Tile(1003)));
                 // The exp of the first star (IncreaseExp 10) and TipPanel come when the effects end.
                 Assert.Equal(exp, GameHost.player.GetExp());
                 Assert.True(game.RunUntil(() => GameHost.Panel(UIID.TipPanel) != null, 1));
@@ -210,6 +224,14 @@ namespace Tests
         }
 
         #region helpers
+
+        /// <summary>
+        /// Whether a player can see, and so tap, the tile's unlock button.
+        /// </summary>
+        internal static bool UnlockButtonShown(FieldItemView tile)
+        {
+            return GameHost.Get<Button>(tile, "m_UnlockBtn").gameObject.activeInHierarchy;
+        }
 
         internal static string Text(object owner, string field)
         {

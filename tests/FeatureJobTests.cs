@@ -193,6 +193,7 @@ namespace Tests
                     bossTile.transform.GetSiblingIndex());
                 FieldItemView guarded = GameHost.Tile(1006);
                 Assert.False(GameHost.Get<Transform>(guarded, "m_LockedObj").gameObject.activeSelf);
+                Assert.False(BlockJobTests.UnlockButtonShown(guarded));
 
                 bossTile.GetComponent<Button>().onClick.Invoke();
                 AbstractPanel fight = GameHost.Panel(UIID.BossFightPanel);
@@ -222,6 +223,7 @@ namespace Tests
                 Assert.Equal("+500", GameHost.Get<Text>(over, "m_CoinText").text);
                 Assert.Equal("+20", GameHost.Get<Text>(over, "m_ExpText").text);
                 Assert.True(GameHost.Get<Transform>(guarded, "m_LockedObj").gameObject.activeSelf);
+                Assert.True(BlockJobTests.UnlockButtonShown(guarded));
                 // The next living boss (2, on block 1011) gets the tile.
                 Assert.Equal(2, GameHost.Get<int>(list, "m_BossId"));
 

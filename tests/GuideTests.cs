@@ -87,16 +87,18 @@ namespace Tests
                 Assert.True(game.RunUntil(waiting, 61));
                 Assert.Equal(TDLanguageTable.Get("Guide_BunnyGirl"), WordsText);
                 // Block 1005 unlocked while her step is open: the super upgrade guide follows it.
-                GameHost.player.SetLevel(7);
+                FieldItemView tile = GameHost.Tile(1005);
+                GameHost.player.AddLevel(6);
                 GameHost.player.AddCoinNum(TDBlockConfigTable.GetUnlockCoinCost(1005) + 1000);
-                game.Run(1);
-                GameHost.Click(GameHost.Tile(1005), "m_UnlockBtn");
-                Assert.Equal(TDLanguageTable.Get("Guide_BunnyGirl"), WordsText);
+                // The button shows the price in place of the ad count on the next coin event.
+                Assert.True(game.RunUntil(() => GameHost.Get<Text>(tile, "m_UnlockBtnText").text == "1.62K", 10));
+                GameHost.Click(tile, "m_UnlockBtn");
                 Assert.True(GameHost.blocks.GetBlockItemData(1005).isUnlocked);
+                Assert.Equal(TDLanguageTable.Get("Guide_BunnyGirl"), WordsText);
                 GameHost.Click(girl, "m_ClickBtn");
                 Assert.Equal(TDLanguageTable.Get("Guide_SuperUpgrade"), WordsText);
                 GameHost.Click(GameHost.Panel(UIID.TelephonePanel), "m_AnswerBtn");
-                GameHost.Click(GameHost.Tile(1005), "m_UpgradeBtn");
+                GameHost.Click(tile, "m_UpgradeBtn");
                 AbstractPanel superUpgrade = GameHost.Panel(UIID.PopSuperUpgradePanel);
                 Assert.True(game.RunUntil(() => GameHost.Get<Button>(superUpgrade, "m_AdUpgradeBtn").interactable, 1));
                 GameHost.Click(superUpgrade, "m_AdUpgradeBtn");

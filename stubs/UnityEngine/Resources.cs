@@ -441,7 +441,7 @@ namespace UnityEngine
                     {
                         bool isComponent = typeof(Component).IsAssignableFrom(type);
                         GameObject child = Build(new Recipe(value, name, isComponent ? type : null), depth + 1, path);
-                        child.m_Transform.SetParent(owner.m_Transform);
+                        child.m_Transform.SetParent(ParentOf(value, owner));
                         return isComponent ? child.GetComponent(type) : child;
                     }
                     Debug.LogWarning("Prefab " + owner.name + ": cannot build a " + type.Name + " for " + name);
@@ -487,6 +487,17 @@ namespace UnityEngine
                 default:
                     return null;
             }
+        }
+
+        /// <summary>The owner, or the object of the owner's field that the description names as "parent" (described before it).</summary>
+        private static Transform ParentOf(JsonElement desc, GameObject owner)
+        {
+            if (Has(desc, "parent", out JsonElement parent) && FindMember(owner, parent.GetString(), out Component c, out MemberInfo member, out Type _))
+            {
+                object held = member is FieldInfo f ? f.GetValue(c) : ((PropertyInfo)member).GetValue(c);
+                return (held as Component)?.m_GameObject.m_Transform ?? (held as GameObject)?.m_Transform ?? owner.m_Transform;
+            }
+            return owner.m_Transform;
         }
 
         /// <summary>A component type by simple or full name, over the loaded assemblies.</summary>
