@@ -5,7 +5,5 @@ namespace Ixberex
     /// </summary>
     public interface IRes
     {
-        string name { get; }
-        UnityEngine.Object asset { get; }
     }
 }

@@ -12,16 +12,15 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset = 0,
         Linear = 1,
         InQuad = 5,
         OutQuad = 6,
         InOutQuad = 7,
     }
 
-    public enum LoopType { Restart = 0, Yoyo = 1, Incremental = 2 }
+    public enum LoopType { Restart = 0, Yoyo = 1 }
 
-    public enum RotateMode { Fast = 0, FastBeyond360 = 1, WorldAxisAdd = 2, LocalAxisAdd = 3 }
+    public enum RotateMode { Fast = 0, WorldAxisAdd = 2, LocalAxisAdd = 3 }
 
     public static class DOTween
     {
@@ -423,12 +422,6 @@ namespace DG.Tweening
         public static Sequence Append(this Sequence s, Tween t)
         {
             s.Add(s.m_Duration, t, null);
-            return s;
-        }
-
-        public static Sequence AppendCallback(this Sequence s, TweenCallback callback)
-        {
-            s.Add(s.m_Duration, null, callback);
             return s;
         }
     }

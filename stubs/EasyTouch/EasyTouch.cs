@@ -6,25 +6,11 @@ namespace HedgehogTeam.EasyTouch
 {
     public class Gesture
     {
-        public int fingerIndex;
-        public int touchCount = 1;
-        public Vector2 startPosition;
-        public Vector2 position;
-        public Vector2 deltaPosition;
-        public float actionTime;
-        public float deltaTime;
-        public EasyTouch.SwipeDirection swipe;
-        public float swipeLength;
-        public Vector2 swipeVector;
         public bool isOverGui;
-        public GameObject pickedObject;
-        public GameObject pickedUIElement;
     }
 
     public class EasyTouch : MonoBehaviour
     {
-        public enum SwipeDirection { None, Left, Right, Up, Down, UpLeft, UpRight, DownLeft, DownRight, Other, All }
-
         public delegate void TouchStartHandler(Gesture gesture);
         public delegate void TouchDownHandler(Gesture gesture);
         public delegate void TouchUpHandler(Gesture gesture);

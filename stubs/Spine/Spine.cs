@@ -1,5 +1,5 @@
 // Stands in for the Spine runtime (Spine: AnimationState, TrackEntry, Skeleton, Skin) and its Unity UI components
-// (Spine.Unity: SkeletonGraphic, BoneFollowerGraphic). Nothing is drawn: SetAnimation/AddAnimation record the
+// (Spine.Unity: SkeletonGraphic, BoneFollowerGraphic). Nothing is drawn: SetAnimation records the
 // animation, and a non-looping one completes on the next frame and fires its Complete handlers.
 using System.Collections.Generic;
 using UnityEngine;
@@ -39,7 +39,6 @@ namespace Spine
         internal static readonly HashSet<AnimationState> s_Playing = new HashSet<AnimationState>();
 
         private readonly Dictionary<int, TrackEntry> m_Tracks = new Dictionary<int, TrackEntry>();
-        private readonly Dictionary<int, Queue<TrackEntry>> m_Queued = new Dictionary<int, Queue<TrackEntry>>();
         internal Spine.Unity.SkeletonGraphic m_Owner;
 
         /// <summary>Also fires for every track entry of this state that completes.</summary>
@@ -47,26 +46,8 @@ namespace Spine
 
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            m_Queued.Remove(trackIndex);
             var entry = new TrackEntry { TrackIndex = trackIndex, Animation = new Animation(animationName), Loop = loop, m_SetFrame = Time.frameCount };
             m_Tracks[trackIndex] = entry;
-            s_Playing.Add(this);
-            return entry;
-        }
-
-        /// <summary>Plays after the current animation of the track completes (or next frame when that one loops).</summary>
-        public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
-        {
-            if (!m_Tracks.ContainsKey(trackIndex))
-            {
-                return SetAnimation(trackIndex, animationName, loop);
-            }
-            var entry = new TrackEntry { TrackIndex = trackIndex, Animation = new Animation(animationName), Loop = loop };
-            if (!m_Queued.TryGetValue(trackIndex, out Queue<TrackEntry> queue))
-            {
-                m_Queued[trackIndex] = queue = new Queue<TrackEntry>();
-            }
-            queue.Enqueue(entry);
             s_Playing.Add(this);
             return entry;
         }
@@ -106,7 +87,6 @@ namespace Spine
             {
                 return true;
             }
-            bool hasQueued = m_Queued.TryGetValue(track, out Queue<TrackEntry> queue) && queue.Count > 0;
             if (!entry.Loop && !entry.m_Completed)
             {
                 entry.m_Completed = true;
@@ -119,13 +99,6 @@ namespace Spine
                 {
                     Debug.LogException(e);
                 }
-            }
-            if (hasQueued && (entry.Loop || entry.m_Completed) && ReferenceEquals(m_Tracks[track], entry))
-            {
-                TrackEntry next = queue.Dequeue();
-                next.m_SetFrame = Time.frameCount;
-                m_Tracks[track] = next;
-                return true;
             }
             return !ReferenceEquals(m_Tracks[track], entry) || (!entry.Loop && !entry.m_Completed);
         }

@@ -1,5 +1,5 @@
 // Stands in for Unity's art and rendering types: blank placeholders that hold names and the values the code sets
-// (Sprite, Texture2D, Material, Mesh, Font, AudioClip, TextAsset), and the renderer components (Renderer, MeshFilter,
+// (Sprite, Texture2D, Material, Mesh, AudioClip, TextAsset), and the renderer components (Renderer, MeshFilter,
 // MeshRenderer, ParticleSystem, AudioSource). Nothing is drawn or played.
 using System.Collections.Generic;
 using System.Text;
@@ -14,12 +14,6 @@ namespace UnityEngine
 
     public sealed class Texture2D : Texture
     {
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-        }
-
         internal Texture2D() { }
     }
 
@@ -44,7 +38,6 @@ namespace UnityEngine
         internal Material() { }
 
         public void SetFloat(string propertyName, float value) => m_Floats[propertyName] = value;
-        public float GetFloat(string propertyName) => m_Floats.TryGetValue(propertyName, out float v) ? v : 0f;
     }
 
     public sealed class Mesh : Object
@@ -52,7 +45,6 @@ namespace UnityEngine
         /// <summary>The meshes last combined into this one.</summary>
         public CombineInstance[] combined { get; private set; } = new CombineInstance[0];
 
-        public void CombineMeshes(CombineInstance[] combine) => CombineMeshes(combine, true, true);
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) => CombineMeshes(combine, mergeSubMeshes, true);
 
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
@@ -67,8 +59,6 @@ namespace UnityEngine
         public int subMeshIndex { get; set; }
         public Matrix4x4 transform { get; set; }
     }
-
-    public sealed class Font : Object { }
 
     public sealed class AudioClip : Object
     {
@@ -109,7 +99,6 @@ namespace UnityEngine
     {
         private Material[] m_Materials = new Material[0];
 
-        public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
 
         public Material sharedMaterial
@@ -148,8 +137,6 @@ namespace UnityEngine
     public sealed class ParticleSystem : Component
     {
     }
-
-    public sealed class ParticleSystemRenderer : Renderer { }
 
     public sealed class AudioSource : Behaviour
     {

@@ -29,7 +29,7 @@ namespace UnityEngine
         public static string identifier => "com.DefaultCompany.Game";
     }
 
-    /// <summary>Values live in memory and are written to PlayerPrefs.json under persistentDataPath on Save (and on quit or pause).</summary>
+    /// <summary>Values live in memory and are written to PlayerPrefs.json under persistentDataPath on Save (and on quit).</summary>
     public static class PlayerPrefs
     {
         private sealed class Store
@@ -89,7 +89,6 @@ namespace UnityEngine
     /// <summary>A portrait phone screen of the game's design size.</summary>
     public static class Screen
     {
-        public static int width => 750;
         public static int height => 1334;
     }
 
@@ -100,9 +99,7 @@ namespace UnityEngine
 
     public enum DepthTextureMode
     {
-        None = 0,
         Depth = 1,
-        DepthNormals = 2,
     }
 
     public sealed class Camera : Behaviour
@@ -129,38 +126,18 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
-        Escape = 27,
-        Space = 32,
-        Alpha0 = 48,
         Alpha1 = 49,
-        Alpha2 = 50,
-        Alpha3 = 51,
-        Alpha4 = 52,
         Alpha5 = 53,
-        Alpha6 = 54,
         Alpha7 = 55,
         Alpha8 = 56,
         Alpha9 = 57,
-        A = 97, B = 98, C = 99, D = 100, E = 101, F = 102, G = 103, H = 104, I = 105, J = 106, K = 107, L = 108, M = 109,
-        N = 110, O = 111, P = 112, Q = 113, R = 114, S = 115, T = 116, U = 117, V = 118, W = 119, X = 120, Y = 121, Z = 122,
-        Mouse0 = 323,
+        D = 100,
     }
 
     public enum TextAnchor
     {
-        UpperLeft = 0,
-        UpperCenter = 1,
-        UpperRight = 2,
         MiddleLeft = 3,
         MiddleCenter = 4,
-        MiddleRight = 5,
-        LowerLeft = 6,
-        LowerCenter = 7,
-        LowerRight = 8,
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -192,12 +169,5 @@ namespace UnityEngine
         public Type m_Type2;
 
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-            m_Type2 = requiredComponent3;
-        }
     }
 }

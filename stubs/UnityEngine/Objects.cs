@@ -51,20 +51,15 @@ namespace UnityEngine
                 list.RemoveAt(index);
             }
         }
-        public static implicit operator bool(Object exists) => !(exists is null) && !exists.m_Destroyed;
 
         public static void Destroy(Object obj) => PlayerLoop.ScheduleDestroy(obj, 0f);
-        public static void Destroy(Object obj, float t) => PlayerLoop.ScheduleDestroy(obj, t);
 
         /// <summary>There are no scenes to unload here, so every object already lives on.</summary>
         public static void DontDestroyOnLoad(Object target) { }
 
         public static Object Instantiate(Object original) => Prefabs.Instantiate(original, null);
-        public static Object Instantiate(Object original, Transform parent) => Prefabs.Instantiate(original, parent);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Prefabs.Instantiate(original, parent);
         public static T Instantiate<T>(T original) where T : Object => (T)Prefabs.Instantiate(original, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Prefabs.Instantiate(original, parent);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Prefabs.Instantiate(original, parent);
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 
@@ -105,7 +100,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => m_GameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>(false);
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
     }
 
     public class Behaviour : Component
@@ -146,14 +140,6 @@ namespace UnityEngine
         public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, true) { }
-
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type t in components)
-            {
-                AddComponent(t);
-            }
-        }
 
         internal GameObject(string name, bool live)
         {

@@ -1,5 +1,5 @@
 // Stands in for Unity's player loop: MonoBehaviour messages (Awake, OnEnable, Start, Update, LateUpdate, OnDisable,
-// OnDestroy, OnApplicationFocus/Pause/Quit), coroutines and their yield instructions, Time, Input, and the
+// OnDestroy, OnApplicationFocus/Quit), coroutines and their yield instructions, Time, Input, and the
 // EngineHost through which a host program drives it frame by frame.
 using System;
 using System.Collections;
@@ -83,7 +83,6 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
-        public static float timeSinceLevelLoad => time;
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1f;
     }
@@ -141,15 +140,6 @@ namespace UnityEngine
         }
 
         public static void SendApplicationFocus(bool focus) => PlayerLoop.SendToAll("OnApplicationFocus", focus);
-
-        public static void SendApplicationPause(bool pause)
-        {
-            PlayerLoop.SendToAll("OnApplicationPause", pause);
-            if (pause)
-            {
-                PlayerPrefs.Save();
-            }
-        }
 
         public static void SendApplicationQuit()
         {

@@ -13,7 +13,6 @@ namespace UnityEngine
     public static class Resources
     {
         public static Object Load(string path) => Prefabs.Load(path, null);
-        public static Object Load(string path, Type systemTypeInstance) => Prefabs.Load(path, systemTypeInstance);
         public static T Load<T>(string path) where T : Object => Prefabs.Load(path, typeof(T)) as T;
     }
 

@@ -174,8 +174,6 @@ namespace UnityEngine
             set => localPosition = value;
         }
 
-        public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
-
         /// <summary>Places the rect size wide at inset from the given edge of the parent.</summary>
         public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
         {
