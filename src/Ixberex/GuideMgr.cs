@@ -58,8 +58,7 @@ namespace Ixberex
         {
             foreach (TDGuide guide in TDGuideTable.dataList)
             {
-                if (GameMgr.S.showGuide && key == ToEventID(guide.trigger) && !IsGuideFinish(guide.id)
-                    && (m_CurStep == null || m_CurStep.guideId != guide.id) && !m_WaitingGuides.Contains(guide.id)
+                if (GameMgr.S.showGuide && key == ToEventID(guide.trigger) && !IsGuideFinish(guide.id) && !m_WaitingGuides.Contains(guide.id)
                     && (guide.triggerParam == 0 || (param.Length > 0 && param[0].Equals(guide.triggerParam))))
                 {
                     m_WaitingGuides.Add(guide.id);
