@@ -429,8 +429,8 @@ public class MainGamePanel : AbstractPanel
         // difference between the next entry and the current one.
         long curExp = TDLevelConfigTable.GetPlayerUpgradeNeedExp(m_PlayerData.level);
         var nextExp = TDLevelConfigTable.GetPlayerUpgradeNeedExp(m_PlayerData.level + 1);
-        // Update divides by this value. It stays unset when the level is 240 or more, and the
-        // early return in Update covers that case.
+        // Update divides by this value. It stays unset when the level is 240 or more, where Update
+        // shows the bars full instead.
         levelUpNeedExp = nextExp - curExp;
     }
 
@@ -538,21 +538,21 @@ public class MainGamePanel : AbstractPanel
         if (m_UpdateTime > m_UpdateInterval)
         {
             m_LevelText.text = m_PlayerData.level.ToString();
-            // At the cap this returns before m_UpdateTime is reset, so from then on only the level
-            // text is refreshed each frame. Money and mission texts stop updating, and the debug
-            // keys and tutorial checks below are skipped.
-            if(m_PlayerData.level >= 240)
-            {
-                m_ProgressImage.fillAmount = 1;
-                m_TreasureBoxProgressImage.fillAmount = 1;
-                return;
-            }
             m_UpdateTime = 0;
             m_MoneyText.text = StringHelper.FormatBigMoney(m_PlayerData.GetCoinNum());
             m_MoneyPerSecText.text = StringHelper.FormatBigMoney(TSingleton<GameDataMgr>.S.GetBlockData().GetTotalCoinIncreaseSpeed()) + "/s";
             m_DiamondText.text = StringHelper.FormatBigMoney((BigInteger)m_PlayerData.GetDiamondNum());
-            m_ProgressImage.fillAmount = (float)m_PlayerData.GetExp() / levelUpNeedExp;
-            m_TreasureBoxProgressImage.fillAmount = (float)m_PlayerData.GetExp() / levelUpNeedExp;
+            // At the cap the bars stay full.
+            if(m_PlayerData.level >= 240)
+            {
+                m_ProgressImage.fillAmount = 1;
+                m_TreasureBoxProgressImage.fillAmount = 1;
+            }
+            else
+            {
+                m_ProgressImage.fillAmount = (float)m_PlayerData.GetExp() / levelUpNeedExp;
+                m_TreasureBoxProgressImage.fillAmount = (float)m_PlayerData.GetExp() / levelUpNeedExp;
+            }
 
             CheckMissionComplete();
         }

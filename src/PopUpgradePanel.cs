@@ -121,6 +121,7 @@ public class PopUpgradePanel : AbstractAnimPanel
     private float m_TweenTime = 0.1f;
     private float m_TweenScale = 1.1f;
     private bool m_AdReady = false;
+    private string m_AdUpgradeTextStr = null;
 
     private void Init()
     {
@@ -207,6 +208,7 @@ public class PopUpgradePanel : AbstractAnimPanel
         m_CountDownText.gameObject.SetActive(true);
         m_AdUpgradeBtn.gameObject.SetActive(true);
         m_AdCounText.gameObject.SetActive(true);
+        m_AdUpgradeTextStr = m_AdUpgradeText.text;
         //倍率
         CalcUpgradeRate();
     }
@@ -312,6 +314,7 @@ public class PopUpgradePanel : AbstractAnimPanel
         if (m_Timer != null)
         {
             m_Timer.OnDisable();
+            m_Timer = null;
         }
         EventSystem.S.Send(EventID.OnGuideSpeed);
         
@@ -396,21 +399,21 @@ public class PopUpgradePanel : AbstractAnimPanel
 
     private void ShowUIScaleEffect()
     {
-        DoUIScaleTween(ref m_CurLevelTextStr, m_CurLvText, m_CurLevelTween);
-        DoUIScaleTween(ref m_CurCargoTextStr, m_CurCargoValueText, m_CurCargoTween);
-        DoUIScaleTween(ref m_CurProductivityTextStr, m_CurPersecText, m_CurProductivityTween);
-        DoUIScaleTween(ref m_CurFellowCountTextStr, m_CurPeopleCountText, m_CurFellowCountTween);
-        DoUIScaleTween(ref m_AddLevelTextStr, m_LvAddText, m_AddLevelTween);
-        DoUIScaleTween(ref m_AddCargoTextStr, m_CargoValueAddText, m_AddCargoTween);
-        DoUIScaleTween(ref m_AddProductivityTextStr, m_PersecAddText, m_AddProductivityTween);
-        DoUIScaleTween(ref m_AddFellowCountTextStr, m_PeopleCountAddText, m_AddFellowCountTween);
-        DoUIScaleTween(ref m_SuperAddLevelTextStr, m_SupLvAddText, m_SuperAddLevelTween);
-        DoUIScaleTween(ref m_SuperAddCargoTextStr, m_SupCargoValueAddText, m_SuperAddCargoTween);
-        DoUIScaleTween(ref m_SuperAddProductivityTextStr, m_SupPersecAddText, m_SuperAddProductivityTween);
-        DoUIScaleTween(ref m_SuperAddFellowCountTextStr, m_SupPeopleCountAddText, m_SuperAddFellowCountTween);
+        DoUIScaleTween(ref m_CurLevelTextStr, m_CurLvText, ref m_CurLevelTween);
+        DoUIScaleTween(ref m_CurCargoTextStr, m_CurCargoValueText, ref m_CurCargoTween);
+        DoUIScaleTween(ref m_CurProductivityTextStr, m_CurPersecText, ref m_CurProductivityTween);
+        DoUIScaleTween(ref m_CurFellowCountTextStr, m_CurPeopleCountText, ref m_CurFellowCountTween);
+        DoUIScaleTween(ref m_AddLevelTextStr, m_LvAddText, ref m_AddLevelTween);
+        DoUIScaleTween(ref m_AddCargoTextStr, m_CargoValueAddText, ref m_AddCargoTween);
+        DoUIScaleTween(ref m_AddProductivityTextStr, m_PersecAddText, ref m_AddProductivityTween);
+        DoUIScaleTween(ref m_AddFellowCountTextStr, m_PeopleCountAddText, ref m_AddFellowCountTween);
+        DoUIScaleTween(ref m_SuperAddLevelTextStr, m_SupLvAddText, ref m_SuperAddLevelTween);
+        DoUIScaleTween(ref m_SuperAddCargoTextStr, m_SupCargoValueAddText, ref m_SuperAddCargoTween);
+        DoUIScaleTween(ref m_SuperAddProductivityTextStr, m_SupPersecAddText, ref m_SuperAddProductivityTween);
+        DoUIScaleTween(ref m_SuperAddFellowCountTextStr, m_SupPeopleCountAddText, ref m_SuperAddFellowCountTween);
     }
 
-    private void DoUIScaleTween(ref string textStr, Text text, Sequence seq)
+    private void DoUIScaleTween(ref string textStr, Text text, ref Sequence seq)
     {
         // Pulse only when the text changed since the last call. Kill(true) completes the running
         // pulse first so the scale is back at 1.
@@ -463,7 +466,7 @@ public class PopUpgradePanel : AbstractAnimPanel
 
     /// <summary>
     /// Polls ad readiness every frame. With no ad loaded, the button is disabled and shows the
-    /// loading text. Once an ad loads, the button is re-enabled while uses remain.
+    /// loading text. Once an ad loads, the button is re-enabled with its label while uses remain.
     /// </summary>
     private void Update()
     {
@@ -484,9 +487,10 @@ public class PopUpgradePanel : AbstractAnimPanel
             {
                 return;
             }
-            if (!m_AdUpgradeBtn.interactable && m_Timer.CurrentCount > 1)
+            if (!m_AdUpgradeBtn.interactable && m_Timer.CurrentCount > 0)
             {
                 SetAdBtn(true);
+                m_AdUpgradeText.text = m_AdUpgradeTextStr;
             }
         }
     }

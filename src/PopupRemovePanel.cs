@@ -29,18 +29,25 @@ private void Init()
 		}
 
 		UpdateUI();
+		// The shown rows follow the new level as well.
+		m_CurLvText.text = "Lv" + m_Data.upgradeLevel.ToString();
+		m_CurCargoValueText.text = StringHelper.FormatBigMoney(m_Data.GetIncome());
+		m_CargoValueAddText.text = "+" + StringHelper.FormatBigMoney(m_Data.GetIncome((m_RateUpgrade + m_Data.upgradeLevel)) - m_Data.GetIncome());
+		m_CurPersecText.text = StringHelper.FormatBigMoney(m_Data.GetIncomePerSec()) + "/s";
+		m_PersecAddText.text = "+" + StringHelper.FormatBigMoney((m_Data.GetIncome(m_Data.upgradeLevel + m_RateUpgrade) * m_Data.GetFellowCount(m_Data.upgradeLevel + m_RateUpgrade) / TDBlockConfigTable.GetIncomeInterval(m_Data.blockId)) * (int)(TSingleton<GameConfig>.S.fellowMoveSpeedScaleInRemoteCofing * 10) / 10 - m_Data.GetIncomePerSec()) + "/s";
+		m_CurPeopleCountText.text = m_Data.GetFellowCount().ToString();
+		m_PeopleCountAddText.text = "+" + (m_Data.GetFellowCount(m_Data.upgradeLevel + m_RateUpgrade) - m_Data.GetFellowCount()).ToString();
 	});
 
 	m_AdUpgradeBtn.onClick.AddListener(() =>
 	{
-		// The flag and ad counters change before the readiness check, so they also change when no
-		// ad is shown; OnClose then skips starting a fresh cooldown.
-		m_HasWatchedAd = true;
-		TMonoSingleton<GameplayMgr>.S.watchSuperUPAdCount++;
-		TMonoSingleton<GameplayMgr>.S.notWatchSuperUPAdCount = 0;
-
+		// The flag and ad counters change only when an ad is shown; OnClose then skips starting a
+		// fresh cooldown.
 		if (TSingleton<AdsMgrExtend>.S.AdsIsReadyByName())
 		{
+			m_HasWatchedAd = true;
+			TMonoSingleton<GameplayMgr>.S.watchSuperUPAdCount++;
+			TMonoSingleton<GameplayMgr>.S.notWatchSuperUPAdCount = 0;
 			AdDisplayer.Builder()
 						.SetForceShow(true).SetOnAdShowResultCallback(OnAdComplete).SetPlacementID("MainReward")
 						.Show("UpgradeFree");

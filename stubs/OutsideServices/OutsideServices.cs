@@ -1,6 +1,6 @@
-// Stands in for the outside services the framework's managers talk to: the ad network (always ready; a shown ad is
-// watched to the end), app store billing (answers unpaid unless a test approves), analytics and the store page
-// (both record and log what they are given).
+// Stands in for the outside services the framework's managers talk to: the ad network (ready unless a test says no ad
+// is loaded; a shown ad is watched to the end), app store billing (answers unpaid unless a test approves), analytics
+// and the store page (both record and log what they are given).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,7 +9,10 @@ namespace OutsideServices
 {
     public static class AdNetwork
     {
-        public static bool IsReady(string placement) => true;
+        /// <summary>True: an ad is loaded. Only a test's own code clears it.</summary>
+        public static bool loaded = true;
+
+        public static bool IsReady(string placement) => loaded;
 
         public static void Show(string placement, Action<bool> onClosed)
         {

@@ -114,7 +114,8 @@ namespace Spine
 
     public class Skeleton
     {
-        public Skin Skin { get; set; } = new Skin("default");
+        /// <summary>Null while the default skin is in use, as in Spine.</summary>
+        public Skin Skin { get; set; }
 
         public void SetSkin(string skinName) => Skin = new Skin(skinName);
         public void SetSlotsToSetupPose() { }

@@ -58,10 +58,9 @@ namespace SydaTia.Game
             //计算升级一下一级收益
             public BigInteger GetIncome(int level)
             {
-                // m_IncomeTemp is reused only when asking for the current upgradeLevel. Any other
-                // level recomputes and overwrites it, so the cache holds whatever level was asked
-                // for last.
-                if (m_IncomeTemp == null || level != upgradeLevel)
+                // The current upgradeLevel's income is GetIncome(), which upgrades and resets
+                // refresh. Any other level is computed here into m_IncomeTemp.
+                if (level != upgradeLevel)
                 {
                     if (m_BaseIncome == null)
                     {
@@ -94,12 +93,12 @@ namespace SydaTia.Game
                         m_IncomeTemp = 20;
                     }
                 }
-                return m_IncomeTemp;
+                return level == upgradeLevel ? GetIncome() : m_IncomeTemp;
             }
 
             /// <summary>
-            /// Same formula as the one-argument overload, but it always recomputes, for a star
-            /// level that may differ from this block's. It still overwrites m_IncomeTemp.
+            /// Same formula as the one-argument overload, but it always computes, for a star level
+            /// that may differ from this block's. It also writes m_IncomeTemp.
             /// </summary>
             public BigInteger GetIncome(int level, int starLevel)
             {

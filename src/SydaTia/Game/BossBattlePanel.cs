@@ -88,7 +88,7 @@ namespace SydaTia.Game
 
 			var resLoader = ResLoader.Allocate("Fellow");
 
-			if (resLoader == null)
+			if (resLoader != null)
 			{
 				m_RookiePrefab = resLoader.LoadSync("Fellow") as Transform;
 			}
@@ -324,6 +324,8 @@ namespace SydaTia.Game
 
 		private void StartBattleProcess()
 		{
+			// A miss starts the battle before the choosing window runs out, so its timer stops here.
+			m_TimerImage.DOKill();
 			HideChooseRoot();
 			m_UserRoot.atkCount = m_AtKCount;
 			// The boss always gets one attack per turn, while the player's attack count comes from

@@ -157,7 +157,8 @@ namespace SydaTia.Game
         }
 
         /// <summary>
-        /// Picks a house other than the last one visited, with a ±1.5 unit random offset along x.
+        /// Picks a house other than the last one visited (the only one, when there is one), with a
+        /// ±1.5 unit random offset along x.
         /// </summary>
         private Vector3 GetTargetPos()
         {
@@ -167,7 +168,7 @@ namespace SydaTia.Game
             {
                 if(houseNum == 1)
                 {
-                    randomIndex = -1;
+                    break;
                 }
                 else
                 {

@@ -186,8 +186,8 @@ namespace SydaTia.Game
         }
 
         /// <summary>
-        /// The skin is applied on the next Update when it differs from the current one, and slots
-        /// are reset so attachments match the new skin.
+        /// The skin is applied on the next Update when it differs from the current one (none while
+        /// the default skin is in use), and slots are reset so attachments match the new skin.
         /// </summary>
         protected virtual void Update()
         {
@@ -196,7 +196,7 @@ namespace SydaTia.Game
                 CheckVisible();
                 if (!string.IsNullOrEmpty(m_SkinName))
                 {
-                    string curSkinName = m_SkeletonGraphic.Skeleton.Skin.name;
+                    string curSkinName = m_SkeletonGraphic.Skeleton.Skin?.name;
                     if (curSkinName != m_SkinName)
                     {
                         m_SkeletonGraphic.Skeleton.SetSkin(m_SkinName);

@@ -26,6 +26,7 @@ namespace SydaTia.Game
         private float m_MoveSpeed = 2f;
         private int m_MoveDir = 1;
         private float m_ShowInterval = 10f;
+        private int m_ShowTimerId = -1;
 
         public enum State
         {
@@ -57,7 +58,14 @@ namespace SydaTia.Game
 
             SetState(State.None);
 
-            TMonoSingleton<Timer>.S.Post2Really(Show, m_ShowInterval, -1);
+            m_ShowTimerId = TMonoSingleton<Timer>.S.Post2Really(Show, m_ShowInterval, -1);
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            // The repeating timer would otherwise go on calling Show on the destroyed walker.
+            TMonoSingleton<Timer>.S.Cancel(m_ShowTimerId);
         }
 
         private void Show(int count)

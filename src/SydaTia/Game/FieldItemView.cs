@@ -222,6 +222,17 @@ namespace SydaTia.Game
             TSingleton<EventSystem>.S.Register(EventID.OnUpgradeCostRefreshed, HandleEvent);
         }
 
+        private void OnDestroy()
+        {
+            TSingleton<EventSystem>.S.UnRegister(EventID.OnAddCoinNum, HandleEvent);
+            TSingleton<EventSystem>.S.UnRegister(EventID.OnBlockUnlocked, HandleEvent);
+            TSingleton<EventSystem>.S.UnRegister(EventID.OnBossDead, HandleEvent);
+            TSingleton<EventSystem>.S.UnRegister(EventID.OnPlayerLevelUp, HandleEvent);
+            TSingleton<EventSystem>.S.UnRegister(EventID.OnBlockReseted, HandleEvent);
+            TSingleton<EventSystem>.S.UnRegister(EventID.OnBlockUpgraded, HandleEvent);
+            TSingleton<EventSystem>.S.UnRegister(EventID.OnUpgradeCostRefreshed, HandleEvent);
+        }
+
         protected override void LoadContent(int id)
         {
             string contentName = TDBlockConfigTable.GetData(id).blockType + "_Content";

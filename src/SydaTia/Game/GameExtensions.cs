@@ -7,12 +7,12 @@ namespace SydaTia.Game
         static readonly DateTime s_Epoch = new DateTime(1970, 1, 1, 0, 0, 0, 0);
 
         /// <summary>
-        /// Whole seconds from 1970-01-01 to DateTime.Now, as a string. GameplayMgr adds it back
-        /// onto the same date to get the time of the last play.
+        /// Whole seconds from 1970-01-01 UTC to now, as a string. GameplayMgr adds it back onto the
+        /// same date to get the UTC time of the last play.
         /// </summary>
         public static string GetTimeStamp()
         {
-            TimeSpan ts = DateTime.Now - s_Epoch;
+            TimeSpan ts = DateTime.UtcNow - s_Epoch;
             return Convert.ToInt64(ts.TotalSeconds).ToString();
         }
 

@@ -221,7 +221,7 @@ namespace SydaTia.Game
                     long lastTime;
                     long.TryParse(rowTime, out lastTime);
                     DateTime dt1 = time1.AddSeconds(lastTime);
-                    int offTime = (int)(DateTime.Now - dt1).TotalSeconds;
+                    int offTime = (int)(DateTime.UtcNow - dt1).TotalSeconds;
                     // This is stored even when the absence is too short for a reward.
                     offlineTime = offTime;
                     Log.i("offline time" + offTime);

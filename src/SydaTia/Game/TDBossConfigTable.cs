@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using Ixberex;
 
 namespace SydaTia.Game
@@ -126,8 +127,9 @@ namespace SydaTia.Game
                 return null;
             }
             WheelData wheelData = new WheelData();
-            // float.Parse and int.Parse use the current culture and throw on malformed text.
-            wheelData.totalTime = float.Parse(data.wheelTime);
+            // The wheel time is read with a dot as the decimal point, whatever the device's culture;
+            // float.Parse and int.Parse throw on malformed text.
+            wheelData.totalTime = float.Parse(data.wheelTime, CultureInfo.InvariantCulture);
             wheelData.roateSpeed = data.wheelRotateSpeed;
             List<KeyValuePair<WheelItemType, int>> wheelItemList = new List<KeyValuePair<WheelItemType, int>>();
             // wheelContent and contentCount are parallel '|'-separated lists. For example,

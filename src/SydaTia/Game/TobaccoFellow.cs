@@ -26,8 +26,8 @@ namespace SydaTia.Game
             PlayAnim("factory_work", true);
             m_StartGetMoney = true;
             m_DeltaTime = Random.Range(-0.5f, 0.5f);
-            // One-off delay of up to 10 seconds added to every interval; m_DeltaTime is rolled but
-            // not read by the timer.
+            // A jitter of plus or minus half a second is rolled here and after each payment;
+            // m_DelayTime is rolled but not read by the timer.
             m_DelayTime = Random.Range(0f, 10f);
         }
 
@@ -42,8 +42,8 @@ namespace SydaTia.Game
 
             m_GetMoneyTime += Time.deltaTime;
 
-            // Interval shrinks with game speed and speed scale; e.g. (5 + 3) / 2 / 1 = 4 seconds.
-            if (m_GetMoneyTime >= (m_GetMoneyInterval + m_DelayTime) / GameConfig.s_TimeScale / m_SpeedScale)
+            // Interval shrinks with game speed and speed scale; e.g. (4 + 0.3) / 2 / 1 = 2.15 seconds.
+            if (m_GetMoneyTime >= (m_GetMoneyInterval + m_DeltaTime) / GameConfig.s_TimeScale / m_SpeedScale)
             {
                 m_DeltaTime = Random.Range(-0.5f, 0.5f);
                 m_GetMoneyTime = 0;
