@@ -1,4 +1,5 @@
 using Ixberex;
+using OutsideServices;
 using SydaTia.Game;
 using Spine.Unity;
 using UnityEngine;
@@ -41,6 +42,15 @@ namespace Tests
                 before = GameHost.player.GetCoinNum();
                 game.Run(60);
                 Assert.InRange(long.Parse((GameHost.player.GetCoinNum() - before).ToString()), 420 - 110, 420 + 110);
+
+                // Tobacco (1004) at level 30: four workers, each paid (141 + 28 * 29) * 10 / 5 = 1906
+                // every 4 s, give or take half a second, so each is paid at least 12 times a minute.
+                GameHost.blocks.GetBlockItemData(1004).isUnlocked = true;
+                GameHost.blocks.GetBlockItemData(1004).upgradeLevel = 30;
+                RestartWithBlocksOpen(game, 1002);
+                before = GameHost.player.GetCoinNum();
+                game.Run(60);
+                Assert.True(GameHost.player.GetCoinNum() - before >= 4 * 12 * 1906);
             }
         }
 
@@ -116,7 +126,7 @@ namespace Tests
         {
             using (GameHost game = new GameHost())
             {
-                TDRemoteConfigTable.Parse(System.Text.Encoding.UTF8.GetBytes("Key\tValue\nupgrade_panel_always_show\t1\n"));
+                TDRemoteConfigTable.Parse(System.Text.Encoding.UTF8.GetBytes("Key\tValue\nupgrade_panel_always_show\t1\nsuper_upgrade_btn_show\t1\n"));
                 FieldItemView tile = GameHost.Tile(1001);
                 BlockItemData data = GameHost.blocks.GetBlockItemData(1001);
                 GameHost.Click(tile, "m_UpgradeBtn");
@@ -138,6 +148,26 @@ namespace Tests
                 Assert.Equal(2, data.upgradeLevel);
                 Assert.Equal(coins - 10, GameHost.player.GetCoinNum());
                 Assert.Equal("10", data.GetIncome().ToString());
+
+                // The panel's ad upgrade gives three levels, three times; with one use left, an ad
+                // that loads late lights the button again.
+                Button ad = GameHost.Get<Button>(panel, "m_AdUpgradeBtn");
+                ad.onClick.Invoke();
+                ad.onClick.Invoke();
+                Assert.Equal(8, data.upgradeLevel);
+                Assert.Equal("1/3", Text(panel, "m_AdCounText"));
+                AdNetwork.loaded = false;
+                try
+                {
+                    game.Run(0.2f);
+                    Assert.False(ad.interactable);
+                }
+                finally
+                {
+                    AdNetwork.loaded = true;
+                }
+                game.Run(0.2f);
+                Assert.True(ad.interactable);
             }
         }
 
@@ -163,6 +193,8 @@ namespace Tests
                 GameHost.Click(panel, "m_UpgradeBtn");
                 Assert.Equal(2, data.upgradeLevel);
                 Assert.Equal(coins - 10, GameHost.player.GetCoinNum());
+                Assert.Equal("Lv2", Text(panel, "m_CurLvText"));
+                Assert.Equal(StringHelper.FormatBigMoney(data.GetIncome()), Text(panel, "m_CurCargoValueText"));
 
                 coins = GameHost.player.GetCoinNum();
                 GameHost.Click(panel, "m_AdUpgradeBtn");
@@ -213,6 +245,7 @@ namespace Tests
             {
                 BlockContent content = GameHost.Get<BlockContent>(GameHost.Tile(1001), "m_Block");
                 SkeletonGraphic worker = content.GetComponentInChildren<SkeletonGraphic>();
+                Assert.Equal("Man_01", worker.Skeleton.Skin.name);
                 Assert.Equal(1f, worker.timeScale);
                 GameHost.Get<Image>(content, "m_BgImage").GetComponent<Button>().onClick.Invoke();
                 game.Run(0.2f);

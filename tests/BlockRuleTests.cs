@@ -26,6 +26,11 @@ namespace Tests
                 Assert.Equal("504", new BlockItemData(1002, 3, 5, true).GetIncome().ToString());
                 // Level 10: income (16 + 27) * 2 = 86, two workers: 86 * 2 / 3 = 57, * 5 / 10 = 28.
                 Assert.Equal("28", new BlockItemData(1002, 1, 10, true).GetIncomePerSec().ToString());
+                // The current level's income stays its own after other levels and stars are asked for.
+                BlockItemData asked = new BlockItemData(1002, 1, 5, true);
+                asked.GetIncome(8);
+                asked.GetIncome(5, 3);
+                Assert.Equal("56", asked.GetIncome(5).ToString());
 
                 BlockItemData data = new BlockItemData(1002, 1, 1, true);
                 Assert.Equal(1, data.GetFellowCount(9));

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Ixberex;
 using SydaTia.Game;
@@ -196,6 +197,19 @@ namespace Tests
         [Fact]
         public void BossTableParsesWheelAndLootAndKnowsTheBossPositions()
         {
+            // A decimal wheel time reads the same on a device whose culture writes 7,5.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                TDBossConfigTable.Parse(System.Text.Encoding.UTF8.GetBytes(System.Text.Encoding.UTF8.GetString(Table("BossConfig")).Replace("\t10\t180\t", "\t7.5\t180\t")));
+                Assert.Equal(7.5f, TDBossConfigTable.GetWheelData(4).totalTime);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+
             TDBossConfigTable.Parse(Table("BossConfig"));
 
             TDBossConfigTable.WheelData wheel = TDBossConfigTable.GetWheelData(4);

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Ixberex;
 using LitJson;
@@ -84,6 +85,13 @@ namespace Tests
                 GameHost.Click(box, "m_AdUpgradeButton");
                 game.Run(2);
                 Assert.Equal(before + diamonds * 3, player.GetDiamondNum());
+
+                // At the last level the bars stay full and the money texts still follow.
+                player.SetLevel(240);
+                player.AddCoinNum(1000);
+                game.Run(1);
+                Assert.Equal(1f, GameHost.Get<Image>(main, "m_ProgressImage").fillAmount);
+                Assert.Equal(StringHelper.FormatBigMoney(player.GetCoinNum()), GameHost.Get<Text>(main, "m_MoneyText").text);
             }
         }
 
@@ -115,6 +123,24 @@ namespace Tests
                 game.Run(2);
                 gained = GameHost.player.GetCoinNum() - coins;
                 Assert.True(gained >= reward * rate && gained < reward * rate + reward / 2, gained.ToString());
+
+                // A player back at once in another time zone has not been away.
+                GameHost.player.lastPlayTime = GameExtensions.GetTimeStamp();
+                GameHost.player.SetDataDirty();
+                TSingleton<GameDataMgr>.S.Save();
+                string zone = Environment.GetEnvironmentVariable("TZ");
+                Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+                TimeZoneInfo.ClearCachedData();
+                try
+                {
+                    game.Restart();
+                    Assert.Null(GameHost.Panel(UIID.OfflinePanel));
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("TZ", zone);
+                    TimeZoneInfo.ClearCachedData();
+                }
             }
         }
 

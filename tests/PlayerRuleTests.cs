@@ -39,6 +39,7 @@ namespace Tests
                 Assert.Equal(new[] { 5 }, fullAt);
                 player.AddLevel(1);
                 Assert.Equal(0, player.GetExp());
+                Assert.Equal("0", player.expStr);
                 player.AddExp(5);
 
                 TSingleton<GameDataMgr>.S.Save();
