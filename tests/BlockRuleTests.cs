@@ -31,6 +31,8 @@ namespace Tests
                 asked.GetIncome(8);
                 asked.GetIncome(5, 3);
                 Assert.Equal("56", asked.GetIncome(5).ToString());
+                // The upgrade delta compares incomes scaled alike: 62 at level 6 less 56.
+                Assert.Equal("6", asked.GetIncomeUpgradeDelta().ToString());
 
                 BlockItemData data = new BlockItemData(1002, 1, 1, true);
                 Assert.Equal(1, data.GetFellowCount(9));

@@ -124,6 +124,15 @@ namespace Tests
                 gained = GameHost.player.GetCoinNum() - coins;
                 Assert.True(gained >= reward * rate && gained < reward * rate + reward / 2, gained.ToString());
 
+                // Pausing stamps the play time, so the time played since the last minute tick is
+                // not counted as away on resume.
+                long paused = long.Parse(GameExtensions.GetTimeStamp());
+                GameHost.player.lastPlayTime = (paused - 59).ToString();
+                EngineHost.SendApplicationPause(true);
+                Assert.True(long.Parse(GameHost.player.lastPlayTime) >= paused);
+                EngineHost.SendApplicationPause(false);
+                Assert.Null(GameHost.Panel(UIID.OfflinePanel));
+
                 // A player back at once in another time zone has not been away.
                 GameHost.player.lastPlayTime = GameExtensions.GetTimeStamp();
                 GameHost.player.SetDataDirty();

@@ -38,6 +38,11 @@ namespace Ixberex
             }
         }
 
+        public void RemoveTouchObserver(IInputObserver observer)
+        {
+            m_Observers.Remove(observer);
+        }
+
         private List<IInputObserver> GetLiveObservers()
         {
             m_Observers.RemoveAll(o => o is UnityEngine.Object && (UnityEngine.Object)o == null);

@@ -141,6 +141,8 @@ namespace UnityEngine
 
         public static void SendApplicationFocus(bool focus) => PlayerLoop.SendToAll("OnApplicationFocus", focus);
 
+        public static void SendApplicationPause(bool pause) => PlayerLoop.SendToAll("OnApplicationPause", pause);
+
         public static void SendApplicationQuit()
         {
             PlayerLoop.SendToAll("OnApplicationQuit", null);

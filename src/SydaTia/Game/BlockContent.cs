@@ -205,6 +205,7 @@ namespace SydaTia.Game
             Sprite spr = Sprite.Create(newTxt, new Rect(0, 0, newTxt.width, newTxt.height), new Vector2(0.5f,0.5f));
 
             image.sprite = spr;
+            loader.Recycle2Cache();
         }
 
         /// <summary>

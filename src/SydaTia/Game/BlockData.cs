@@ -209,11 +209,10 @@ namespace SydaTia.Game
                     starRatio = Define.BLOCK_STAR_INCOME_RATIO2TO3;
                 }
                 // Uses upgradeLevel rather than upgradeLevel - 1, so this is the income one level
-                // up. It skips the speed-scale division and the floor of 20 used by GetIncome, so
-                // the difference is taken between values scaled differently.
+                // up, scaled as GetIncome scales it. Only GetIncome's floor of 20 is skipped.
                 m_NextIncome = (m_BaseIncome + m_DeltaIncome * upgradeLevel) * starRatio;
                 float incomeRatio = GetTalentRatio();
-                m_NextIncome = m_NextIncome * (int)((1 + incomeRatio) * 100) / 100;
+                m_NextIncome = m_NextIncome * (int)((1 + incomeRatio) * 100) / 100 * 10 / (int)(TSingleton<GameConfig>.S.fellowMoveSpeedScaleInRemoteCofing * 10);
                 return m_NextIncome - GetIncome();  
             }
             /// <summary>
@@ -323,8 +322,8 @@ namespace SydaTia.Game
             {
                 int deltaCount = GetFellowUpgradeDeltaCount();
                 // One fellow to start plus one more every deltaCount levels. Example: level 7,
-                // delta 3 gives 1 + 2 = 3.
-                int count = 1 + Mathf.FloorToInt((float)level / deltaCount);
+                // delta 3 gives 1 + 2 = 3. A delta of 0 keeps the one fellow.
+                int count = deltaCount == 0 ? 1 : 1 + Mathf.FloorToInt((float)level / deltaCount);
                 return count;
             }
 

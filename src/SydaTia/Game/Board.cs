@@ -67,6 +67,7 @@ namespace SydaTia.Game
             Texture2D tx2d = obj as Texture2D;
             var sprite = Sprite.Create(tx2d, new Rect(0, 0, tx2d.width, tx2d.height), new Vector2(0.5f, 0.5f));
             image.sprite = sprite;
+            loader.Recycle2Cache();
         }
 
         /// <summary>

@@ -40,6 +40,7 @@ namespace SydaTia.Game
                         // going.
                         m_CanTakCount = (int)param[0];
                         m_AtkedCount = 0;
+                        StopAllCoroutines();
                         DoAtkProcess();                        
                     }
                     break;

@@ -136,11 +136,13 @@ namespace SydaTia.Game
             // or a non-Texture2D throws here at tex.width.
             Sprite sp = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
             image.sprite = sp;
+            rl.Recycle2Cache();
         }
 
         protected override void OnClose()
         {
             base.OnClose();
+            InputMgr.S.RemoveTouchObserver(this);
 
             // Walks backwards so RemoveAt does not shift the elements still to be visited.
             for (int i = m_BulletList.Count - 1; i >= 0; i--)

@@ -506,7 +506,7 @@ namespace SydaTia.Game
                 }
                 else
                 {
-                    SpriteLoader.S.ResetImageSprite("market_lock_bg_ab", m_BlockBg);
+                    SpriteLoader.S.ResetImageSprite("market_lock_bg", m_BlockBg);
                 }
 
                 m_UnlockedObj.gameObject.SetActive(false);
@@ -869,7 +869,10 @@ namespace SydaTia.Game
                 case EventID.OnUpgradeCostRefreshed:
                     {
                         m_UpgradeCostStr = m_Data.GetUpgradeCost().FormatBigMoney();
-                        m_CostText.text = m_UpgradeCostStr;
+                        if (!m_Data.CheckLevelMax())
+                        {
+                            m_CostText.text = m_UpgradeCostStr;
+                        }
                     }
                     break;
                 default:

@@ -131,9 +131,10 @@ namespace SydaTia.Game
             else
             {
                 Log.i("Game paused.");
-                // On resume, CheckTimeReward measures from lastPlayTime, which the minute timer
-                // keeps up to date.
+                // On resume, CheckTimeReward measures from lastPlayTime, which is stamped and
+                // saved here as well as by the minute timer.
                 TSingleton<GameDataMgr>.S.GetPlayerInfoData().SetLoginTime();
+                OnGameTimeRecord(0);
             }
         }
 

@@ -203,11 +203,12 @@
             {
                 DateTime firstTime = DateTime.Parse(fistStartTime);
                 DateTime curTime = DateTime.Now;
-                // A year change adds 365 per year: day 360, then day 5 of the next year, gives 10.
+                // A year change adds the days of the years between, leap days included: day 360
+                // of a 365-day year, then day 5 of the next year, gives 10.
                 int passDay = curTime.DayOfYear - firstTime.DayOfYear;
                 if (curTime.Year != firstTime.Year)
                 {
-                    passDay = passDay + (curTime.Year - firstTime.Year) * 365;
+                    passDay = passDay + (new DateTime(curTime.Year, 1, 1) - new DateTime(firstTime.Year, 1, 1)).Days;
                 }
                 return passDay;
             }
