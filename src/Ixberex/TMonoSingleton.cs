@@ -20,9 +20,9 @@ namespace Ixberex
                     T instance = FindObjectOfType<T>();
                     if (instance == null)
                     {
-                        GameObject obj = new GameObject(typeof(T).Name);
-                        DontDestroyOnLoad(obj);
-                        instance = obj.AddComponent<T>();
+                        GameObject go = new GameObject(typeof(T).Name);
+                        DontDestroyOnLoad(go);
+                        instance = go.AddComponent<T>();
                         // Awake may already have asked for S and set it up.
                         if (s_Instance == instance)
                         {
