@@ -22,8 +22,7 @@ namespace Ixberex
             string text = Encoding.UTF8.GetString(data);
             // A byte order mark at the start would stick to the first column name.
             text = text.TrimStart('\uFEFF');
-            string[] lines = text.Split('\n');
-            foreach (string rawLine in lines)
+            foreach (string rawLine in text.Split('\n'))
             {
                 string line = rawLine.TrimEnd('\r');
                 if (line.Trim().Length == 0)
