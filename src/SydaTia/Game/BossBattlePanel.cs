@@ -270,16 +270,16 @@ namespace SydaTia.Game
 
 		private void AllocateRookie(bool isUser, bool isFirst, Vector3 pos)
 		{
-			var tempGameObject = Instantiate(m_RookiePrefab.gameObject);
+			var rookieObject = Instantiate(m_RookiePrefab.gameObject);
 
-			if (tempGameObject == null)
+			if (rookieObject == null)
 			{
 				return;
 			}
 
 			if (isUser)
 			{
-				UserFellow userFellow = tempGameObject.AddComponent<UserFellow>();
+				UserFellow userFellow = rookieObject.AddComponent<UserFellow>();
 				userFellow.Init();
 				userFellow.SetSkin("man_2");
 
@@ -290,7 +290,7 @@ namespace SydaTia.Game
 			}
 			else
 			{
-				BossFellow bossFellow = tempGameObject.AddComponent<BossFellow>();
+				BossFellow bossFellow = rookieObject.AddComponent<BossFellow>();
 				bossFellow.Init();
 
 				bossFellow.SetSkin("man_2");
@@ -376,7 +376,7 @@ namespace SydaTia.Game
 						}
 						else
 						{
-							IsBossBattleOver();
+							OnBossBattleOver();
 						}
 					});
 				});
@@ -389,21 +389,21 @@ namespace SydaTia.Game
 			{
 				// Fellows to keep is HP fraction times 20. Example: at 45% HP, 9 survive, and 20
 				// minus 9 gives 11 killed in total over the fight so far.
-				int dieCount = (int) ((float) m_CurrentUserHP /
+				int surviveCount = (int) ((float) m_CurrentUserHP /
 				                      TDLevelConfigTable
 					                      .GetCurrentPlayerHp() * 20);
 
-				var tempDieCount = m_UserFellowList.Count - dieCount;
-				tempDieCount = Mathf.Min(tempDieCount, m_UserFellowList.Count);
+				var dieCount = m_UserFellowList.Count - surviveCount;
+				dieCount = Mathf.Min(dieCount, m_UserFellowList.Count);
 
 				// When the survivor count rounds down to 0 while HP is still above 0, one fellow
 				// is spared so the side does not look wiped out early.
-				if (dieCount == 0)
+				if (surviveCount == 0)
 				{
-					tempDieCount--;
+					dieCount--;
 				}
 
-				for (int i = 0; i < tempDieCount; i++)
+				for (int i = 0; i < dieCount; i++)
 				{
 					// Each kill picks a random survivor and removes it at once, so the same fellow
 					// is not picked twice.
@@ -427,18 +427,18 @@ namespace SydaTia.Game
 		{
 			if (m_CurrentBossHP > 0)
 			{
-				int dieCount = (int) ((float) m_CurrentBossHP /
+				int surviveCount = (int) ((float) m_CurrentBossHP /
 				                      m_BossConfig.hp * 20);
 
-				var tempDieCount = m_BossFellowList.Count - dieCount;
-				tempDieCount = Mathf.Min(tempDieCount, m_BossFellowList.Count);
+				var dieCount = m_BossFellowList.Count - surviveCount;
+				dieCount = Mathf.Min(dieCount, m_BossFellowList.Count);
 
-				if (dieCount == 0)
+				if (surviveCount == 0)
 				{
-					tempDieCount--;
+					dieCount--;
 				}
 
-				for (int i = 0; i < tempDieCount; i++)
+				for (int i = 0; i < dieCount; i++)
 				{
 					var index = RandomHelper.Range(0, m_BossFellowList.Count);
 					m_BossFellowList[index].DoDieAnim();
@@ -475,7 +475,7 @@ namespace SydaTia.Game
 
 		#region LogicFunction
 
-		private void IsBossBattleOver()
+		private void OnBossBattleOver()
 		{
 			CloseSelfPanel();
 		}
