@@ -201,8 +201,8 @@ namespace SydaTia.Game
             ResLoader loader = ResLoader.Allocate("ImageLoader");
 
             var res = loader.LoadSync(newRes);
-            var newTxt = res as Texture2D;
-            Sprite spr = Sprite.Create(newTxt, new Rect(0, 0, newTxt.width, newTxt.height), new Vector2(0.5f,0.5f));
+            var texture = res as Texture2D;
+            Sprite spr = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f,0.5f));
 
             image.sprite = spr;
             loader.Recycle2Cache();

@@ -26,7 +26,7 @@ namespace SydaTia.Game
             public int watchedAdCount;
             public int bossId;
             BigInteger m_CurUpgradeCost;
-            BigInteger m_UpdateBaseCost;
+            BigInteger m_UpgradeBaseCost;
             BigInteger m_BaseIncome;//最底收益
             BigInteger m_DeltaIncome;//每等级增加收益
             BigInteger m_CurIncome;
@@ -230,9 +230,9 @@ namespace SydaTia.Game
 
             public void RefreshUpgradeCost()
             {
-                if (m_UpdateBaseCost == null)
+                if (m_UpgradeBaseCost == null)
                 {
-                    m_UpdateBaseCost = TDBlockConfigTable.GetUpgradeBaseCoinCost(blockId);
+                    m_UpgradeBaseCost = TDBlockConfigTable.GetUpgradeBaseCoinCost(blockId);
                 }
                 int starRatio = (int)Math.Pow(2, starLevel - 1);
                 float upgradeDeltaRatio = TDBlockConfigTable.GetUpgradeDeltaCoinCostFloat(blockId);
@@ -241,7 +241,7 @@ namespace SydaTia.Game
                 int levelRatio = (int)(Mathf.Pow(upgradeDeltaRatio, upgradeLevel - 1) * 100);
                 // Example: base 1000, factor 1.15, level 3: 1.15^2*100 = 132, so 1000*132/100 =
                 // 1320. Star 2 doubles this to 2640.
-                m_CurUpgradeCost = (m_UpdateBaseCost * levelRatio) / 100 * starRatio;
+                m_CurUpgradeCost = (m_UpgradeBaseCost * levelRatio) / 100 * starRatio;
                 // The cost-reduction talent is also cut to whole percent. A ratio of 0.1 gives 90,
                 // so 2640 becomes 2376.
                 int uRatio = (int)((1 - TSingleton<GameConfig>.S.GetUpgradeDecreaseRatio()) * 100);

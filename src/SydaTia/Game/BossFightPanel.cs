@@ -293,24 +293,24 @@ namespace SydaTia.Game
             string randomBulletName = randomBulletImage == 0 ? "BulletImage1" : "BulletImage2";
 
             ResLoader rl = ResLoader.Allocate(randomBulletName);
-            UnityEngine.Object obj = rl.LoadSync(randomBulletName);
+            UnityEngine.Object bulletPrefab = rl.LoadSync(randomBulletName);
 
-            if (obj == null)
+            if (bulletPrefab == null)
             {
                 rl.Recycle2Cache();
                 return;
             }
 
-            GameObject objClone = Instantiate(obj) as GameObject;
-            objClone.transform.parent = this.transform;
-            RectTransform cloneRt = objClone.GetComponent<RectTransform>();
+            GameObject bullet = Instantiate(bulletPrefab) as GameObject;
+            bullet.transform.parent = this.transform;
+            RectTransform cloneRt = bullet.GetComponent<RectTransform>();
 
             cloneRt.localScale = new Vector3(1, 1, 1);
             cloneRt.localEulerAngles = Vector3.zero;
 
             cloneRt.anchoredPosition3D = pos;
 
-            m_BulletList.Add(objClone);
+            m_BulletList.Add(bullet);
             rl.Recycle2Cache();
         }
 

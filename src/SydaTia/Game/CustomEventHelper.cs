@@ -86,9 +86,9 @@
 
             int GetTotalRewardVideoCount()
             {
-                var val = PlayerPrefs.GetInt("Reward0", 0);
-                Log.i("Reward video count is: " + val);
-                return val;
+                var count = PlayerPrefs.GetInt("Reward0", 0);
+                Log.i("Reward video count is: " + count);
+                return count;
             }
 
             int GetInstallDays()

@@ -47,7 +47,7 @@ namespace SydaTia.Game
 		/// </summary>
 		public List<GameObject> SpawnFellows(BlockContent block, SexType sexType, Vector3 spawnPos, Transform parent)
 		{
-			List<GameObject> list = new List<GameObject>();
+			List<GameObject> fellows = new List<GameObject>();
 			int fellowCount = block.GetFellowCount();
             Object fellowObj = null;
             // Any sex other than Man uses the woman prefab.
@@ -67,9 +67,9 @@ namespace SydaTia.Game
                 rt.localEulerAngles = Vector3.zero;
                 rt.anchoredPosition3D = spawnPos;
 
-                list.Add(fellow);
+                fellows.Add(fellow);
 			}
-			return list;
+			return fellows;
 		}
 
         /// <summary>

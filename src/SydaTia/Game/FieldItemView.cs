@@ -880,12 +880,12 @@ namespace SydaTia.Game
             }
         }
 
-        protected void PlayAddGansterEffect(int coinNum, Vector3 pos)
+        protected void PlayAddGansterEffect(int count, Vector3 pos)
         {
-            var obj = TSingleton<UILoader>.S.SpawnAddGanster();
-            obj.transform.SetParent(transform);
-            CoinReward coinReward = obj.GetComponent<CoinReward>();
-            coinReward.ShowAddGansterEffect(pos, "+" + coinNum);
+            var addGanster = TSingleton<UILoader>.S.SpawnAddGanster();
+            addGanster.transform.SetParent(transform);
+            CoinReward coinReward = addGanster.GetComponent<CoinReward>();
+            coinReward.ShowAddGansterEffect(pos, "+" + count);
         }
 
         /// <summary>
