@@ -30,8 +30,7 @@ namespace SydaTia.Game
             // Faces right when the roll is 51–99, so a little under half face right.
             m_Dir = (UnityEngine.Random.Range(0, 100) > 50) ? 1 : -1;
             transform.localScale = new Vector3(m_Dir, 1f, 1f);
-            string skinName = m_BlockItemData.GetSkinName();
-            SetSkin(skinName);
+            SetSkin(m_BlockItemData.GetSkinName());
         }
 
         private float m_SayTime;

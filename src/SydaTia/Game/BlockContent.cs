@@ -107,10 +107,7 @@ namespace SydaTia.Game
         
         public bool IsItemVisible()
         {
-            Vector3 anchoredPosition = m_FieldItemRT.anchoredPosition3D;
-            bool ret = TMonoSingleton<FieldScrollView>.S.IsFieldItemVisible(anchoredPosition.y);
-
-            return ret;
+            return TMonoSingleton<FieldScrollView>.S.IsFieldItemVisible(m_FieldItemRT.anchoredPosition3D.y);
         }
         
         /// <summary>
@@ -200,8 +197,7 @@ namespace SydaTia.Game
         {
             ResLoader loader = ResLoader.Allocate("ImageLoader");
 
-            var res = loader.LoadSync(newRes);
-            var texture = res as Texture2D;
+            var texture = loader.LoadSync(newRes) as Texture2D;
             Sprite spr = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f,0.5f));
 
             image.sprite = spr;

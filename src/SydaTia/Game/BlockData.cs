@@ -164,8 +164,7 @@ namespace SydaTia.Game
             float GetTalentRatio()
             {
                 float incomeRatio = 1;
-                string name = ItemName();
-                switch (name)
+                switch (ItemName())
                 {
                     case "Street":
                         incomeRatio = TSingleton<GameConfig>.S.GetStreetIncomeRatio();
@@ -314,8 +313,7 @@ namespace SydaTia.Game
             //每一级有多少fellow
             public int GetFellowCount()
             {
-                int count = GetFellowCount(upgradeLevel);
-                return count;
+                return GetFellowCount(upgradeLevel);
             }
 
             public int GetFellowCount(int level)
@@ -364,8 +362,7 @@ namespace SydaTia.Game
 
             public int GetPlaceCount()
             {
-                int count = GetPlaceCount(upgradeLevel);
-                return count;
+                return GetPlaceCount(upgradeLevel);
             }
 
             public int GetMoveSpeed(int level)
@@ -387,13 +384,12 @@ namespace SydaTia.Game
 
             public int GetPlaceCount(int level)
             {
-                int count = level;
                 int deltaCount = GetPlaceUpgradeDeltaCount();
                 if (deltaCount != 0)
                 {
                     // Slot 1 exists from level 1 and one more is added every deltaCount levels.
                     // Example: level 7, delta 3 gives 1 + 6/3 = 3. A delta of 0 means no slots.
-                    int slotCount = 1 + (count - 1) / deltaCount;
+                    int slotCount = 1 + (level - 1) / deltaCount;
                     return slotCount;
                 }
                 return 0;
@@ -401,14 +397,12 @@ namespace SydaTia.Game
 
             public int GetExpWhenUpgrade()
             {
-                int exp = (int)(TDBlockConfigTable.GetExpIncreaseBaseValue(blockId, starLevel) * (TSingleton<GameConfig>.S.GetExpRatio() + TSingleton<GameConfig>.S.levelIncreaseScale));
-                return exp;
+                return (int)(TDBlockConfigTable.GetExpIncreaseBaseValue(blockId, starLevel) * (TSingleton<GameConfig>.S.GetExpRatio() + TSingleton<GameConfig>.S.levelIncreaseScale));
             }
 
             public int GetExpWhenReset()
             {
-                int exp = TDBlockConfigTable.GetExpIncreaseDeltaValue(blockId, starLevel);
-                return exp;
+                return TDBlockConfigTable.GetExpIncreaseDeltaValue(blockId, starLevel);
             }
 
             public int GetUpgradeExpDelta()
@@ -438,23 +432,19 @@ namespace SydaTia.Game
 
             public string GetSkinName()
             {
-                string skinName = TDBlockConfigTable.GetFellowSkinName(blockId);
-                return skinName;
+                return TDBlockConfigTable.GetFellowSkinName(blockId);
             }
             public SexType GetSexType()
             {
-                SexType sexType = TDBlockConfigTable.GetFellowSexType(blockId);
-                return sexType;
+                return TDBlockConfigTable.GetFellowSexType(blockId);
             }
             public string GetCountryName()
             {
-                string country = TDBlockConfigTable.GetCountry(blockId);
-                return country;
+                return TDBlockConfigTable.GetCountry(blockId);
             }
             public string GetCargoImageName()
             {
-                string cargoImageName = TDBlockConfigTable.GetCargoImageName(blockId);
-                return cargoImageName;
+                return TDBlockConfigTable.GetCargoImageName(blockId);
             }
             public bool CheckStarmax()
             {

@@ -63,8 +63,7 @@ namespace SydaTia.Game
         protected void ResetImageRes(Image image, string newRes)
         {
             ResLoader loader = ResLoader.Allocate("ImageLoader");
-            UnityEngine.Object obj = loader.LoadSync(newRes);
-            Texture2D tx2d = obj as Texture2D;
+            Texture2D tx2d = loader.LoadSync(newRes) as Texture2D;
             var sprite = Sprite.Create(tx2d, new Rect(0, 0, tx2d.width, tx2d.height), new Vector2(0.5f, 0.5f));
             image.sprite = sprite;
             loader.Recycle2Cache();
@@ -188,8 +187,7 @@ namespace SydaTia.Game
         /// </summary>
         protected int GetFellowCount()
         {
-            int childCount = m_FellowParent.childCount;
-            return childCount;
+            return m_FellowParent.childCount;
         }
     }
 }

@@ -130,8 +130,7 @@ namespace SydaTia.Game
         protected void ResetImageRes(Image image, string newRes)
         {
             ResLoader rl = ResLoader.Allocate("ImageLoader");
-            UnityEngine.Object obj = rl.LoadSync(newRes);
-            Texture2D tex = obj as Texture2D;
+            Texture2D tex = rl.LoadSync(newRes) as Texture2D;
             // Wraps the whole texture in a sprite with a centred pivot; a load that returns null
             // or a non-Texture2D throws here at tex.width.
             Sprite sp = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
@@ -258,8 +257,7 @@ namespace SydaTia.Game
             m_HpImage.fillAmount = (float)m_BossHp / m_BossTotalHp;
             RefreshHpValue();
 
-            Vector3 bulletPos = GetBulletPos();
-            SpawnBullet(bulletPos);
+            SpawnBullet(GetBulletPos());
         }
 
         private void OnBossDead()
@@ -282,9 +280,7 @@ namespace SydaTia.Game
             Vector2 randomDir = new Vector2(randomX, randomY);
             Vector2 offset = randomDir * 200;
 
-            Vector3 pos = basePos + new Vector3(offset.x, offset.y, 0);
-
-            return pos;
+            return basePos + new Vector3(offset.x, offset.y, 0);
         }
 
         private void SpawnBullet(Vector3 pos)

@@ -66,8 +66,7 @@ namespace SydaTia.Game
             BigInteger income = m_BlockItemData.GetIncome();
             TSingleton<GameDataMgr>.S.GetPlayerInfoData().AddCoinNum(income);
 
-            Vector3 pos = GetComponent<RectTransform>().anchoredPosition3D;
-            PlayCoinRewardEffect(income, pos);
+            PlayCoinRewardEffect(income, GetComponent<RectTransform>().anchoredPosition3D);
         }
 
         protected void PlayCoinRewardEffect(BigInteger coinNum, Vector3 pos)

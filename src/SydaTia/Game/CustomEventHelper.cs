@@ -35,9 +35,7 @@
                 {
                     // Matches the exact day and a window of ten counts: (3, 20) matches 20 to 29
                     // videos on day 3.
-                    bool isCurrentSceneAvaliable = this.retainDay == retainDay && rewardVideoCount >= this.rewardVideoCount && rewardVideoCount <= (this.rewardVideoCount + 9);
-
-                    return isCurrentSceneAvaliable;
+                    return this.retainDay == retainDay && rewardVideoCount >= this.rewardVideoCount && rewardVideoCount <= (this.rewardVideoCount + 9);
                 }
 
                 public void SendEvent()

@@ -148,8 +148,7 @@ namespace SydaTia.Game
                 {
                     m_RectTransform = GetComponent<RectTransform>();
                 }
-                Vector3 cachePos = m_RectTransform.anchoredPosition3D;
-                PlayCoinRewardEffect(m_Income, cachePos);
+                PlayCoinRewardEffect(m_Income, m_RectTransform.anchoredPosition3D);
             }
         }
 

@@ -352,8 +352,7 @@ namespace SydaTia.Game
         {
             Log.i("unlock");
             DataAnalysisMgr.S.CustomEvent("BlockUnlock", m_Data.blockId.ToString() + "Unlock");
-            bool isAdUnlock = false;
-            isAdUnlock = m_Data.CheckWatchedAdEnough();
+            bool isAdUnlock = m_Data.CheckWatchedAdEnough();
             if(!isAdUnlock)
             {
                 // A normal unlock charges the configured coin cost. An unlock earned by watching
