@@ -90,7 +90,7 @@ namespace SydaTia.Game
             FightBossCDData cdData = GetKillBossFailedData(bossId);
             if (cdData == null)
             {
-                cdData = new FightBossCDData(bossId, (int)cdTime);
+                cdData = new FightBossCDData(bossId, cdTime);
                 fightBossCDList.Add(cdData);
             }
             else
@@ -117,7 +117,7 @@ namespace SydaTia.Game
             FightBossCDData cdData = GetFightingBossData(bossId);
             if (cdData == null)
             {
-                cdData = new FightBossCDData(bossId, (int)progressTime);
+                cdData = new FightBossCDData(bossId, progressTime);
                 fightBossProgressList.Add(cdData);
             }
             else

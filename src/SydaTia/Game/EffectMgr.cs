@@ -108,7 +108,7 @@ namespace SydaTia.Game
         private GameObject SpawnEffect(string effectName, Transform parent, Vector3 pos)
         {
             GameObject prefab = m_ResLoader.LoadSync(effectName) as GameObject;
-            GameObject effect = Instantiate(prefab) as GameObject;
+            GameObject effect = Instantiate(prefab);
             effect.transform.SetParent(parent);
             effect.transform.position = pos;
             effect.transform.localScale = Vector3.one;

@@ -786,7 +786,7 @@ namespace SydaTia.Game
             {
                 // The star bar fills with upgradeLevel / BLOCK_UPGRADE_LEVEL_MAX. For example,
                 // level 25 of 50 gives 0.5.
-                m_ItemAB.UpdateStarProgress((float)m_Data.upgradeLevel / (float)Define.BLOCK_UPGRADE_LEVEL_MAX, m_Data.upgradeLevel);
+                m_ItemAB.UpdateStarProgress((float)m_Data.upgradeLevel / Define.BLOCK_UPGRADE_LEVEL_MAX, m_Data.upgradeLevel);
             }
         }
 
