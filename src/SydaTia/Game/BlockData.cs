@@ -448,7 +448,7 @@ namespace SydaTia.Game
             }
             public bool CheckStarmax()
             {
-                return starLevel >= 3;
+                return starLevel >= Define.BLOCK_STAR_MAX;
             }
 
 
@@ -477,7 +477,7 @@ namespace SydaTia.Game
                 bool res = GetUpgradeCost() <= TSingleton<GameDataMgr>.S.GetPlayerInfoData().GetCoinNum();
                 if (res)
                 {
-                    if(blockId == 1001 && !TMonoSingleton<GuideMgr>.S.IsGuideFinish(1))
+                    if(blockId == Define.BLOCK_START_ID && !TMonoSingleton<GuideMgr>.S.IsGuideFinish(1))
                     {
                         if (TMonoSingleton<GuideMgr>.S.GetGuideLastStep(1) < 1001)
                         {
@@ -519,7 +519,7 @@ namespace SydaTia.Game
 
         public void SetDefaultValue()
         {
-            SetCountryBlockItemData(blockItemDatas, 1001, 44, "TDBossConfigTable");
+            SetCountryBlockItemData(blockItemDatas, Define.BLOCK_START_ID_1, Define.COUNTRY_MAX_BLOCK_NUM_1, "TDBossConfigTable");
             SetDataDirty();
         }
 
@@ -533,9 +533,9 @@ namespace SydaTia.Game
         }
         public void SetOtherCountryBlockItemData()
         {
-            SetCountryBlockItemData(blockItemDatas2, 2001, 30, "TDBossConfigTable");
-            SetCountryBlockItemData(blockItemDatas3, 3001, 30, "TDBossConfigTable");
-            SetCountryBlockItemData(blockItemDatas4, 4001, 30, "TDBossConfigTable");
+            SetCountryBlockItemData(blockItemDatas2, Define.BLOCK_START_ID_2, Define.COUNTRY_MAX_BLOCK_NUM_2, "TDBossConfigTable");
+            SetCountryBlockItemData(blockItemDatas3, Define.BLOCK_START_ID_3, Define.COUNTRY_MAX_BLOCK_NUM_3, "TDBossConfigTable");
+            SetCountryBlockItemData(blockItemDatas4, Define.BLOCK_START_ID_4, Define.COUNTRY_MAX_BLOCK_NUM_4, "TDBossConfigTable");
             SetDataDirty();
         }
         /// <summary>
@@ -647,7 +647,7 @@ namespace SydaTia.Game
         public int GetMaxUnlockedBlockId()
         {
             // Starts at 1001, so this is the result even when nothing beyond it is unlocked.
-            int blockId = 1001;
+            int blockId = Define.BLOCK_START_ID;
             foreach (var item in blockItemDatas)
             {
                 if (item.isUnlocked && item.blockId > blockId)

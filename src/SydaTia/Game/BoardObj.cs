@@ -31,7 +31,7 @@ namespace SydaTia.Game
         {
             if (increase)
             {
-                m_SpeedScale = 2.5f;
+                m_SpeedScale = Define.CLICK_SPEED_SCALE;
             }
             else
             {

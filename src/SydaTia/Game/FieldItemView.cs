@@ -127,7 +127,7 @@ namespace SydaTia.Game
                     m_LockedABTestObj.SetActive(true);
 
                     // Block ids start at 1001, so block 1001 shows as "01" and block 1012 as "12".
-                    m_ItemAB.BlockNameText.text = "区域 " + (m_Data.blockId - 1001 + 1).ToString("00");
+                    m_ItemAB.BlockNameText.text = "区域 " + (m_Data.blockId - Define.BLOCK_START_ID + 1).ToString("00");
                     m_UnlockBtn.transform.localPosition = new Vector3(0, -45f);
 
                     SpriteLoader.S.ResetImageSprite("market_suo_ab", m_BlockBg);
@@ -157,7 +157,7 @@ namespace SydaTia.Game
             SpriteLoader.S.ResetImageSprite(blockIconName, m_BlockIcon);
             // The language key uses the same zero-padded index as the area label, so 1001 maps to
             // "BlockName_01".
-            m_BlockNameText.text = TDLanguageTable.Get("BlockName_" + (m_Data.blockId - 1001 + 1).ToString("00"));
+            m_BlockNameText.text = TDLanguageTable.Get("BlockName_" + (m_Data.blockId - Define.BLOCK_START_ID + 1).ToString("00"));
 
             if (m_ShowUpgradePanel)
             {
