@@ -269,7 +269,7 @@ namespace SydaTia.Game
 
         private void ShowBunnyGirlPanel()
         {
-            // The flag is cleared only by the OnBunnyGirlPanelClosed event.
+            // The flag is cleared only by the OnTelephonePanelClosed event.
             TMonoSingleton<UIMgr>.S.OpenTopPanel(UIID.TelephonePanel, null);
             m_IsShowingTelephonePanel = true;
         }
