@@ -73,8 +73,8 @@ public class BossFightOverPanel : AbstractAnimPanel
             {
                 if (bonus.Key == TDBossConfigTable.BossBonusType.Coin)
                 {
-                    TSingleton<GameDataMgr>.S.GetPlayerInfoData().AddCoinNum((BigInteger)bonus.Value);
-                    m_CoinText.text = "+" + StringHelper.FormatBigMoney((BigInteger)bonus.Value);
+                    TSingleton<GameDataMgr>.S.GetPlayerInfoData().AddCoinNum(bonus.Value);
+                    m_CoinText.text = "+" + StringHelper.FormatBigMoney(bonus.Value);
                 }
                 else if (bonus.Key == TDBossConfigTable.BossBonusType.Exp)
                 {

@@ -541,7 +541,7 @@ public class MainGamePanel : AbstractPanel
             m_UpdateTime = 0;
             m_MoneyText.text = StringHelper.FormatBigMoney(m_PlayerData.GetCoinNum());
             m_MoneyPerSecText.text = StringHelper.FormatBigMoney(TSingleton<GameDataMgr>.S.GetBlockData().GetTotalCoinIncreaseSpeed()) + "/s";
-            m_DiamondText.text = StringHelper.FormatBigMoney((BigInteger)m_PlayerData.GetDiamondNum());
+            m_DiamondText.text = StringHelper.FormatBigMoney(m_PlayerData.GetDiamondNum());
             // At the cap the bars stay full.
             if(m_PlayerData.level >= 240)
             {

@@ -53,7 +53,7 @@ public class TelephonePanel : AbstractAnimPanel
         switch (m_Data.type)
         {
             case "Coin":
-                TSingleton<GameDataMgr>.S.GetPlayerInfoData().AddCoinNum((BigInteger)m_RewardValue);
+                TSingleton<GameDataMgr>.S.GetPlayerInfoData().AddCoinNum(m_RewardValue);
                 break;
             case "Diamond":
                 TSingleton<GameDataMgr>.S.GetPlayerInfoData().AddDiamondNum(m_RewardValue);

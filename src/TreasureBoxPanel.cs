@@ -148,7 +148,7 @@ public class TreasureBoxPanel : AbstractAnimPanel
         {
             m_MoneyText.text = StringHelper.FormatBigMoney(m_MoneyNum);
             m_RateText.text = "x" + m_MoneyScale.ToString();
-            m_RateMoneyText.text = "+" + StringHelper.FormatBigMoney(m_MoneyNum * (BigInteger)m_MoneyScale);
+            m_RateMoneyText.text = "+" + StringHelper.FormatBigMoney(m_MoneyNum * m_MoneyScale);
             m_MoneyCountText.text = "+" + StringHelper.FormatBigMoney(m_MoneyNum);
         }
         
@@ -205,7 +205,7 @@ public class TreasureBoxPanel : AbstractAnimPanel
                 m_AdUpgradeButton.interactable = true;
                 m_RateMoneyText.text = m_IsBigTreasureBox
                     ? "+" + m_DiamondNum * m_MoneyScale
-                    : "+" + StringHelper.FormatBigMoney(m_MoneyNum * (BigInteger)m_MoneyScale);
+                    : "+" + StringHelper.FormatBigMoney(m_MoneyNum * m_MoneyScale);
             }
         }
         else
