@@ -46,7 +46,7 @@ public class FieldScrollView : TMonoSingleton<FieldScrollView>
         RegisterEvent();
         for (int i = m_CurrentCount; i < m_CurrentCount + count; ++i)
         {
-            int id = 1001 + i;
+            int id = Define.BLOCK_START_ID + i;
             go = GameObject.Instantiate(m_FieldItemPrefab, m_ContentRoot);
             itemView = go.GetComponent<ItemView>();
             itemView.SetItem(id);
@@ -89,7 +89,7 @@ public class FieldScrollView : TMonoSingleton<FieldScrollView>
         m_BossItem = null;
         for (int i = 0; i < m_CurrentCount; ++i)
         {
-            TryAddBossItem(1001 + i);
+            TryAddBossItem(Define.BLOCK_START_ID + i);
         }
     }
 

@@ -418,7 +418,7 @@ public class MainGamePanel : AbstractPanel
     private void UpdateStateUI()
     {
         // 进度
-        if (m_PlayerData.level >= 240)
+        if (m_PlayerData.level >= Define.PLAYER_MAX_LEVEL)
         {
             // At the level cap the bars are shown as full and the exp span is left unchanged.
             m_ProgressImage.fillAmount = 1;
@@ -469,15 +469,15 @@ public class MainGamePanel : AbstractPanel
     {
         // Block ids count up from 1001, so the highest unlocked id maps to a 1-based position; id
         // 1010 gives maxLevel 10.
-        int maxLevel = m_BlockData.GetMaxUnlockedBlockId() - 1001 + 1;
+        int maxLevel = m_BlockData.GetMaxUnlockedBlockId() - Define.BLOCK_START_ID + 1;
         // This is the number of slots already built beyond the highest unlocked one; when fewer
         // than 5 are left, up to 5 more are added.
         int curRemainBlocks = m_CreatedCount - maxLevel;
-        if (curRemainBlocks < 5)
+        if (curRemainBlocks < Define.LOADBLOCK_TRIGGER)
         {
             // The slot count is capped at 44. For example, with 42 slots built only 2 are added,
             // and at 44 or more nothing is added.
-            int wantAddBlockNum = 44 - m_CreatedCount;
+            int wantAddBlockNum = Define.MAX_BLOCK_NUM - m_CreatedCount;
             if(wantAddBlockNum < 0)
             {
                 wantAddBlockNum = 0;
@@ -485,7 +485,7 @@ public class MainGamePanel : AbstractPanel
             }
             m_ListView.InitItems(Mathf.Min(wantAddBlockNum, 5));
             m_CreatedCount += Mathf.Min(wantAddBlockNum, 5);
-            m_CreatedCount = Mathf.Min(m_CreatedCount, 44);
+            m_CreatedCount = Mathf.Min(m_CreatedCount, Define.MAX_BLOCK_NUM);
 
             // The new count is persisted so that Init rebuilds the same number of slots on the
             // next start.
@@ -543,7 +543,7 @@ public class MainGamePanel : AbstractPanel
             m_MoneyPerSecText.text = StringHelper.FormatBigMoney(TSingleton<GameDataMgr>.S.GetBlockData().GetTotalCoinIncreaseSpeed()) + "/s";
             m_DiamondText.text = StringHelper.FormatBigMoney(m_PlayerData.GetDiamondNum());
             // At the cap the bars stay full.
-            if(m_PlayerData.level >= 240)
+            if(m_PlayerData.level >= Define.PLAYER_MAX_LEVEL)
             {
                 m_ProgressImage.fillAmount = 1;
                 m_TreasureBoxProgressImage.fillAmount = 1;
@@ -608,8 +608,8 @@ public class MainGamePanel : AbstractPanel
     {
         // This fills the list up to 44 slots and then unlocks every field view found under the
         // panel.
-        m_ListView.InitItems(Mathf.Max(44 - m_CreatedCount, 0));
-        m_CreatedCount = Mathf.Max(m_CreatedCount, 44);
+        m_ListView.InitItems(Mathf.Max(Define.MAX_BLOCK_NUM - m_CreatedCount, 0));
+        m_CreatedCount = Mathf.Max(m_CreatedCount, Define.MAX_BLOCK_NUM);
         m_BlockData.SetCreateCount(m_CreatedCount);
         m_VerticalLayout.RebuildChild();
         FieldItemView[] fieldItemViews = GetComponentsInChildren<FieldItemView>();

@@ -127,7 +127,7 @@ public class OfflineRewardPanel : AbstractAnimPanel
         {
             int exp = (int)args[1];
             // Integer division, so e.g. 95 exp gives 3 and anything under 30 gives 0.
-            m_GetExp = exp / 30;
+            m_GetExp = exp / Define.OFFLINE_EXP_RATE;
             m_ExpText.text = m_GetExp.ToString();
         }
         // Random.Range with ints excludes the upper bound, so the multiplier is 2 to 6.

@@ -75,10 +75,10 @@ public class PopResetPanel : AbstractAnimPanel
         m_ResetBtn.interactable = false;
         m_DiamondResetBtn.interactable = false;
         // Diamond reward is 20 at star level 1 and 50 above it.
-        diamondCount = 20;
+        diamondCount = Define.DIAMOND_1TO2;
         if(m_Data.starLevel > 1)
         {
-            diamondCount = 50;
+            diamondCount = Define.DIAMOND_2TO3;
         }
         m_DiamondText.text = "+" + diamondCount.ToString();
         m_DiamondResetBtn.gameObject.SetActive(false);

@@ -192,8 +192,8 @@ public class PopUpgradePanel : AbstractAnimPanel
                 // One use is spent at click time, before the ad result is known, so a failed or
                 // skipped ad still costs a use.
                 m_Timer.MinusCount(1);
-                // The 3 here must match the maximum passed to the timer constructor.
-                m_AdCounText.text = m_Timer.CurrentCount + "/" + 3;
+                // FREE_AD_COUNT here must match the maximum passed to the timer constructor.
+                m_AdCounText.text = m_Timer.CurrentCount + "/" + Define.FREE_AD_COUNT;
                 SetAdBtn(m_Timer.CurrentCount > 0);
                 AdDisplayer.Builder()
                     .SetForceShow(true)
@@ -246,19 +246,19 @@ public class PopUpgradePanel : AbstractAnimPanel
         if (AbTestActor.IsSuperUpgradeBtnShow())
         {
             // A new timer is built on every show, and OnClose stops it.
-            m_Timer = new GameDateCountTimer(3, Define.FREE_UPGRADE_TIME_COUNTER);
+            m_Timer = new GameDateCountTimer(Define.FREE_AD_COUNT, Define.FREE_UPGRADE_TIME_COUNTER);
             m_Timer.ticktockAction = i =>
             {
                 m_CountDownText.text = "RECHARGE : " + DateFormatHelper.FormatMaxUnitTimeOutTwo(i);
             };
             m_Timer.timerReachAction = () =>
             {
-                m_AdCounText.text = m_Timer.CurrentCount + "/" + 3;
+                m_AdCounText.text = m_Timer.CurrentCount + "/" + Define.FREE_AD_COUNT;
                 m_CountDownText.text = "";
                 SetAdBtn(m_Timer.CurrentCount > 0);
             };
             m_Timer.StartTimer();
-            m_AdCounText.text = m_Timer.CurrentCount + "/" + 3;
+            m_AdCounText.text = m_Timer.CurrentCount + "/" + Define.FREE_AD_COUNT;
             SetAdBtn(m_Timer.CurrentCount > 0);
         }
     }
@@ -270,7 +270,7 @@ public class PopUpgradePanel : AbstractAnimPanel
 
         // At max upgrade level with star level below 3, closing hands control back through the
         // close callback.
-        if (m_Data.upgradeLevel == Define.BLOCK_UPGRADE_LEVEL_MAX && m_Data.starLevel < 3)
+        if (m_Data.upgradeLevel == Define.BLOCK_UPGRADE_LEVEL_MAX && m_Data.starLevel < Define.BLOCK_STAR_MAX)
         {
             if (m_CloseAction != null)
             {

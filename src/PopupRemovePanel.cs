@@ -84,7 +84,7 @@ private void ShowEffect()
 	{
 		m_Spines[0].gameObject.SetActive(true);
 		m_Spines[0].AnimationState.SetAnimation(1, "animation", false);
-		m_PropertyBGs[0].DOMoveX(-0.1f, 0.05f).SetLoops(4, LoopType.Yoyo).SetRelative();
+		m_PropertyBGs[0].DOMoveX(Define.UPGRADE_PROPERTY_MOVE_OFFSET, Define.UPGRADE_PROPTERY_MOVE_TIME).SetLoops(Define.UPGRADE_PROPERTY_MOVE_LOOP, LoopType.Yoyo).SetRelative();
 	}, 0f);
 
 
@@ -94,8 +94,8 @@ private void ShowEffect()
 
 		m_Spines[1].gameObject.SetActive(true);
 		m_Spines[1].AnimationState.SetAnimation(1, "animation", false);
-		m_PropertyBGs[1].DOMoveX(-0.1f, 0.05f).SetLoops(4, LoopType.Yoyo).SetRelative();
-	}, 0.2f);
+		m_PropertyBGs[1].DOMoveX(Define.UPGRADE_PROPERTY_MOVE_OFFSET, Define.UPGRADE_PROPTERY_MOVE_TIME).SetLoops(Define.UPGRADE_PROPERTY_MOVE_LOOP, LoopType.Yoyo).SetRelative();
+	}, Define.UPGRADE_SPINE_DELAY);
 
 }
 
@@ -177,7 +177,7 @@ protected override void OnPanelOpen(params object[] args)
 
 private void ResetUI()
 {
-	for (int i = 0; i < 3; i++)
+	for (int i = 0; i < Define.BLOCK_STAR_MAX; i++)
 	{
 		m_Stars[i].enabled = false;
 	}
@@ -261,7 +261,7 @@ protected override void OnPanelHideComplete()
 
 	// The close callback runs only when the block reached max level but has fewer than three
 	// stars.
-	if (m_Data.upgradeLevel == Define.BLOCK_UPGRADE_LEVEL_MAX && m_Data.starLevel < 3)
+	if (m_Data.upgradeLevel == Define.BLOCK_UPGRADE_LEVEL_MAX && m_Data.starLevel < Define.BLOCK_STAR_MAX)
 	{
 		if (m_CloseAction != null)
 		{
@@ -409,7 +409,7 @@ protected override void OnClose()
 		SetNextSupStr();
 	}
 
-	if (!TMonoSingleton<GuideMgr>.S.IsGuideFinish(6))
+	if (!TMonoSingleton<GuideMgr>.S.IsGuideFinish(Define.TUTORIAL_SUPER_UPGRADE_ID))
 	{
 		TSingleton<EventSystem>.S.Send(EventID.OnSuperUpgradeClose);
 	}

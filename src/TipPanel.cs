@@ -37,7 +37,7 @@ public class TipPanel : AbstractAnimPanel
         }
 
         // The same name key and icon as the block's tile.
-        m_BlockNameText.text = TDLanguageTable.Get("BlockName_" + (blockId - 1001 + 1).ToString("00"));
+        m_BlockNameText.text = TDLanguageTable.Get("BlockName_" + (blockId - Define.BLOCK_START_ID + 1).ToString("00"));
         SpriteLoader.S.ResetImageSprite("block_" + TDBlockConfigTable.GetData(blockId).blockType.ToLower(), m_BlockIcon);
     }
 
