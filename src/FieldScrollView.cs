@@ -146,8 +146,8 @@ public class FieldScrollView : TMonoSingleton<FieldScrollView>
         {
             m_ContentRT = m_ContentRoot.GetComponent<RectTransform>();
         }
-        var scrollViewAbupos = m_ContentRT.anchoredPosition3D.y;
-        var posDis = Mathf.Abs(targetLocalPosY) - scrollViewAbupos;
+        var contentPosY = m_ContentRT.anchoredPosition3D.y;
+        var posDis = Mathf.Abs(targetLocalPosY) - contentPosY;
         // Counts as visible from 300 units above the viewport top down to one screen height below.
         if (posDis > -300 && posDis < Screen.height)
         {

@@ -281,8 +281,8 @@ public class MainGamePanel : AbstractPanel
                 boxImg.sprite = null;
                 // A level about to become a multiple of 4 shows the second box sprite. For
                 // example, level 7 gives (7+1)%4==0, while level 8 shows the first sprite.
-                bool isTriggeredBox = (TSingleton<GameDataMgr>.S.GetPlayerInfoData().level + 1) % 4 == 0;
-                if (isTriggeredBox)
+                bool isBigBox = (TSingleton<GameDataMgr>.S.GetPlayerInfoData().level + 1) % 4 == 0;
+                if (isBigBox)
                 {
                     boxImg.sprite = m_BoxSprite2;
                 }
@@ -401,14 +401,14 @@ public class MainGamePanel : AbstractPanel
 
     private void ShowRatePanel(int id)
     {
-        bool haveOpen = true;
+        bool canOpen = true;
         // Any negative stored "rate" value marks the rate prompt as already handled.
-        float rateTime = PlayerPrefs.GetInt("rate", 1);
-        if (rateTime < 0)
+        float rateRecord = PlayerPrefs.GetInt("rate", 1);
+        if (rateRecord < 0)
         {
-            haveOpen = false;
+            canOpen = false;
         }
-        if(haveOpen && (id == 1004 || 
+        if(canOpen && (id == 1004 || 
             id == 1012 || 
             id == 1024))
         {

@@ -116,12 +116,12 @@ public class OfflineRewardPanel : AbstractAnimPanel
 
         // args[0] is the raw offline reward and args[1] the experience; the indexing fails if
         // fewer than two args are passed.
-        BigInteger temp = args[0] as BigInteger;
-        if(temp != null)
+        BigInteger rawReward = args[0] as BigInteger;
+        if(rawReward != null)
         {
             // The bonus ratio is turned into a whole percentage before multiplying, so integer
             // math keeps two decimals: ratio 0.25 gives reward * 125 / 100.
-            m_OffLineReward = temp * (int)((1 + TSingleton<GameConfig>.S.GetOfflineRatio()) * 100) / 100;
+            m_OffLineReward = rawReward * (int)((1 + TSingleton<GameConfig>.S.GetOfflineRatio()) * 100) / 100;
         }
         if(args[1] != null)
         {

@@ -89,10 +89,10 @@ public class PopResetPanel : AbstractAnimPanel
         int fellowCount = m_Data.GetFellowCount(Define.BLOCK_UPGRADE_LEVEL_MAX);
         BigInteger curIncome = m_Data.GetIncome(Define.BLOCK_UPGRADE_LEVEL_MAX, m_Data.starLevel);
         // This is the income gain from one more star, not the next star's total income.
-        BigInteger nextIncome = m_Data.GetIncome(Define.BLOCK_UPGRADE_LEVEL_MAX, m_Data.starLevel + 1) - m_Data.GetIncome(Define.BLOCK_UPGRADE_LEVEL_MAX, m_Data.starLevel);
+        BigInteger incomeAdd = m_Data.GetIncome(Define.BLOCK_UPGRADE_LEVEL_MAX, m_Data.starLevel + 1) - m_Data.GetIncome(Define.BLOCK_UPGRADE_LEVEL_MAX, m_Data.starLevel);
         m_CargoTitleText.text = TDLanguageTable.Get("UpgradePanel_ValueText");
         m_CurCargoValueText.text =  StringHelper.FormatBigMoney(curIncome);
-        m_CargoValueAddText.text = "+" + StringHelper.FormatBigMoney(nextIncome);
+        m_CargoValueAddText.text = "+" + StringHelper.FormatBigMoney(incomeAdd);
         int interval = TDBlockConfigTable.GetIncomeInterval(m_Data.blockId);
         // The speed scale is kept to one decimal as an integer: 1.5 becomes 15, and the later / 10
         // undoes it.
@@ -102,7 +102,7 @@ public class PopResetPanel : AbstractAnimPanel
         // then scaled; division runs left to right on integers, so small values round down to
         // zero.
         m_CurPersecText.text = StringHelper.FormatBigMoney(fellowCount * curIncome / interval * ratio / 10) + "/s";
-        BigInteger temp = fellowCount * nextIncome / interval * ratio / 10;
+        BigInteger temp = fellowCount * incomeAdd / interval * ratio / 10;
         m_PersecAddText.text = "+" + StringHelper.FormatBigMoney(temp) + "/s";
     }
 

@@ -370,16 +370,16 @@ public class PopUpgradePanel : AbstractAnimPanel
         m_PersecTitleText.text = TDLanguageTable.Get("UpgradePanel_MoneySecText");
         m_CurPersecText.text = StringHelper.FormatBigMoney(m_Data.GetIncomePerSec()) + "/s";
        
-        int count = m_Data.GetFellowCount(m_Data.upgradeLevel + 1);
+        int fellowCount = m_Data.GetFellowCount(m_Data.upgradeLevel + 1);
         // Income per second = income at the level × fellows ÷ interval × speed scale. The scale is
         // carried as tenths and truncated: a scale of 1.25 gives rate 12, so the multiplier is
         // 12/10 = 1.2.
         int interval = TDBlockConfigTable.GetIncomeInterval(m_Data.blockId);
         int rate = (int)(GameConfig.S.fellowMoveSpeedScaleInRemoteCofing * 10f);
-        m_PersecAddText.text = "+" + StringHelper.FormatBigMoney(m_Data.GetIncome(m_Data.upgradeLevel + 1) * count / interval * rate / 10 - m_Data.GetIncomePerSec()) + "/s";
+        m_PersecAddText.text = "+" + StringHelper.FormatBigMoney(m_Data.GetIncome(m_Data.upgradeLevel + 1) * fellowCount / interval * rate / 10 - m_Data.GetIncomePerSec()) + "/s";
 
-        count = m_Data.GetFellowCount(m_Data.upgradeLevel + m_RateUpgrade);
-        m_SupPersecAddText.text = "+" + StringHelper.FormatBigMoney(m_Data.GetIncome(m_Data.upgradeLevel + m_RateUpgrade) * count / interval * rate / 10 - m_Data.GetIncomePerSec()) + "/s";
+        fellowCount = m_Data.GetFellowCount(m_Data.upgradeLevel + m_RateUpgrade);
+        m_SupPersecAddText.text = "+" + StringHelper.FormatBigMoney(m_Data.GetIncome(m_Data.upgradeLevel + m_RateUpgrade) * fellowCount / interval * rate / 10 - m_Data.GetIncomePerSec()) + "/s";
 
         m_PeopleTitleText.text = TDLanguageTable.Get("UpgradePanel_PopulationText");
         m_CurPeopleCountText.text = m_Data.GetFellowCount() + "";

@@ -196,9 +196,9 @@ private void ResetUI()
 private void CheckSupUpgradeLeftTime()
 {
 	string superUpgradeTime = TSingleton<GameDataMgr>.S.GetBlockData().GetNextSupUpTimeStr();
-	var theTime = DateTime.Parse(superUpgradeTime);
+	var nextSupUpTime = DateTime.Parse(superUpgradeTime);
 
-	if (theTime <= DateTime.Now)
+	if (nextSupUpTime <= DateTime.Now)
 	{
 		SetAdBtn(true);
 		m_CountDownText.text = string.Empty;
@@ -297,9 +297,9 @@ private void UpdateUI()
 
 	// Preview level is clamped to the maximum so the boosted figures never read past the last
 	// level.
-	int tempUpgradeLevel = Mathf.Min(m_Data.upgradeLevel + m_RateUpgrade, Define.BLOCK_UPGRADE_LEVEL_MAX);
-	m_PeopleAddText.text = m_Data.GetFellowCount(tempUpgradeLevel).ToString();
-	m_IncomeAddText.text = StringHelper.FormatBigMoney(m_Data.GetIncome(tempUpgradeLevel));
+	int previewLevel = Mathf.Min(m_Data.upgradeLevel + m_RateUpgrade, Define.BLOCK_UPGRADE_LEVEL_MAX);
+	m_PeopleAddText.text = m_Data.GetFellowCount(previewLevel).ToString();
+	m_IncomeAddText.text = StringHelper.FormatBigMoney(m_Data.GetIncome(previewLevel));
 
 	m_UpgradeBtn.interactable = m_Data.CheckUpgradeEnable();
 
@@ -311,9 +311,9 @@ private void UpdateUI()
 
 private void HandleEvent(int id, params object[] param)
 {
-	EventID nId = (EventID) id;
+	EventID eventId = (EventID) id;
 
-	switch (nId)
+	switch (eventId)
 	{
 		case EventID.OnAddCoinNum:
 
@@ -392,9 +392,9 @@ private void SetNextSupStr()
 {
 	// The cooldown is stored as a local-time string; CheckSupUpgradeLeftTime and ShowLeftTime
 	// parse it back with DateTime.Parse, so format and culture must match on both sides.
-	string nextString = DateTime.Now.AddSeconds(TMonoSingleton<GameplayMgr>.S.SuperInterval()).ToString();
+	string nextSupUpTimeStr = DateTime.Now.AddSeconds(TMonoSingleton<GameplayMgr>.S.SuperInterval()).ToString();
 	Log.i(TMonoSingleton<GameplayMgr>.S.SuperInterval());
-	TSingleton<GameDataMgr>.S.GetBlockData().SetNextSupUpTime(nextString);
+	TSingleton<GameDataMgr>.S.GetBlockData().SetNextSupUpTime(nextSupUpTimeStr);
 }
 
 #region overrides

@@ -94,11 +94,11 @@ public class TreasureBoxPanel : AbstractAnimPanel
             m_MoneyIcon2.sprite = TSingleton<SpriteLoader>.S.GetSpriteByName("game_Gold_icon_1");
             m_BoxIcon.sprite = TSingleton<SpriteLoader>.S.GetSpriteByName("xiangzi_1");
 
-            BigInteger getSpeed = TSingleton<GameDataMgr>.S.GetBlockData().GetTotalCoinIncreaseSpeed();
+            BigInteger coinSpeed = TSingleton<GameDataMgr>.S.GetBlockData().GetTotalCoinIncreaseSpeed();
             int rewardMoneyCount = TDLevelConfigTable.GetPlayerLevelUpReward(TSingleton<GameDataMgr>.S.GetPlayerInfoData().level);
             // Coin reward is total coin speed times the level-up reward, e.g. speed 50 and reward
             // 20 give 1000 coins.
-            m_MoneyNum = getSpeed * rewardMoneyCount;
+            m_MoneyNum = coinSpeed * rewardMoneyCount;
             // Multiplier is 3 to 8; the upper bound 9 is excluded.
             m_MoneyScale = Random.Range(3, 9);
         }
@@ -107,8 +107,8 @@ public class TreasureBoxPanel : AbstractAnimPanel
 
         // Particle renderers take the panel's sorting order so the effect draws at the panel's
         // depth.
-        ParticleSystem[] partArray = m_ParticalObj.GetComponentsInChildren<ParticleSystem>();
-        foreach (ParticleSystem p in partArray)
+        ParticleSystem[] particleSystems = m_ParticalObj.GetComponentsInChildren<ParticleSystem>();
+        foreach (ParticleSystem p in particleSystems)
         {
             p.GetComponent<Renderer>().sortingOrder = this.m_SortingOrder;
         }
