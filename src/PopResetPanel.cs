@@ -102,8 +102,7 @@ public class PopResetPanel : AbstractAnimPanel
         // then scaled; division runs left to right on integers, so small values round down to
         // zero.
         m_CurPersecText.text = StringHelper.FormatBigMoney(fellowCount * curIncome / interval * ratio / 10) + "/s";
-        BigInteger temp = fellowCount * incomeAdd / interval * ratio / 10;
-        m_PersecAddText.text = "+" + StringHelper.FormatBigMoney(temp) + "/s";
+        m_PersecAddText.text = "+" + StringHelper.FormatBigMoney(fellowCount * incomeAdd / interval * ratio / 10) + "/s";
     }
 
     protected override void OnPanelShowComplete()

@@ -291,9 +291,7 @@ public class PopUpgradePanel : AbstractAnimPanel
 
     private void HandleEvent(int id, params object[] param)
     {
-        EventID eventId = (EventID) id;
-
-        switch (eventId)
+        switch ((EventID) id)
         {
             case EventID.OnAddCoinNum:
                 if (m_Data.CheckUpgradeEnable())

@@ -195,8 +195,7 @@ private void ResetUI()
 
 private void CheckSupUpgradeLeftTime()
 {
-	string superUpgradeTime = TSingleton<GameDataMgr>.S.GetBlockData().GetNextSupUpTimeStr();
-	var nextSupUpTime = DateTime.Parse(superUpgradeTime);
+	var nextSupUpTime = DateTime.Parse(TSingleton<GameDataMgr>.S.GetBlockData().GetNextSupUpTimeStr());
 
 	if (nextSupUpTime <= DateTime.Now)
 	{
@@ -212,8 +211,7 @@ private void CheckSupUpgradeLeftTime()
 
 private void ShowLeftTime()
 {
-	string superUpTime = TSingleton<GameDataMgr>.S.GetBlockData().GetNextSupUpTimeStr();
-	DateTime dt = DateTime.Parse(superUpTime);
+	DateTime dt = DateTime.Parse(TSingleton<GameDataMgr>.S.GetBlockData().GetNextSupUpTimeStr());
 	// Seconds are truncated toward zero, so a remaining 4.9 s shows as 4.
 	int leftTime = (int)(dt - DateTime.Now).TotalSeconds;
 	
@@ -311,9 +309,7 @@ private void UpdateUI()
 
 private void HandleEvent(int id, params object[] param)
 {
-	EventID eventId = (EventID) id;
-
-	switch (eventId)
+	switch ((EventID) id)
 	{
 		case EventID.OnAddCoinNum:
 

@@ -33,8 +33,7 @@ public class TalentPanel : AbstractAnimPanel
 
     private void RefreshDiamondText()
     {
-        int diamondNum = TSingleton<GameDataMgr>.S.GetPlayerInfoData().GetDiamondNum();
-        m_DiamondText.text = diamondNum.ToString();
+        m_DiamondText.text = TSingleton<GameDataMgr>.S.GetPlayerInfoData().GetDiamondNum().ToString();
     }
 
     protected override void OnPanelOpen(params object[] args)
