@@ -301,7 +301,7 @@ public class MainGamePanel : AbstractPanel
                 int talentType = (int)param[0];
                 // Only talent type 2 changes the exp ratio, so the cached value is refreshed just
                 // for that type.
-                if (talentType == 2)
+                if (talentType == (int)TDPassiveSkillConfigTable.TalentType.ExpEnhance)
                 {
                     m_TalentExpRatio = TSingleton<GameConfig>.S.GetExpRatio();
                 }
