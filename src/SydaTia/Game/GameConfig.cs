@@ -150,24 +150,24 @@ namespace SydaTia.Game
         public float GetExpRatio()
         {
             // Each of these ratios adds talent 1 to its own talent value.
-            float skillValue = GetAllIncomSkillValue();
-            float allSkillValue = GetSkillValue(2);//经验加成ID=2
-            return skillValue + allSkillValue;
+            float allIncomeValue = GetAllIncomSkillValue();
+            float skillValue = GetSkillValue(2);//经验加成ID=2
+            return allIncomeValue + skillValue;
         }
         //离线加成
         public float GetOfflineRatio()
         {
-            float skillValue = GetAllIncomSkillValue();
-            float allSkillValue = GetSkillValue(3);//离线加成ID=3
-            return skillValue + allSkillValue;
+            float allIncomeValue = GetAllIncomSkillValue();
+            float skillValue = GetSkillValue(3);//离线加成ID=3
+            return allIncomeValue + skillValue;
         }
 
         //vip 加成
         public float GetPhoneVipRatio()
         {
-            float skillValue = GetAllIncomSkillValue();
-            float allSkillValue = GetSkillValue(4);
-            return skillValue + allSkillValue;
+            float allIncomeValue = GetAllIncomSkillValue();
+            float skillValue = GetSkillValue(4);
+            return allIncomeValue + skillValue;
         }
 
         /// <summary>
@@ -182,44 +182,44 @@ namespace SydaTia.Game
 
         public float GetStreetIncomeRatio()
         {
-            float skillValue = GetAllIncomSkillValue();
-            float allSkillValue = GetSkillValue(5);//ID=5
-            return skillValue + allSkillValue;
+            float allIncomeValue = GetAllIncomSkillValue();
+            float skillValue = GetSkillValue(5);//ID=5
+            return allIncomeValue + skillValue;
         }
 
         public float GetHarborIncomeRatio()
         {
-            float skillValue = GetAllIncomSkillValue();
-            float allSkillValue = GetSkillValue(6);//ID=6
-            return skillValue + allSkillValue;
+            float allIncomeValue = GetAllIncomSkillValue();
+            float skillValue = GetSkillValue(6);//ID=6
+            return allIncomeValue + skillValue;
         }
 
         public float GetWineIncomeRatio()
         {
-            float skillValue = GetAllIncomSkillValue();
-            float allSkillValue = GetSkillValue(7);//ID=7
-            return skillValue + allSkillValue;
+            float allIncomeValue = GetAllIncomSkillValue();
+            float skillValue = GetSkillValue(7);//ID=7
+            return allIncomeValue + skillValue;
         }
 
         public float GetTobaccoIncomeRatio()
         {
-            float skillValue = GetAllIncomSkillValue();
-            float allSkillValue = GetSkillValue(8);//ID=8
-            return skillValue + allSkillValue;
+            float allIncomeValue = GetAllIncomSkillValue();
+            float skillValue = GetSkillValue(8);//ID=8
+            return allIncomeValue + skillValue;
         }
 
         public float GetBlackMarketIncomeRatio()
         {
-            float skillValue = GetAllIncomSkillValue();
-            float allSkillValue = GetSkillValue(9);//ID=9
-            return skillValue + allSkillValue;
+            float allIncomeValue = GetAllIncomSkillValue();
+            float skillValue = GetSkillValue(9);//ID=9
+            return allIncomeValue + skillValue;
         }
 
         public float GetCasinoIncomeRatio()
         {
-            float skillValue = GetAllIncomSkillValue();
-            float allSkillValue = GetSkillValue(10);//ID=10
-            return skillValue + allSkillValue;
+            float allIncomeValue = GetAllIncomSkillValue();
+            float skillValue = GetSkillValue(10);//ID=10
+            return allIncomeValue + skillValue;
         }
     }
 }
