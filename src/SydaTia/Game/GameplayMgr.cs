@@ -212,17 +212,17 @@ namespace SydaTia.Game
         private void CheckTimeReward()
         {
             // "0" means no play time has been recorded yet, so there is no reward.
-            string rowTime = TSingleton<GameDataMgr>.S.GetPlayerInfoData().lastPlayTime;
-            if (rowTime != "0")
+            string lastPlayStamp = TSingleton<GameDataMgr>.S.GetPlayerInfoData().lastPlayTime;
+            if (lastPlayStamp != "0")
             {
-                DateTime time1 = new DateTime(1970, 1, 1, 0, 0, 0, 0);
+                DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, 0);
                 string backTime = GameExtensions.GetTimeStamp();
                 if (!string.IsNullOrEmpty(backTime))
                 {
                     long lastTime;
-                    long.TryParse(rowTime, out lastTime);
-                    DateTime dt1 = time1.AddSeconds(lastTime);
-                    int offTime = (int)(DateTime.UtcNow - dt1).TotalSeconds;
+                    long.TryParse(lastPlayStamp, out lastTime);
+                    DateTime lastPlayUtc = epoch.AddSeconds(lastTime);
+                    int offTime = (int)(DateTime.UtcNow - lastPlayUtc).TotalSeconds;
                     // This is stored even when the absence is too short for a reward.
                     offlineTime = offTime;
                     Log.i("offline time" + offTime);
@@ -231,15 +231,15 @@ namespace SydaTia.Game
                     {
                         return;
                     }
-                    int maxCost = TDLevelConfigTable.GetData(TSingleton<GameDataMgr>.S.GetPlayerInfoData().level).offineTime;
-                    Debug.Log("Offline Time: " + maxCost);
+                    int maxOfflineTime = TDLevelConfigTable.GetData(TSingleton<GameDataMgr>.S.GetPlayerInfoData().level).offineTime;
+                    Debug.Log("Offline Time: " + maxOfflineTime);
                     Debug.Log("Income Rate : " + TSingleton<GameDataMgr>.S.GetBlockData().GetTotalCoinIncreaseSpeed());
                     // The time is capped by the level's offineTime, and a quarter of the income is
                     // paid. Example: 100 per second, 600 s away, cap 300 gives 100 * 300 / 4 =
                     // 7500.
-                    BigInteger reward = TSingleton<GameDataMgr>.S.GetBlockData().GetTotalCoinIncreaseSpeed() * (BigInteger)Mathf.Min(maxCost,offTime) / (BigInteger)4;
+                    BigInteger reward = TSingleton<GameDataMgr>.S.GetBlockData().GetTotalCoinIncreaseSpeed() * (BigInteger)Mathf.Min(maxOfflineTime,offTime) / (BigInteger)4;
                     Debug.Log("Offline Income : "+ reward);
-                    TMonoSingleton<UIMgr>.S.OpenTopPanel(UIID.OfflinePanel, null, reward, Mathf.Min(maxCost,offTime));
+                    TMonoSingleton<UIMgr>.S.OpenTopPanel(UIID.OfflinePanel, null, reward, Mathf.Min(maxOfflineTime,offTime));
 
                 }
             }
