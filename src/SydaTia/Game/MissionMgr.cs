@@ -32,32 +32,32 @@ namespace SydaTia.Game
             switch (item.type)
             {
                 case MissionType.CollectCash:
-                    BigInteger num = missionData.GetMissionCoinNum();
+                    BigInteger coinNum = missionData.GetMissionCoinNum();
                     BigInteger target = new BigInteger(item.goal);
                     // Scaling by 1000 before the integer division keeps three decimal places.
                     // Example: 2500 of 10000 gives 250, which is 0.25.
-                    BigInteger temp = num * (BigInteger)1000 / target;
+                    BigInteger permille = coinNum * (BigInteger)1000 / target;
                     // A quotient too large for ToInt64 counts as complete.
-                    if (temp > (BigInteger)long.MaxValue)
+                    if (permille > (BigInteger)long.MaxValue)
                     {
                         percent = 1f;
                     }
                     else
                     {
-                        long value = BigInteger.ToInt64(temp);
+                        long value = BigInteger.ToInt64(permille);
                         percent = value / 1000f;
                     }                   
                     break;
                 case MissionType.UnlockArea:
                     int curUnlocked = blockData.GetMaxUnlockedBlockId();
-                    int unlocked = int.Parse(item.goal);
+                    int goalUnlocked = int.Parse(item.goal);
 
                     // Both ids drop by the same 1000 before the ratio. Example: current 1003 and
                     // goal 1010 give 3 / 10 = 0.3.
                     curUnlocked -= 1000;
-                    unlocked -= 1000;
+                    goalUnlocked -= 1000;
 
-                    percent = curUnlocked / (float)unlocked;
+                    percent = curUnlocked / (float)goalUnlocked;
                     break;
                 case MissionType.DefeatBoss:
                     int bossNum = int.Parse(item.goal);
@@ -123,17 +123,17 @@ namespace SydaTia.Game
 
         private int GetMaxLvBlockNum()
         {
-            int num = 0;
+            int maxLvCount = 0;
             BlockData blockData = TSingleton<GameDataMgr>.S.GetBlockData();
             foreach (BlockData.BlockItemData blockItem in blockData.blockItemDatas)
             {
                 // This counts every block at or above the maximum level, whether locked or not.
                 if (blockItem.upgradeLevel >= Define.BLOCK_UPGRADE_LEVEL_MAX)
                 {
-                    num += 1;
+                    maxLvCount += 1;
                 }
             }
-            return num;
+            return maxLvCount;
         }
     }
 }
