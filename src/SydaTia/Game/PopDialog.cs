@@ -23,10 +23,10 @@ namespace SydaTia.Game
 
         private string GetContent(string blockType)
         {
-            string content1 = TDLanguageTable.Get("Dialogue_Street1");
-            string content2 = TDLanguageTable.Get("Dialogue_Street2");
-            string content3 = TDLanguageTable.Get("Dialogue_BlackMarket1");
-            string content4 = TDLanguageTable.Get("Dialogue_BlackMarket2");
+            string streetContent1 = TDLanguageTable.Get("Dialogue_Street1");
+            string streetContent2 = TDLanguageTable.Get("Dialogue_Street2");
+            string blackMarketContent1 = TDLanguageTable.Get("Dialogue_BlackMarket1");
+            string blackMarketContent2 = TDLanguageTable.Get("Dialogue_BlackMarket2");
 
             // Block types other than Street and BlackMarket get this fixed text.
             string content = "WaHoo";
@@ -35,12 +35,12 @@ namespace SydaTia.Game
                 // Values 51 to 99 pick the first line, 0 to 50 the second, so the second line is
                 // slightly more likely.
                 int rate = Random.Range(0, 100);
-                content = rate > 50 ? content1 : content2;
+                content = rate > 50 ? streetContent1 : streetContent2;
             }
             else if(blockType == "BlackMarket")
             {
                 int rate = Random.Range(0, 100);
-                content = rate > 50 ? content3 : content4;
+                content = rate > 50 ? blackMarketContent1 : blackMarketContent2;
             }
             return content;
         }
