@@ -115,19 +115,19 @@ namespace SydaTia.Game
 
             int fellowNum = GetFellowCount();
             int curFellowNum = m_FellowList.Count;
-            int fellowNumInc = curFellowNum - fellowNum;
+            int fellowNumDec = curFellowNum - fellowNum;
 
-            Log.i(fellowNumInc + " fellow should be destroyed");
+            Log.i(fellowNumDec + " fellow should be destroyed");
 
-            if (fellowNumInc > 0)
+            if (fellowNumDec > 0)
             {
-                for (int i = 0; i < fellowNumInc; i++)
+                for (int i = 0; i < fellowNumDec; i++)
                 {
                     // The last index is read on every pass because RemoveAt shortens the list each
                     // time.
-                    int lastFellowIndex = m_FellowList.Count;
-                    GameObject.Destroy(m_FellowList[lastFellowIndex - 1].gameObject);
-                    m_FellowList.RemoveAt(lastFellowIndex - 1);
+                    int fellowCount = m_FellowList.Count;
+                    GameObject.Destroy(m_FellowList[fellowCount - 1].gameObject);
+                    m_FellowList.RemoveAt(fellowCount - 1);
                 }
             }
         }
