@@ -119,11 +119,11 @@ namespace SydaTia.Game
 		/// </summary>
 		private int[] GetRandomSequence(int total,int n)
 		{
-			int[] array = new int[total];
+			int[] slotPool = new int[total];
 			int[] resArray = new int[n];
 			for (int i = 0; i < total; i++)
 			{
-				array[i] = i;
+				slotPool[i] = i;
 			}
 			int MaxValue = total - 1;
 			// Partial Fisher-Yates: each pick swaps in the last unused value, so the n indices are
@@ -131,8 +131,8 @@ namespace SydaTia.Game
 			for (int i = 0; i < n; i++)
 			{
 				int Index = UnityEngine.Random.Range(0, MaxValue + 1);
-				resArray[i] = array[Index];
-				array[Index] = array[MaxValue];
+				resArray[i] = slotPool[Index];
+				slotPool[Index] = slotPool[MaxValue];
 				MaxValue--;
 			}
 
