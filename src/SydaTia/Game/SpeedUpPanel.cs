@@ -7,7 +7,7 @@ namespace SydaTia.Game
 {
 	/// <summary>
 	/// Boost panel: after a rewarded ad completes, income is sped up for a configured number of
-	/// hours. The countdown text is fed by OnRefreshSpeedUpTime events only while the panel is
+	/// seconds. The countdown text is fed by OnRefreshSpeedUpTime events only while the panel is
 	/// open.
 	/// </summary>
 	public class SpeedUpPanel : AbstractAnimPanel
@@ -83,10 +83,9 @@ namespace SydaTia.Game
             // ad leaves the panel open.
             if (isShowSuccess && isRewardSuccess)
             {
-                // Config row 3 supplies the boost duration in hours.
-                int hour = TDTelephoneConfigTable.GetValue(3);
-                GameConfig config = TSingleton<GameConfig>.S;
-                config.StartMoneySpeedUp(hour);
+                // Config row 3 supplies the boost duration in seconds.
+                int seconds = TDTelephoneConfigTable.GetValue(3);
+                TSingleton<GameConfig>.S.StartMoneySpeedUp(seconds);
                 HideSelfWithAnim();
             }
         }
