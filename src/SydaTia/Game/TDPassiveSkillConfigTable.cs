@@ -36,7 +36,7 @@ namespace SydaTia.Game
             }
         }
 
-        private static DTableOnParse kv;
+        private static DTableOnParse m_OnParse;
 
         private static void CompleteRowAdd(TDPassiveSkillConfig tdData)
         {

@@ -8,7 +8,7 @@ namespace SydaTia.Game
 {
 	public static class TDTelephoneConfigTable
 	{
-        private static DTableOnParse kv;
+        private static DTableOnParse m_OnParse;
 
         private static void CompleteRowAdd(TDTelephoneConfig tdData)
         {
