@@ -36,7 +36,7 @@ namespace SydaTia.Game
                     BigInteger target = new BigInteger(item.goal);
                     // Scaling by 1000 before the integer division keeps three decimal places.
                     // Example: 2500 of 10000 gives 250, which is 0.25.
-                    BigInteger permille = coinNum * (BigInteger)1000 / target;
+                    BigInteger permille = coinNum * 1000 / target;
                     // A quotient too large for ToInt64 counts as complete.
                     if (permille > (BigInteger)long.MaxValue)
                     {

@@ -5,7 +5,7 @@ namespace SydaTia.Game
 {
 	public class TDGuide
 	{
-		private EInt m_Id = (EInt)0;
+		private EInt m_Id = 0;
 
 		public int id
 		{
@@ -22,7 +22,7 @@ namespace SydaTia.Game
 			get { return m_Trigger; }
 		}
 
-		private EInt m_TriggerParam = (EInt)0;
+		private EInt m_TriggerParam = 0;
 
 		/// <summary>
 		/// The value the trigger event must carry first (a block id), or 0 for any.

@@ -5,7 +5,7 @@ namespace SydaTia.Game
 {
 	public class TDGuideStep
 	{
-		private EInt m_Id = (EInt)0;
+		private EInt m_Id = 0;
 
 		/// <summary>
 		/// The steps of guide N are numbered from N * 1000 + 1, in the order they run.
@@ -15,7 +15,7 @@ namespace SydaTia.Game
 			get { return m_Id; }
 		}
 
-		private EInt m_GuideId = (EInt)0;
+		private EInt m_GuideId = 0;
 
 		public int guideId
 		{

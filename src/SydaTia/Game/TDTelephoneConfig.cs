@@ -8,7 +8,7 @@ namespace SydaTia.Game
 	public class TDTelephoneConfig
 	{
 
-		private EInt m_TelephoneID = (EInt)0;
+		private EInt m_TelephoneID = 0;
 
 		/// <summary>
 		/// 电话ID
