@@ -45,8 +45,7 @@ namespace SydaTia.Game
             // depend on that mapping.
             for (int i = 0; i <= 9; i++)
             {
-                float skillRatio = GetTalentRatio(i + 1);
-                talentSkillValue.Add(skillRatio);
+                talentSkillValue.Add(GetTalentRatio(i + 1));
             }
         }
 
@@ -135,8 +134,7 @@ namespace SydaTia.Game
         {
             // Out-of-range ids are clamped to 1 to 10 instead of throwing.
             talentId = Mathf.Clamp(talentId, 1, 10);
-            float skillValue = talentSkillValue[talentId - 1];
-            return skillValue;
+            return talentSkillValue[talentId - 1];
         }
 
         //总收益

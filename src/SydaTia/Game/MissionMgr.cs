@@ -44,8 +44,7 @@ namespace SydaTia.Game
                     }
                     else
                     {
-                        long value = BigInteger.ToInt64(permille);
-                        percent = value / 1000f;
+                        percent = BigInteger.ToInt64(permille) / 1000f;
                     }                   
                     break;
                 case MissionType.UnlockArea:
@@ -84,8 +83,7 @@ namespace SydaTia.Game
                     percent = curNumStar / (float)targetNum;
                     break;
                 case MissionType.AnswerCall:
-                    bool answered = missionData.isCallAnswered;
-                    if (answered)
+                    if (missionData.isCallAnswered)
                     {
                         percent = 1;
                     }

@@ -46,8 +46,7 @@ namespace SydaTia.Game
         /// </summary>
         public BigInteger GetUnlockCost()
         {
-            BigInteger coin = new BigInteger(unlockCost);
-            return coin;
+            return new BigInteger(unlockCost);
         }
 
         /// <summary>
@@ -55,8 +54,7 @@ namespace SydaTia.Game
         /// </summary>
         public BigInteger GetUpgradeBaseCoinCost()
         {
-            BigInteger coin = new BigInteger(upgradeBaseCost);
-            return coin;
+            return new BigInteger(upgradeBaseCost);
         }
 
         /// <summary>
@@ -65,8 +63,7 @@ namespace SydaTia.Game
         /// </summary>
         public BigInteger GetUpgradeDeltaCoinCost()
         {
-            BigInteger coin = new BigInteger(upgradeIncreaseCost);
-            return coin;
+            return new BigInteger(upgradeIncreaseCost);
         }
 
         public int blockID { get { return m_BlockID; } }

@@ -102,8 +102,7 @@ namespace SydaTia.Game
                 string[] data = dataStr.Split(',');
                 CostType type = (CostType)Enum.Parse(typeof(CostType), data[0]);
                 int num = int.Parse(data[1]);
-                UpgradeTalentCost upgradeTalentCost = new UpgradeTalentCost(type, num);
-                datas.Add(upgradeTalentCost);
+                datas.Add(new UpgradeTalentCost(type, num));
             }
 
             return datas;

@@ -26,8 +26,7 @@
             {
                 for (int i = 0; i <= 9; i++)
                 {
-                    var talentItemData = new TalentItemData(i + 1, 0);
-                    talentDataList.Add(talentItemData);
+                    talentDataList.Add(new TalentItemData(i + 1, 0));
                 }
             }
 

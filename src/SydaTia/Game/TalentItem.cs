@@ -133,8 +133,7 @@ namespace SydaTia.Game
         {
             // Fill is level / 9, so level 9 gives a full bar; for example, level 3 gives about
             // 0.33.
-            float progress = (float)m_TalentSaveData.level / 9;
-            m_ProgressBar.fillAmount = progress;
+            m_ProgressBar.fillAmount = (float)m_TalentSaveData.level / 9;
         }
 
         private void RefreshBuyBtn()
