@@ -140,7 +140,7 @@ namespace SydaTia.Game
         //总收益
         float GetAllIncomSkillValue()
         {
-            int talentId = 1;
+            int talentId = (int)TDPassiveSkillConfigTable.TalentType.AllIncom;
             float skillValue = GetSkillValue(talentId);//总收益ID=1
             return skillValue;
         }
@@ -149,14 +149,14 @@ namespace SydaTia.Game
         {
             // Each of these ratios adds talent 1 to its own talent value.
             float allIncomeValue = GetAllIncomSkillValue();
-            float skillValue = GetSkillValue(2);//经验加成ID=2
+            float skillValue = GetSkillValue((int)TDPassiveSkillConfigTable.TalentType.ExpEnhance);//经验加成ID=2
             return allIncomeValue + skillValue;
         }
         //离线加成
         public float GetOfflineRatio()
         {
             float allIncomeValue = GetAllIncomSkillValue();
-            float skillValue = GetSkillValue(3);//离线加成ID=3
+            float skillValue = GetSkillValue((int)TDPassiveSkillConfigTable.TalentType.OfflineEarning);//离线加成ID=3
             return allIncomeValue + skillValue;
         }
 
@@ -164,7 +164,7 @@ namespace SydaTia.Game
         public float GetPhoneVipRatio()
         {
             float allIncomeValue = GetAllIncomSkillValue();
-            float skillValue = GetSkillValue(4);
+            float skillValue = GetSkillValue((int)TDPassiveSkillConfigTable.TalentType.VIPEnhance);
             return allIncomeValue + skillValue;
         }
 
@@ -181,42 +181,42 @@ namespace SydaTia.Game
         public float GetStreetIncomeRatio()
         {
             float allIncomeValue = GetAllIncomSkillValue();
-            float skillValue = GetSkillValue(5);//ID=5
+            float skillValue = GetSkillValue((int)TDPassiveSkillConfigTable.TalentType.StreetEnhance);//ID=5
             return allIncomeValue + skillValue;
         }
 
         public float GetHarborIncomeRatio()
         {
             float allIncomeValue = GetAllIncomSkillValue();
-            float skillValue = GetSkillValue(6);//ID=6
+            float skillValue = GetSkillValue((int)TDPassiveSkillConfigTable.TalentType.HarborEnhance);//ID=6
             return allIncomeValue + skillValue;
         }
 
         public float GetWineIncomeRatio()
         {
             float allIncomeValue = GetAllIncomSkillValue();
-            float skillValue = GetSkillValue(7);//ID=7
+            float skillValue = GetSkillValue((int)TDPassiveSkillConfigTable.TalentType.WineEnhance);//ID=7
             return allIncomeValue + skillValue;
         }
 
         public float GetTobaccoIncomeRatio()
         {
             float allIncomeValue = GetAllIncomSkillValue();
-            float skillValue = GetSkillValue(8);//ID=8
+            float skillValue = GetSkillValue((int)TDPassiveSkillConfigTable.TalentType.TobaccoEnhance);//ID=8
             return allIncomeValue + skillValue;
         }
 
         public float GetBlackMarketIncomeRatio()
         {
             float allIncomeValue = GetAllIncomSkillValue();
-            float skillValue = GetSkillValue(9);//ID=9
+            float skillValue = GetSkillValue((int)TDPassiveSkillConfigTable.TalentType.BlackMarketEnhance);//ID=9
             return allIncomeValue + skillValue;
         }
 
         public float GetCasinoIncomeRatio()
         {
             float allIncomeValue = GetAllIncomSkillValue();
-            float skillValue = GetSkillValue(10);//ID=10
+            float skillValue = GetSkillValue((int)TDPassiveSkillConfigTable.TalentType.CasinoEnhance);//ID=10
             return allIncomeValue + skillValue;
         }
     }
