@@ -74,7 +74,7 @@
                     }
                     else
                     {
-                        blockData.creatBlockCount = 20;
+                        blockData.creatBlockCount = Define.INIT_BLOCK_COUNT;
                     }
                 }
 

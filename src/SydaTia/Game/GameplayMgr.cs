@@ -227,7 +227,7 @@ namespace SydaTia.Game
                     offlineTime = offTime;
                     Log.i("offline time" + offTime);
                     // An absence under 120 seconds pays nothing and shows no panel.
-                    if (offTime < 120)
+                    if (offTime < Define.OFFLINE_MIN_TIME)
                     {
                         return;
                     }
@@ -237,7 +237,7 @@ namespace SydaTia.Game
                     // The time is capped by the level's offineTime, and a quarter of the income is
                     // paid. Example: 100 per second, 600 s away, cap 300 gives 100 * 300 / 4 =
                     // 7500.
-                    BigInteger reward = TSingleton<GameDataMgr>.S.GetBlockData().GetTotalCoinIncreaseSpeed() * Mathf.Min(maxOfflineTime,offTime) / 4;
+                    BigInteger reward = TSingleton<GameDataMgr>.S.GetBlockData().GetTotalCoinIncreaseSpeed() * Mathf.Min(maxOfflineTime,offTime) / Define.OFFLINE_MONEY_RATE;
                     Debug.Log("Offline Income : "+ reward);
                     TMonoSingleton<UIMgr>.S.OpenTopPanel(UIID.OfflinePanel, null, reward, Mathf.Min(maxOfflineTime,offTime));
 
