@@ -15,9 +15,9 @@ namespace SydaTia.Game
             base.SpawnObj();
             // Position, scale and rotation are reset after parenting because a pooled object can
             // arrive with leftover transform values.
-            GameObject obj = UILoader.S.SpawnWineObj();
-            obj.transform.SetParent(m_ObjParent);
-            RectTransform rt = obj.GetComponent<RectTransform>();
+            GameObject wineObj = UILoader.S.SpawnWineObj();
+            wineObj.transform.SetParent(m_ObjParent);
+            RectTransform rt = wineObj.GetComponent<RectTransform>();
             rt.anchoredPosition3D = new Vector3(m_SpawnPos, -2f, 0f);
             rt.localScale = Vector3.one;
             rt.localEulerAngles = Vector3.zero;
