@@ -189,7 +189,7 @@ namespace SydaTia.Game
                 {
                     // Before guide 5 is finished the timer never advances, so she waits until the
                     // panel-close event sets it to the full duration.
-                    if(TMonoSingleton<GuideMgr>.S.IsGuideFinish(5))
+                    if(TMonoSingleton<GuideMgr>.S.IsGuideFinish(Define.TUTORIAL_BUNNY_GIRL_ID))
                     {
                         m_WaitTime += Time.deltaTime;
                         if (m_WaitTime >= m_TotalWaitTime)

@@ -290,7 +290,7 @@ namespace SydaTia.Game
 
                       // The guide is reset when this upgrade reaches max level during guide 3,
                       // before step 3001, while guide 4 is unfinished.
-                      if (!TMonoSingleton<GuideMgr>.S.IsGuideFinish(4) && TMonoSingleton<GuideMgr>.S.GetGuideLastStep(3) < 3001 &&
+                      if (!TMonoSingleton<GuideMgr>.S.IsGuideFinish(GuideType.EnterMap) && TMonoSingleton<GuideMgr>.S.GetGuideLastStep(GuideType.LevelUp) < (int)GuideStep.EventLevelUpgrate &&
                       GameMgr.S.showGuide && m_Data.upgradeLevel >= Define.BLOCK_UPGRADE_LEVEL_MAX)
                       {
                           TSingleton<EventSystem>.S.Send(EventID.OnGuideReset);
@@ -568,7 +568,7 @@ namespace SydaTia.Game
                     // against a cost of 1000 gives 45, shown as 0.45. BigInteger.ToInt32 only sees
                     // values below 100 here, because an affordable unlock takes the branch above
                     // and sets progress to 1.
-                    progress = BigInteger.ToInt32((GameDataMgr.S.GetPlayerInfoData().GetCoinNum() * (BigInteger)100) / TDBlockConfigTable.GetUnlockCoinCost(m_Data.blockId)) / 100f;
+                    progress = BigInteger.ToInt32((GameDataMgr.S.GetPlayerInfoData().GetCoinNum() * 100) / TDBlockConfigTable.GetUnlockCoinCost(m_Data.blockId)) / 100f;
                 }
 
                 m_ItemAB.UpdateUnlockProgress(progress);

@@ -37,9 +37,9 @@
             public void OnMissionDone(int id)
             {
                 curMissionId = id + 1;
-                if (curMissionId > 27)
+                if (curMissionId > Define.MISSION_MAX_ID)
                 {
-                    curMissionId = 27;
+                    curMissionId = Define.MISSION_MAX_ID;
                     allComplete = true;
                 }
 

@@ -132,7 +132,7 @@
             /// </summary>
             public void AddExp(long deltaExp)
             {
-                if (level >= 240)
+                if (level >= Define.PLAYER_MAX_LEVEL)
                 {
                     return;
                 }
