@@ -11,7 +11,7 @@ namespace SydaTia.Game
     public class BossFellow : FellowBase
     {
         private int m_AtkedCount;
-        private int m_CanTakCount;
+        private int m_CanAtkCount;
 
         public void Init()
         {
@@ -38,7 +38,7 @@ namespace SydaTia.Game
                         }
                         // A new request resets the count, so it replaces any knock run still
                         // going.
-                        m_CanTakCount = (int)param[0];
+                        m_CanAtkCount = (int)param[0];
                         m_AtkedCount = 0;
                         StopAllCoroutines();
                         DoAtkProcess();                        
@@ -60,14 +60,14 @@ namespace SydaTia.Game
         }
 
         /// <summary>
-        /// Each knock finishes before the next starts, 0.2 s later, until m_CanTakCount is reached.
+        /// Each knock finishes before the next starts, 0.2 s later, until m_CanAtkCount is reached.
         /// </summary>
         private void DoAtkProcess()
         {
             m_AtkedCount++;
             PlayAnimWithCallback("street_knock", () =>
             {
-                if (m_AtkedCount < m_CanTakCount)
+                if (m_AtkedCount < m_CanAtkCount)
                 {
                     this.CallWithDelay(DoAtkProcess, 0.2f);
                 }

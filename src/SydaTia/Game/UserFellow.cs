@@ -9,7 +9,7 @@ namespace SydaTia.Game
     public class UserFellow : FellowBase
     {
         private int m_AtkedCount;
-        private int m_CanTakCount;
+        private int m_CanAtkCount;
 
         public void Init()
         {
@@ -32,7 +32,7 @@ namespace SydaTia.Game
                     // The count comes from the event payload; with none the attack is ignored.
                     if (param == null || param.Length == 0)
                         return;
-                    m_CanTakCount = (int)param[0];
+                    m_CanAtkCount = (int)param[0];
                     // The counter resets per attack, and the first swing is counted when
                     // DoAtkProcess runs.
                     m_AtkedCount = 0;
@@ -56,7 +56,7 @@ namespace SydaTia.Game
             {
                 // Swings chain through animation completion with a 0.2 second gap; a count of 1 or
                 // less gives one swing.
-                if (m_AtkedCount < m_CanTakCount)
+                if (m_AtkedCount < m_CanAtkCount)
                     this.CallWithDelay(DoAtkProcess, 0.2f);
             });
         }
