@@ -22,22 +22,22 @@ namespace SydaTia.Game
 
         public int id { get { return m_Id; } }
         public string process { get { return m_Process; } }
-        public void ReadRow( DataStreamReader dataR, int[] filedIndex  )
+        public void ReadRow( DataStreamReader dataR, int[] fieldIndex  )
         {
 
-            int filedMask = 0;
+            int col = 0;
             while(true)
             {
                 // Gives the column position of the next field, or -1 at the end of the row.
-                filedMask = dataR.MoreFieldOnRow();
-                if( filedMask == -1 )
+                col = dataR.MoreFieldOnRow();
+                if( col == -1 )
                 {
                     break;
                 }
 
- 				// filedIndex turns the column position into a code from GetFieldHeadIndex. Unknown
+ 				// fieldIndex turns the column position into a code from GetFieldHeadIndex. Unknown
  				// codes are skipped, and missing columns leave 0 or null.
- 				switch( filedIndex[filedMask] )
+ 				switch( fieldIndex[col] )
                 {
                 //EInt       'Id'
                 case 0:    

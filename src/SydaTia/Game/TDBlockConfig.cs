@@ -88,25 +88,25 @@ namespace SydaTia.Game
         public string cargoImage { get { return m_CargoImage; } }
 
         /// <summary>
-        /// Fields arrive in file column order, not code order. filedIndex maps each column position
+        /// Fields arrive in file column order, not code order. fieldIndex maps each column position
         /// to a code from GetFieldHeadIndex.
         /// </summary>
-        public void ReadRow(DataStreamReader dataR, int[] filedIndex)
+        public void ReadRow(DataStreamReader dataR, int[] fieldIndex)
         {
 
-            int filedMask = 0;
+            int col = 0;
             while (true)
             {
                 // -1 ends the row. Fields absent from the row keep 0 or null.
-                filedMask = dataR.MoreFieldOnRow();
-                if (filedMask == -1)
+                col = dataR.MoreFieldOnRow();
+                if (col == -1)
                 {
                     break;
                 }
 
                 // Codes outside 0 to 16 fall to default and are ignored, so extra columns do not
                 // break the read.
-                switch (filedIndex[filedMask])
+                switch (fieldIndex[col])
                 {
                     //EInt       'BlockID'
                     case 0:

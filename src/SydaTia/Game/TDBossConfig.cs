@@ -58,21 +58,21 @@ namespace SydaTia.Game
         public string lootValue { get { return m_LootValue; } }
 
         /// <summary>
-        /// Fields arrive in file column order. filedIndex maps each column position to a code
+        /// Fields arrive in file column order. fieldIndex maps each column position to a code
         /// from GetFieldHeadIndex; unknown columns are skipped.
         /// </summary>
-        public void ReadRow(DataStreamReader dataR, int[] filedIndex)
+        public void ReadRow(DataStreamReader dataR, int[] fieldIndex)
         {
-            int filedMask = 0;
+            int col = 0;
             while (true)
             {
-                filedMask = dataR.MoreFieldOnRow();
-                if (filedMask == -1)
+                col = dataR.MoreFieldOnRow();
+                if (col == -1)
                 {
                     break;
                 }
 
-                switch (filedIndex[filedMask])
+                switch (fieldIndex[col])
                 {
                     //EInt       'BossID'
                     case 0:

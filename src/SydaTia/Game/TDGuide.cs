@@ -32,7 +32,7 @@ namespace SydaTia.Game
 			get { return m_TriggerParam; }
 		}
 
-		public void ReadRow(DataStreamReader dataR, int[] filedIndex)
+		public void ReadRow(DataStreamReader dataR, int[] fieldIndex)
 		{
 			int col = 0;
 			while (true)
@@ -40,7 +40,7 @@ namespace SydaTia.Game
 				col = dataR.MoreFieldOnRow();
 				if (col == -1)
 					break;
-				switch (filedIndex[col])
+				switch (fieldIndex[col])
 				{
 					case 0:
 					{

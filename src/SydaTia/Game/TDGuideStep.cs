@@ -53,7 +53,7 @@ namespace SydaTia.Game
 			get { return m_End; }
 		}
 
-		public void ReadRow(DataStreamReader dataR, int[] filedIndex)
+		public void ReadRow(DataStreamReader dataR, int[] fieldIndex)
 		{
 			int col = 0;
 			while (true)
@@ -61,7 +61,7 @@ namespace SydaTia.Game
 				col = dataR.MoreFieldOnRow();
 				if (col == -1)
 					break;
-				switch (filedIndex[col])
+				switch (fieldIndex[col])
 				{
 					case 0:
 					{

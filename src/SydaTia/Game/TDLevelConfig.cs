@@ -40,18 +40,18 @@ namespace SydaTia.Game
         /// </summary>
         public int levelUpReward { get { return m_LevelUpReward; } }
 
-        public void ReadRow(DataStreamReader dataR, int[] filedIndex)
+        public void ReadRow(DataStreamReader dataR, int[] fieldIndex)
         {
-            int filedMask = 0;
+            int col = 0;
             while (true)
             {
-                filedMask = dataR.MoreFieldOnRow();
-                if (filedMask == -1)
+                col = dataR.MoreFieldOnRow();
+                if (col == -1)
                 {
                     break;
                 }
 
-                switch (filedIndex[filedMask])
+                switch (fieldIndex[col])
                 {
                     //EInt       'Level'
                     case 0:

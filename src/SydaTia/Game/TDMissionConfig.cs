@@ -34,18 +34,18 @@ namespace SydaTia.Game
         public string title { get { return m_Title; } }
         public string description { get { return m_Description; } }
 
-        public void ReadRow(DataStreamReader dataR, int[] filedIndex)
+        public void ReadRow(DataStreamReader dataR, int[] fieldIndex)
         {
-            int filedMask = 0;
+            int col = 0;
             while (true)
             {
-                filedMask = dataR.MoreFieldOnRow();
-                if (filedMask == -1)
+                col = dataR.MoreFieldOnRow();
+                if (col == -1)
                 {
                     break;
                 }
 
-                switch (filedIndex[filedMask])
+                switch (fieldIndex[col])
                 {
                     //EInt       'MissionID'
                     case 0:

@@ -35,18 +35,18 @@ namespace SydaTia.Game
         public int skillValue { get { return m_SkillValue; } }
         public string skillCost { get { return m_SkillCost; } }
 
-        public void ReadRow(DataStreamReader dataR, int[] filedIndex)
+        public void ReadRow(DataStreamReader dataR, int[] fieldIndex)
         {
-            int filedMask = 0;
+            int col = 0;
             while (true)
             {
-                filedMask = dataR.MoreFieldOnRow();
-                if (filedMask == -1)
+                col = dataR.MoreFieldOnRow();
+                if (col == -1)
                 {
                     break;
                 }
 
-                switch (filedIndex[filedMask])
+                switch (fieldIndex[col])
                 {
                     //EInt       'SkillID'
                     case 0:

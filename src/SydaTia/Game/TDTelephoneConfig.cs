@@ -63,7 +63,7 @@ namespace SydaTia.Game
 		/// <summary>
 		/// 从本地的asset文件,用二进制流实例化
 		/// </summary>
-		public void ReadRow(DataStreamReader dataR, int[] filedIndex)
+		public void ReadRow(DataStreamReader dataR, int[] fieldIndex)
 		{
 			int col = 0;
 			while (true)
@@ -73,7 +73,7 @@ namespace SydaTia.Game
 				col = dataR.MoreFieldOnRow();
 				if (col == -1)
 					break;
-				switch (filedIndex[col])
+				switch (fieldIndex[col])
 				{
             		case 0:
                     {
