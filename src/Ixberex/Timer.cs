@@ -65,7 +65,8 @@ namespace Ixberex
             float scaleDelta = Time.deltaTime;
             float realDelta = Time.unscaledDeltaTime;
 
-            // Timers posted or cancelled by a callback take effect from this snapshot's next pass.
+            // Timers posted by a callback wait for the next Update; a timer cancelled by one is
+            // skipped at once.
             foreach (TimerItem item in m_TimerList.ToArray())
             {
                 if (item.isCancelled)
