@@ -170,15 +170,15 @@ namespace Ixberex
         /// <summary>
         /// Registers with the EventSystem until the panel closes.
         /// </summary>
-        protected void RegisterEvent<T>(T eventId, OnEvent fun) where T : IConvertible
+        protected void RegisterEvent<T>(T eventId, OnEvent handler) where T : IConvertible
         {
             int key = eventId.ToInt32(null);
             if (m_EventList == null)
             {
                 m_EventList = new List<KeyValuePair<int, OnEvent>>();
             }
-            m_EventList.Add(new KeyValuePair<int, OnEvent>(key, fun));
-            TSingleton<EventSystem>.S.Register(key, fun);
+            m_EventList.Add(new KeyValuePair<int, OnEvent>(key, handler));
+            TSingleton<EventSystem>.S.Register(key, handler);
         }
 
         protected void SendEvent<T>(T eventId, params object[] param) where T : IConvertible

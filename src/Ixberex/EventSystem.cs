@@ -15,12 +15,12 @@ namespace Ixberex
 
         #region Register
 
-        public bool Register<T>(T key, OnEvent fun) where T : IConvertible
+        public bool Register<T>(T key, OnEvent handler) where T : IConvertible
         {
-            return Register(key.ToInt32(null), fun);
+            return Register(key.ToInt32(null), handler);
         }
 
-        public bool Register(int key, OnEvent fun)
+        public bool Register(int key, OnEvent handler)
         {
             List<OnEvent> listeners;
             if (!m_AllListenerMap.TryGetValue(key, out listeners))
@@ -29,26 +29,26 @@ namespace Ixberex
                 m_AllListenerMap.Add(key, listeners);
             }
 
-            if (fun == null || listeners.Contains(fun))
+            if (handler == null || listeners.Contains(handler))
             {
                 return false;
             }
 
-            listeners.Add(fun);
+            listeners.Add(handler);
             return true;
         }
 
-        public void UnRegister<T>(T key, OnEvent fun) where T : IConvertible
+        public void UnRegister<T>(T key, OnEvent handler) where T : IConvertible
         {
-            UnRegister(key.ToInt32(null), fun);
+            UnRegister(key.ToInt32(null), handler);
         }
 
-        public void UnRegister(int key, OnEvent fun)
+        public void UnRegister(int key, OnEvent handler)
         {
             List<OnEvent> listeners;
             if (m_AllListenerMap.TryGetValue(key, out listeners))
             {
-                listeners.Remove(fun);
+                listeners.Remove(handler);
             }
         }
 
@@ -69,9 +69,9 @@ namespace Ixberex
                 return false;
             }
 
-            foreach (OnEvent fun in listeners.ToArray())
+            foreach (OnEvent handler in listeners.ToArray())
             {
-                fun(key, param);
+                handler(key, param);
             }
             return true;
         }
