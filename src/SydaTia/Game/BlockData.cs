@@ -664,20 +664,20 @@ namespace SydaTia.Game
         /// </summary>
         public BigInteger GetTotalCoinIncreaseSpeed()
         {
-            BigInteger coin = 0;
+            BigInteger coinSpeed = 0;
             foreach (var item in blockItemDatas)
             {
                 if (item.isUnlocked)
                 {
-                    coin += item.GetIncomePerSec();
+                    coinSpeed += item.GetIncomePerSec();
                 }
             }
-            return coin;
+            return coinSpeed;
         }
 
-        public void SetNextSupUpTime(string s)
+        public void SetNextSupUpTime(string timeStr)
         {
-            nextSupUpTime = s;
+            nextSupUpTime = timeStr;
             SetDataDirty();
         }
 

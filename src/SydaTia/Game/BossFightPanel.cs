@@ -299,12 +299,12 @@ namespace SydaTia.Game
 
             GameObject bullet = Instantiate(bulletPrefab) as GameObject;
             bullet.transform.parent = this.transform;
-            RectTransform cloneRt = bullet.GetComponent<RectTransform>();
+            RectTransform bulletRt = bullet.GetComponent<RectTransform>();
 
-            cloneRt.localScale = new Vector3(1, 1, 1);
-            cloneRt.localEulerAngles = Vector3.zero;
+            bulletRt.localScale = new Vector3(1, 1, 1);
+            bulletRt.localEulerAngles = Vector3.zero;
 
-            cloneRt.anchoredPosition3D = pos;
+            bulletRt.anchoredPosition3D = pos;
 
             m_BulletList.Add(bullet);
             rl.Recycle2Cache();

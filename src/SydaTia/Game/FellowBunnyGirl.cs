@@ -57,8 +57,8 @@ namespace SydaTia.Game
                     m_WaitTime = m_TotalWaitTime;
                     break;
                 case (int)EventID.OnBlockUnlocked:
-                    int id = (int)param[0];
-                    if (id == Define.BUNNY_GIRL_TUTORIAL_TRIGGER_BLOCK_ID)
+                    int blockId = (int)param[0];
+                    if (blockId == Define.BUNNY_GIRL_TUTORIAL_TRIGGER_BLOCK_ID)
                     {
                         bool tutorialChanged = AbTestActor.IsTutorialChanged();
                         bool blockUnlocked = GameDataMgr.S.GetBlockData().GetMaxUnlockedBlockId() >= Define.BUNNY_GIRL_TUTORIAL_TRIGGER_BLOCK_ID;
@@ -132,8 +132,8 @@ namespace SydaTia.Game
         /// </summary>
         protected void PlayAnimWithCallback(string name, Action callback)
         {
-            TrackEntry te = m_AnimationState.SetAnimation(0, name, false);
-            te.Complete += entry =>
+            TrackEntry trackEntry = m_AnimationState.SetAnimation(0, name, false);
+            trackEntry.Complete += entry =>
             {
                 callback();
             };

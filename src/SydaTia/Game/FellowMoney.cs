@@ -83,8 +83,8 @@ namespace SydaTia.Game
 
         protected void PlayAnimWithCallback(string name, Action callback)
         {
-            TrackEntry te = m_AnimationState.SetAnimation(0, name, false);
-            te.Complete += entry =>
+            TrackEntry trackEntry = m_AnimationState.SetAnimation(0, name, false);
+            trackEntry.Complete += entry =>
             {
                 callback();
             };

@@ -440,7 +440,7 @@ namespace SydaTia.Game
             UpdateUI();
         }
 
-        private void DoReset(int count)
+        private void DoReset(int diamondCount)
         {
             Log.i("reset");
             m_Data.OnBlockReset();
@@ -448,12 +448,12 @@ namespace SydaTia.Game
             TMonoSingleton<EffectMgr>.S.ShowSpineEffect("ResetEffectSpine", "lm_" + m_Data.starLevel, transform.position + new Vector3(0, 0.3f, 0), transform);
             // Gems are given only for a positive count, and only once the diamond trail effect
             // ends. The star effect uses the star level after the reset.
-            if (count > 0)
+            if (diamondCount > 0)
             {
                 TMonoSingleton<EffectMgr>.S.ShowRewardTrailEffect("DiamondEffect", transform.position, TMonoSingleton<EffectMgr>.S.diamondPos,
                 () =>
                 {
-                    GameDataMgr.S.GetPlayerInfoData().AddDiamondNum(count);
+                    GameDataMgr.S.GetPlayerInfoData().AddDiamondNum(diamondCount);
                 });
             }
         }

@@ -96,13 +96,13 @@ namespace SydaTia.Game
 
         protected override string GetBgName()
         {
-            string ret = Define.BLOCK_HARBOR_BG_NAME + m_BlockItemData.GetCountryName() + m_BlockItemData.starLevel;
+            string bgName = Define.BLOCK_HARBOR_BG_NAME + m_BlockItemData.GetCountryName() + m_BlockItemData.starLevel;
             // The A/B variant appends "_ab", so that background asset must exist too.
             if(AbTestActor.IsUnlockedItemChanged())
             {
-                ret += "_ab";
+                bgName += "_ab";
             }
-            return ret;
+            return bgName;
         }
 
         /// <summary>

@@ -32,22 +32,22 @@ namespace SydaTia.Game
 			// Each 45-degree sector maps to one of eight slots; for example 100 degrees gives
 			// sector 2, which maps to slot 1.
 			int selectedAngle = (int)transform.eulerAngles.z;
-			int id = selectedAngle / 45 % 8;
+			int slot = selectedAngle / 45 % 8;
 			// Sectors 0-3 map to slots 3-0 and sectors 4-7 map to slots 7-4, matching the item
 			// list order.
-			if (id >= 4)
+			if (slot >= 4)
 			{
-				id = 11 - id;
+				slot = 11 - slot;
 			}
 			else
 			{
-				id = 3 - id;
+				slot = 3 - slot;
 			}
 
-			if (m_ItemTableList[id])
+			if (m_ItemTableList[slot])
 			{
-				m_ItemTableList[id] = false;
-				m_ItemList[id].UpdateView(false);
+				m_ItemTableList[slot] = false;
+				m_ItemList[slot].UpdateView(false);
 				// Once the last bullet is taken the wheel is restocked at random.
 				if (CheckAllFinish())
 				{
