@@ -233,7 +233,7 @@ namespace SydaTia.Game
                 {
                     m_UpgradeBaseCost = TDBlockConfigTable.GetUpgradeBaseCoinCost(blockId);
                 }
-                int starRatio = (int)Math.Pow(2, starLevel - 1);
+                int starRatio = (int)Math.Pow(Define.BLOCK_STAR_UPGRADE_RATIO, starLevel - 1);
                 float upgradeDeltaRatio = TDBlockConfigTable.GetUpgradeDeltaCoinCostFloat(blockId);
                 // The growth factor is truncated to whole percent before it multiplies the base
                 // cost.

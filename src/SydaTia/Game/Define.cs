@@ -39,7 +39,7 @@ namespace SydaTia.Game
         public const int BLOCK_STAR_MAX = 3;
 
         /// <summary>
-        /// Meaning comes from the code that reads it; the value alone gives no formula.
+        /// The upgrade cost's factor per star: star 2 doubles it, star 3 doubles it again.
         /// </summary>
         public const int BLOCK_STAR_UPGRADE_RATIO = 2;
 
