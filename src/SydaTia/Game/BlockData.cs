@@ -68,7 +68,7 @@ namespace SydaTia.Game
                     }
                     if (m_DeltaIncome == null)
                     {
-                        m_DeltaIncome = TDBlockConfigTable.GetIncomeDelta(blockId);;
+                        m_DeltaIncome = TDBlockConfigTable.GetIncomeDelta(blockId);
                     }
                     int starRatio = 1;
                     if (starLevel == 2)
@@ -108,7 +108,7 @@ namespace SydaTia.Game
                 }
                 if (m_DeltaIncome == null)
                 {
-                    m_DeltaIncome = TDBlockConfigTable.GetIncomeDelta(blockId); ;
+                    m_DeltaIncome = TDBlockConfigTable.GetIncomeDelta(blockId);
                 }
                 int starRatio = 1;
                 if (starLevel == 2)
