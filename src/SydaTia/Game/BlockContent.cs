@@ -90,7 +90,7 @@ namespace SydaTia.Game
         /// </summary>
         public void Init(int id, FieldItemView fieldItem)
         {
-            ((m_SpeedUpProgressImg.transform).gameObject).SetActive(false);
+            m_SpeedUpProgressImg.transform.gameObject.SetActive(false);
             m_BlockItemData = TSingleton<GameDataMgr>.S.GetBlockData().GetBlockItemData(id);
             m_FieldItem = fieldItem;
             m_FieldItemRT = fieldItem.GetComponent<RectTransform>();
@@ -198,9 +198,7 @@ namespace SydaTia.Game
             ResLoader loader = ResLoader.Allocate("ImageLoader");
 
             var texture = loader.LoadSync(newRes) as Texture2D;
-            Sprite spr = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f,0.5f));
-
-            image.sprite = spr;
+            image.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f,0.5f));
             loader.Recycle2Cache();
         }
 

@@ -321,8 +321,7 @@ namespace SydaTia.Game
                 int deltaCount = GetFellowUpgradeDeltaCount();
                 // One fellow to start plus one more every deltaCount levels. Example: level 7,
                 // delta 3 gives 1 + 2 = 3. A delta of 0 keeps the one fellow.
-                int count = deltaCount == 0 ? 1 : 1 + Mathf.FloorToInt((float)level / deltaCount);
-                return count;
+                return deltaCount == 0 ? 1 : 1 + Mathf.FloorToInt((float)level / deltaCount);
             }
 
             /// <summary>
@@ -370,16 +369,14 @@ namespace SydaTia.Game
                 level = Mathf.Min(level, Define.BLOCK_UPGRADE_LEVEL_MAX);
                 // Example: level 9 gives 20 + 3 = 23. Integer division makes the speed rise only
                 // every third level.
-                int speed = 20 + level / 3;
-                return speed;
+                return 20 + level / 3;
             }
             //搬运速度
             public int GetCarrySpeed(int level)
             {
                 level = Mathf.Min(level, Define.BLOCK_UPGRADE_LEVEL_MAX);
                 // Example: level 9 gives 10 + 4 = 14.
-                int speed = 10 + level / 2;
-                return speed;
+                return 10 + level / 2;
             }
 
             public int GetPlaceCount(int level)
@@ -389,8 +386,7 @@ namespace SydaTia.Game
                 {
                     // Slot 1 exists from level 1 and one more is added every deltaCount levels.
                     // Example: level 7, delta 3 gives 1 + 6/3 = 3. A delta of 0 means no slots.
-                    int slotCount = 1 + (level - 1) / deltaCount;
-                    return slotCount;
+                    return 1 + (level - 1) / deltaCount;
                 }
                 return 0;
             }

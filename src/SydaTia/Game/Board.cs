@@ -64,8 +64,7 @@ namespace SydaTia.Game
         {
             ResLoader loader = ResLoader.Allocate("ImageLoader");
             Texture2D tx2d = loader.LoadSync(newRes) as Texture2D;
-            var sprite = Sprite.Create(tx2d, new Rect(0, 0, tx2d.width, tx2d.height), new Vector2(0.5f, 0.5f));
-            image.sprite = sprite;
+            image.sprite = Sprite.Create(tx2d, new Rect(0, 0, tx2d.width, tx2d.height), new Vector2(0.5f, 0.5f));
             loader.Recycle2Cache();
         }
 
@@ -111,11 +110,9 @@ namespace SydaTia.Game
         /// </summary>
         protected void LoadPart12Image()
         {
-            string part1ResName = GetPart1ResName();
-            ResetImageRes(m_Part1Image, part1ResName);
+            ResetImageRes(m_Part1Image, GetPart1ResName());
 
-            string part2ResName = GetPart2ResName();
-            ResetImageRes(m_Part2Image, part2ResName);
+            ResetImageRes(m_Part2Image, GetPart2ResName());
         }
 
         protected virtual string GetPart1ResName()

@@ -133,8 +133,7 @@ namespace SydaTia.Game
             Texture2D tex = rl.LoadSync(newRes) as Texture2D;
             // Wraps the whole texture in a sprite with a centred pivot; a load that returns null
             // or a non-Texture2D throws here at tex.width.
-            Sprite sp = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
-            image.sprite = sp;
+            image.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
             rl.Recycle2Cache();
         }
 

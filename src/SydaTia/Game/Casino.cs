@@ -73,8 +73,7 @@ namespace SydaTia.Game
         {
             GameObject coinReward = Ixberex.TSingleton<UILoader>.S.SpawnCoinReward();
             coinReward.transform.SetParent(transform.parent);
-            CoinReward cr = coinReward.GetComponent<CoinReward>();
-            cr.ShowCoinRewardEffect(pos, coinNum);
+            coinReward.GetComponent<CoinReward>().ShowCoinRewardEffect(pos, coinNum);
         }
 
         protected override void SetInterestEvent()

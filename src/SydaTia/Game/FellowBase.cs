@@ -175,8 +175,7 @@ namespace SydaTia.Game
             GameObject coinReward = Ixberex.TSingleton<UILoader>.S.SpawnCoinReward();
             // Needs m_BlockContent, so fellows made with a null block cannot show the effect.
             coinReward.transform.SetParent(m_BlockContent.transform);
-            CoinReward cr = coinReward.GetComponent<CoinReward>();
-            cr.ShowCoinRewardEffect(pos, coinNum);
+            coinReward.GetComponent<CoinReward>().ShowCoinRewardEffect(pos, coinNum);
         }
 
         public void SetSkin(string skinName)

@@ -821,8 +821,7 @@ namespace SydaTia.Game
                     int blockId = (int)param[0];
                     if (blockId == m_Data.blockId)
                     {
-                        var isTutorialChanged = AbTestActor.IsTutorialChanged();
-                        if (isTutorialChanged
+                        if (AbTestActor.IsTutorialChanged()
                             && m_Data.blockId == Define.SUPER_UPGRADE_TUTORIAL_TRIGGER_BLOCK_ID)
                         {
                             var currentCoinNum = GameDataMgr.S.GetPlayerInfoData().GetCoinNum();

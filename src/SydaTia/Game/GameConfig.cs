@@ -140,8 +140,7 @@ namespace SydaTia.Game
         //总收益
         float GetAllIncomSkillValue()
         {
-            int talentId = (int)TDPassiveSkillConfigTable.TalentType.AllIncom;
-            float skillValue = GetSkillValue(talentId);//总收益ID=1
+            float skillValue = GetSkillValue((int)TDPassiveSkillConfigTable.TalentType.AllIncom);//总收益ID=1
             return skillValue;
         }
         //经验加成
