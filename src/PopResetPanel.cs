@@ -129,7 +129,7 @@ public class PopResetPanel : AbstractAnimPanel
         {                    
             m_Spines[0].gameObject.SetActive(true);
             // Relative yoyo move with 4 loops returns the background to its start X.
-            m_PropertyBGs[0].transform.DOMoveX(-0.1f, 0.05f).SetLoops(4, LoopType.Yoyo).SetRelative();
+            m_PropertyBGs[0].transform.DOMoveX(Define.UPGRADE_PROPERTY_MOVE_OFFSET, Define.UPGRADE_PROPTERY_MOVE_TIME).SetLoops(Define.UPGRADE_PROPERTY_MOVE_LOOP, LoopType.Yoyo).SetRelative();
         });        
     }
 
