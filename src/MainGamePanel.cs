@@ -317,14 +317,12 @@ public class MainGamePanel : AbstractPanel
                 }
             case EventID.OnMoneySpeedUp:
                 {
-                    int times = (int)param[0];
-                    ShowMoneySpeedUp(times);
+                    ShowMoneySpeedUp((int)param[0]);
                     break;
                 }
             case EventID.OnExpSpeedUp:
                 {
-                    int times = (int)param[0];
-                    ShowExpSpeedUp(times);
+                    ShowExpSpeedUp((int)param[0]);
                     break;
                 }
             case EventID.OnMoneySpeedDown:
