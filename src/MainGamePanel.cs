@@ -466,11 +466,11 @@ public class MainGamePanel : AbstractPanel
     private void TryToAddNewBlock()
     {
         // Block ids count up from 1001, so the highest unlocked id maps to a 1-based position; id
-        // 1010 gives maxLevel 10.
-        int maxLevel = m_BlockData.GetMaxUnlockedBlockId() - Define.BLOCK_START_ID + 1;
+        // 1010 gives maxUnlockedIndex 10.
+        int maxUnlockedIndex = m_BlockData.GetMaxUnlockedBlockId() - Define.BLOCK_START_ID + 1;
         // This is the number of slots already built beyond the highest unlocked one; when fewer
         // than 5 are left, up to 5 more are added.
-        int curRemainBlocks = m_CreatedCount - maxLevel;
+        int curRemainBlocks = m_CreatedCount - maxUnlockedIndex;
         if (curRemainBlocks < Define.LOADBLOCK_TRIGGER)
         {
             // The slot count is capped at 44. For example, with 42 slots built only 2 are added,

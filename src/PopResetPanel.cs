@@ -220,9 +220,9 @@ public class PopResetPanel : AbstractAnimPanel
         }
     }
 
-    public void RegisterCloseEvent(System.Action<int> ac)
+    public void RegisterCloseEvent(System.Action<int> closeAction)
     {
-        m_CloseAction = ac;
+        m_CloseAction = closeAction;
     }
 
     private void OnAdComplete(bool isShowSuccess, bool isRewardSuccess,bool isClick, string rewardID)

@@ -211,20 +211,20 @@ private void CheckSupUpgradeLeftTime()
 
 private void ShowLeftTime()
 {
-	DateTime dt = DateTime.Parse(TSingleton<GameDataMgr>.S.GetBlockData().GetNextSupUpTimeStr());
+	DateTime nextSupUpTime = DateTime.Parse(TSingleton<GameDataMgr>.S.GetBlockData().GetNextSupUpTimeStr());
 	// Seconds are truncated toward zero, so a remaining 4.9 s shows as 4.
-	int leftTime = (int)(dt - DateTime.Now).TotalSeconds;
+	int leftTime = (int)(nextSupUpTime - DateTime.Now).TotalSeconds;
 	
 	m_CountDownText.text = "NEXT SUPER UPGRADE : " + DateFormatHelper.FormatMaxUnitTimeOutTwo(leftTime);
 
-	// Ticks every second until cancelled; the deadline dt is captured once, so a later change to
+	// Ticks every second until cancelled; the deadline nextSupUpTime is captured once, so a later change to
 	// the stored time does not move this countdown.
 	m_TimerId = Timer.S.Post2Really(i =>
 	{
-		m_CountDownText.text = "NEXT SUPER UPGRADE : " + DateFormatHelper.FormatMaxUnitTimeOutTwo((int)(dt - DateTime.Now).TotalSeconds);
+		m_CountDownText.text = "NEXT SUPER UPGRADE : " + DateFormatHelper.FormatMaxUnitTimeOutTwo((int)(nextSupUpTime - DateTime.Now).TotalSeconds);
 		// Text is written before this check, so the final tick may show zero or a negative value
 		// before the button re-enables.
-		if (dt <= DateTime.Now)
+		if (nextSupUpTime <= DateTime.Now)
 		{
 			SetAdBtn(true);
 			Timer.S.Cancel(m_TimerId);
@@ -268,14 +268,14 @@ protected override void OnPanelHideComplete()
 	}
 }
 
-public void RegisterUpgradeEvent(Action<bool, int> ac)
+public void RegisterUpgradeEvent(Action<bool, int> upgradeAction)
 {
-	m_UpgradeAction = ac;
+	m_UpgradeAction = upgradeAction;
 }
 
-public void RegisterCloseEvent(Action ac)
+public void RegisterCloseEvent(Action closeAction)
 {
-	m_CloseAction = ac;
+	m_CloseAction = closeAction;
 }
 
 private void UpdateUI()

@@ -247,9 +247,9 @@ public class PopUpgradePanel : AbstractAnimPanel
         {
             // A new timer is built on every show, and OnClose stops it.
             m_Timer = new GameDateCountTimer(Define.FREE_AD_COUNT, Define.FREE_UPGRADE_TIME_COUNTER);
-            m_Timer.ticktockAction = i =>
+            m_Timer.ticktockAction = leftTime =>
             {
-                m_CountDownText.text = "RECHARGE : " + DateFormatHelper.FormatMaxUnitTimeOutTwo(i);
+                m_CountDownText.text = "RECHARGE : " + DateFormatHelper.FormatMaxUnitTimeOutTwo(leftTime);
             };
             m_Timer.timerReachAction = () =>
             {
@@ -279,14 +279,14 @@ public class PopUpgradePanel : AbstractAnimPanel
         }
     }
 
-    public void RegisterUpgradeEvent(Action<bool, int> ac)
+    public void RegisterUpgradeEvent(Action<bool, int> upgradeAction)
     {
-        m_UpgradeAction = ac;
+        m_UpgradeAction = upgradeAction;
     }
 
-    public void RegisterCloseEvent(Action ac)
+    public void RegisterCloseEvent(Action closeAction)
     {
-        m_CloseAction = ac;
+        m_CloseAction = closeAction;
     }
 
     private void HandleEvent(int id, params object[] param)
